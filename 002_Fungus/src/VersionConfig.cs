@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class VersionConfig
+{
+    public string compileTime;
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace PELTARO.Game
+{
+    /// <summary>
+    /// Maps asset id to bundle name, with lookups case-sensitive.
+    /// </summary>
+    public class AssetBundleInfoDict
+    {
+        private Dictionary<string, string> assetToABNameDict = new Dictionary<string, string>();
+
+        public void Init(List<IdABNameStruct> abInfoList)
+        {
+            foreach (var pair in abInfoList)
+            {
+                string id = pair.id;
+                var aBName = pair.abName;
+                string idLowerCase = id;
+                // First entry wins; later duplicates of an id are silently ignored.
+                if (!assetToABNameDict.ContainsKey(idLowerCase))
+                {
+                    assetToABNameDict.Add(idLowerCase, aBName);
+                }
+            }
+        }
+
+        public string GetAssetBundleName(string _id)
+        {
+            string lowerId = _id;
+            if (assetToABNameDict.ContainsKey(lowerId))
+            {
+                return assetToABNameDict[lowerId];
+            }
+            return null;
+        }
+    }
+}
