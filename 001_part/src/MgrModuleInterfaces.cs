@@ -54,3 +54,13 @@ public abstract class Module : Controller, IModule, IInit, IDestroy {
  
 
 }
+
+/// <summary>
+///     a manager service: MainController inits and destroys every one
+/// </summary>
+public interface IManager : IInit, IDestroy { }
+
+/// <summary>
+///     a module service: MainController inits and destroys every one after the managers
+/// </summary>
+public interface IModule : IInit, IDestroy { }

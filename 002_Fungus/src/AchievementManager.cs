@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using PELTARO.Variables;
 using UniRx;
 using Zenject;
 using UnityEngine;
 using PELTARO.Steam;
-using PELTARO.GameAnalyticsDataSupportSystem;
-using PELTARO.Common;
 using PELTARO.Game;
 using Fungus;
 

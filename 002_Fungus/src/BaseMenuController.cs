@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using PELTARO.Game.Menu;
-using NORVATEC.ObjectPool;
 using Zenject;
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PELTARO.UGUI.Input;
 using PELTARO.Game;
 using UnityEngine;
 using Zenject;

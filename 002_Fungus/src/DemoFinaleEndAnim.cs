@@ -1,8 +1,6 @@
 using System;
 using DG.Tweening;
-using PELTARO.Audio;
 using PELTARO.Game;
-using PELTARO.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

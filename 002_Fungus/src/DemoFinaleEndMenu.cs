@@ -1,5 +1,4 @@
 using System;
-using PELTARO.Audio;
 using PELTARO.Game;
 using PELTARO.Game.Menu;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using PELTARO.Audio;
 using Fungus;
 using UnityEngine;
 using DG.Tweening;

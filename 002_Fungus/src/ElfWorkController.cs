@@ -1,7 +1,5 @@
 using System;
-using PELTARO.Extensions;
 using PELTARO.Game;
-using PELTARO.Game.UI;
 using Fungus;
 using DG.Tweening;
 using UnityEngine;

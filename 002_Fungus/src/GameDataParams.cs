@@ -2,8 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using NORVATEC.Common.Saving;
-using Boot = PELTARO.Boot;
 
 /// <summary> 游戏存档参数。游戏存档的路径/生物密钥/存档文件名 </summary>
 public static class GameDataParams

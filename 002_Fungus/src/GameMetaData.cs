@@ -1,5 +1,4 @@
 using System;
-using Version = PELTARO.Version;
 
 /// <summary>
 /// Holds no fields, so its saved block carries only what the serializer writes for an empty object.

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Zenject;
 using UniRx;
-using NORVATEC.SceneObject;
-using NORVATEC.ObjectPool;
-using NORVATEC.Variable;
 
 /// <summary>
 /// Marks a scene object as Game or System; DestroyAllSceneObject removes only the Game ones.

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NORVATEC.ObjectPool;
-using NORVATEC.SceneObject;
-using NORVATEC.Variable;
 using UnityEngine;
 using Zenject;
 

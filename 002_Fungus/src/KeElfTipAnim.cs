@@ -1,9 +1,5 @@
 using System;
 using NORVATEC;
-using NORVATEC.ObjectPool;
-using NORVATEC.SceneObject;
-using NORVATEC.StringObjectDictionary;
-using NORVATEC.Time;
 using UnityEngine;
 using Zenject;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PELTARO.Game.Menu;
 using NORVATEC;
-using NORVATEC.Variable;
 using UnityEngine;
 using Zenject;
 

@@ -1,15 +1,9 @@
-using PELTARO.Variables;
-using PELTARO.Animations;
 using UnityEngine;
 using Zenject;
 using UniRx;
 using System.Collections.Generic;
 using System.Collections;
 using PELTARO.Game;
-using PELTARO.Audio;
-using PELTARO.Font;
-using PELTARO.UI;
-using PELTARO.Video;
 
 /// <summary>
 /// Composition root: runs core init in a fixed order in Awake, starts the opening script in Start,

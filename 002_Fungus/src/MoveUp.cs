@@ -1,5 +1,3 @@
-using PELTARO.PhysicsTool;
-using PELTARO.Variables;
 using UnityEngine;
 using Zenject;
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.Text;
 using PELTARO.Steam;
 using NORVATEC;
-using NORVATEC.SaveData.Persist;
 using UnityEngine;
 
 /// <summary>

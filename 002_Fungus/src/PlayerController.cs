@@ -1,7 +1,3 @@
-using PELTARO.Animations;
-using PELTARO.Audio;
-using PELTARO.PhysicsTool;
-using PELTARO.Variables;
 using DG.Tweening;
 using System;
 using UnityEngine;

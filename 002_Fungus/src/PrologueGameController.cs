@@ -1,6 +1,5 @@
 using DG.Tweening;
 using NORVATEC;
-using NORVATEC.Variable;
 using UnityEngine;
 using Zenject;
 

@@ -1,5 +1,4 @@
 using System;
-using NORVATEC.Extensions;
 using TMPro;
 using UniRx;
 using UnityEngine;

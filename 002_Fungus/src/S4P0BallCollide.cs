@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using NORVATEC.Sound;
 using UnityEngine;
-using ZenjectHelper;
+using Zenject;
 
 public class S4P0BallCollide : MonoBehaviour
 {

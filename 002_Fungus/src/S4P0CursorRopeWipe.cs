@@ -1,8 +1,6 @@
 using System;
-using NORVATEC.SceneObject;
-using NORVATEC.Time;
 using UnityEngine;
-using ZenjectHelper;
+using Zenject;
 
 public class S4P0CursorRopeWipe : MonoBehaviour
 {

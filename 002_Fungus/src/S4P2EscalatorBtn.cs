@@ -1,4 +1,3 @@
-using NORVATEC.InputMgr;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

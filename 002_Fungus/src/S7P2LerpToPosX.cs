@@ -1,5 +1,5 @@
 using DG.Tweening;
-using NORVATEC.CompValueSetter.NORVATEC.CompValue.BasicOps;
+using NORVATEC.CompValueSetter;
 using UnityEngine;
 
 public class S7P2LerpToPosX : MonoBehaviour

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using FunctionUI;
-using NORVATEC.ZenjectHelper;
 using UnityEngine;
 using Zenject;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using FunctionUI;
 using Fungus;
 using NORVATEC.SpriteObject;
 using System.Collections.Generic;

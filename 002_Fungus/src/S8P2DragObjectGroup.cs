@@ -1,5 +1,4 @@
 using DG.Tweening;
-using NORVATECPeter;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;

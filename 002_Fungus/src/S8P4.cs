@@ -5,8 +5,6 @@ using DG.Tweening;
 using DG.Tweening.Plugins.Core.PathCore;
 using DG.Tweening.Plugins.Options;
 using Fungus;
-using NORVATEC.Common.Miscellaneous;
-using NORVATEC.SceneObject;
 using UniRx;
 using UnityEngine;
 using Zenject;

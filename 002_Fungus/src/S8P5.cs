@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NORVATEC.SerialAndPersist;
-using NORVATEC.SoundSystem;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Backup;
-using InactiveUserBackup;
 using NORVATEC.SaveData;
-using NORVATEC.SaveData.Serialize;
 using UnityEngine;
 using Zenject;
 

@@ -1,20 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PELTARO.Boot;
 using PELTARO.Game;
-using PELTARO.Variable;
-using PELTARO.Audio;
-using PELTARO.ObjectPool;
-using PELTARO.Scene;
-using PELTARO.Singleton;
-using PELTARO.Time;
 using Fungus;
 using UnityEngine;
 using Zenject;
 using UnityEngine.UI;
-using PELTARO.GameDatabase;
-using PELTARO.GameDatabase.Feature.VariableDefinition;
-using MgrModuleInterfaces;
 
 public class SceneInstaller : MonoInstaller 
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Zenject;
-using PELTARO.Variables;
 using PELTARO.Game;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Zenject;
-using PELTARO.Variables;
 using PELTARO.Game;
 
 /// <summary>

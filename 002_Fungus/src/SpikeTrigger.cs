@@ -1,4 +1,3 @@
-using PELTARO.Video;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

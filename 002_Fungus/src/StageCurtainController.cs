@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using NORVATEC;
-using NORVATEC.StringObjectDictionary;
 using UnityEngine;
 
 /// <summary>

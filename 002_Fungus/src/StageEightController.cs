@@ -1,7 +1,3 @@
-using NORVATEC.SceneObject;
-using NORVATEC.StringObjectDictionary;
-using NORVATECScriptInteraction;
-using NORVATECScriptInteraction.CutPlot;
 using UnityEngine;
 using Zenject;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using NORVATEC.Audio;
 using UnityEngine;
 using Zenject;
 

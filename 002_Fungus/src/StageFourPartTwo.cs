@@ -1,6 +1,4 @@
 using DG.Tweening;
-using NORVATEC.Audio;
-using NORVATEC.Variable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

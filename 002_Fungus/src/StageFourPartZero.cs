@@ -1,11 +1,7 @@
 using DG.Tweening;
-using NORVATEC.Time;
 using UnityEngine;
-using ZenjectHelper;
+using Zenject;
 using Random = UnityEngine.Random;
-using NORVATEC.Common;
-using NORVATEC.SceneObject;
-using NORVATEC.Sound;
 
 public class StageFourPartZero : StagePart
 {

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using NORVATEC.Boot;
-using NORVATEC.Variable;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using Fungus;
-using NORVATEC.Common.Miscellaneous;
-using NORVATEC.HUD;
-using NORVATEC.Sound;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using ZenjectHelper;
+using Zenject;
 
 /// <summary>
 /// Drives the sheep level: each sheep is clicked through its boom stages until it bursts and flings

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using Fungus;
-using NORVATEC.Audio;
-using NORVATEC.StringObjectDictionary;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -1,7 +1,5 @@
 using DG.Tweening;
 using Fungus;
-using NORVATEC.Audio;
-using NORVATEC.StringObjectDictionary;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,3 @@
-using NORVATEC.Boot;
 using Zenject;
 
 public class TipsModule : Module

@@ -10,26 +10,8 @@ using Zenject;
 using UniRx;
 using DG.Tweening;
 
-using MgrModuleInterfaces;
-using NORVATEC.APDScript.Common;
-using NORVATEC.Audio;
-using NORVATEC.CoroutineManager;
-using NORVATEC.GameDatabase;
-using NORVATEC.ObjectPool;
-using NORVATEC.ObjectUI;
-using NORVATEC.SceneObject;
-using NORVATEC.UI;
-using NORVATEC.Variable;
-using NORVATEC.Common.Miscellaneous;
-using NORVATEC.AssetLoader;
-using NORVATEC.GameConfig;
-using NORVATEC.InputMgr;
-using NORVATEC.Parsable;
-using NORVATEC.SerialAndPersist;
-using NORVATEC.StringObjectDictionary;
 using UnityEngine;
 using Fungus;
-using NORVATEC.PInputSystem;
 
 public class VarMgr : Manager, IGameDatabase
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using NORVATEC.Common.Base;
 using Zenject;
 using NORVATEC;
 

@@ -1,5 +1,3 @@
-using NORVATEC.Common.Miscellaneous;
-using NORVATEC.Variable;
 using UnityEngine;
 using Zenject;
 

@@ -1,4 +1,3 @@
-using PELTARO.WeGame;
 
 //尚未实现，使用时可参考SteamAchievementManager的实现
 public class WeGameAchievementManager : AchievementManager

@@ -1,4 +1,3 @@
-using NORVATEC.Extensions;
 using UnityEngine;
 
 namespace NORVATEC.CompValueSetter

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NORVATEC.Extensions;
 
 namespace NORVATEC.CompValueSetter
 {

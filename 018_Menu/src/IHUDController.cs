@@ -1,5 +1,4 @@
 using System;
-using IF.Log;
 using UnityEngine;
 public interface IHUDController : ISendMsg
 {

@@ -20,6 +20,7 @@ public class DebugLogger
         if (this.IsOn)
         {
             if (String.IsNullOrEmpty(log)) return;
+            Debug.Log(GetLog(log, _functionName));
         }
     }
 
@@ -28,6 +29,7 @@ public class DebugLogger
         if (this.IsOn)
         {
             if (String.IsNullOrEmpty(log)) return;
+            Debug.LogWarning(GetLog(log, _functionName));
         }
     }
 

@@ -1,4 +1,3 @@
-using NORVATEC.Boot;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using NORVATEC;
-using NORVATEC.ENC;
 using UnityEngine;
 
 namespace PELTARO.Game

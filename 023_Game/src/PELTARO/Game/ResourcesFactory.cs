@@ -1,7 +1,5 @@
 using UnityEngine;
-using NORVATECPeter;
 using Zenject;
-using NORVATEC.Boot;
 
 namespace PELTARO.Game
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using NORVATEC.Boot.Base;
-using NORVATEC.Peter.Base;
 using Object = UnityEngine.Object;
 
 namespace PELTARO.Game

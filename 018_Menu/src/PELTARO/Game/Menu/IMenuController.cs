@@ -1,4 +1,3 @@
-using IF.Log;
 using NORVATEC;
 using UnityEngine;
 
