@@ -77,7 +77,7 @@ public class ParsableObject
         {
             if (type == typeof(bool))
             {
-                return obj is string s && bool.TryParse(s.Trim(), out bool b) ? (true, b) : (false, null);
+                return obj is string s && bool.TryParse(s.Trim(), out bool b) ? (true, (object)b) : (false, null);
             }
             if (type == typeof(int) || type == typeof(long))
             {
