@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+#pragma warning disable SYSLIB0050 // reads the [Serializable]/[NonSerialized] flags Unity serialisation goes by
+
 namespace UnityEngine
 {
     internal static class Cloner
@@ -194,7 +196,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
                     {
                         continue;
                     }
@@ -254,9 +256,9 @@ namespace UnityEngine
             }
             if (t.IsValueType)
             {
-                return ns.StartsWith("UnityEngine", StringComparison.Ordinal) || t.IsSerializable;
+                return ns.StartsWith("UnityEngine", StringComparison.Ordinal) || (t.Attributes & TypeAttributes.Serializable) != 0;
             }
-            return t.IsClass && !t.IsAbstract && t.IsSerializable;
+            return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         private static object CopyValue(object value, int depth)

@@ -19,16 +19,21 @@ namespace UnityEngine
         public static event Action LateUpdateHook;
         public static event Action EndOfFrameHook;
 
-        // One frame: time, scene loads, early hook, FixedUpdate, Start, Update, coroutines, LateUpdate,
-        // end-of-frame coroutines, then the queued Destroys.
+        // One frame: time, scene loads, early hook, FixedUpdate (skipped at timeScale 0; Time.deltaTime is
+        // the scaled frame delta there too), Start, Update, coroutines, LateUpdate, end-of-frame coroutines,
+        // then the queued Destroys.
         public static void Step()
         {
             Time.Advance();
             SceneManager.ProcessPending();
             Raise(EarlyUpdateHook);
-            World.Broadcast(Msg.FixedUpdate);
-            Raise(FixedUpdateHook);
-            CoroutineRunner.Resume(CoroutineRunner.Phase.Fixed);
+            // As in Unity, no fixed step runs while time is stopped (timeScale 0).
+            if (Time.deltaTime > 0f)
+            {
+                World.Broadcast(Msg.FixedUpdate);
+                Raise(FixedUpdateHook);
+                CoroutineRunner.Resume(CoroutineRunner.Phase.Fixed);
+            }
             World.RunStarts();
             World.Broadcast(Msg.Update);
             CoroutineRunner.Resume(CoroutineRunner.Phase.Update);

@@ -52,7 +52,7 @@ namespace UnityEngine
                 float m12 = 2f * (y * z - w * x);
                 float sx = Mathf.Clamp(-m12, -1f, 1f);
                 float ex, ey, ez;
-                if (MathF.Abs(sx) < 0.99999f)
+                if (MathF.Abs(sx) < 0.999999f)
                 {
                     float m02 = 2f * (x * z + w * y);
                     float m22 = 1f - 2f * (x * x + y * y);

@@ -205,7 +205,6 @@ namespace UnityEngine.SceneManagement
             builders.Clear();
             buildOrder.Clear();
             pending.Clear();
-            sceneLoaded = null;
             nextHandle = 2;
             SceneData main = new SceneData { handle = nextHandle++, name = DefaultSceneName, buildIndex = 0, loaded = true };
             scenes.Add(main);
