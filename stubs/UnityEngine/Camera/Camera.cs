@@ -182,7 +182,7 @@ namespace UnityEngine
             {
                 return orthoSize;
             }
-            return Mathf.Abs(distance) * Mathf.Tan(PerspectiveFieldOfView * 0.5f * Mathf.Deg2Rad);
+            return Mathf.Abs(distance) * (float)System.Math.Tan(PerspectiveFieldOfView * 0.5f * Mathf.Deg2Rad);
         }
 
         private float TargetWidth()

@@ -33,7 +33,10 @@ namespace UnityEngine
         private static int screenHeight = DefaultHeight;
         private static FullScreenMode mode = FullScreenMode.FullScreenWindow;
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.ResetHook += Clear;

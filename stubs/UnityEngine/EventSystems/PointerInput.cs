@@ -25,7 +25,10 @@ namespace UnityEngine.EventSystems
         private static Vector2 lastPosition;
         private static bool hasLastPosition;
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.ResetHook += Clear;

@@ -37,7 +37,10 @@ namespace UnityEngine
         private static Vector3 lastPosition;
         private static float scroll;
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.EarlyUpdateHook += EarlyUpdate;

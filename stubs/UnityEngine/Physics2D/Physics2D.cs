@@ -13,7 +13,10 @@ namespace UnityEngine
         private static readonly Vector2 DefaultGravity = new Vector2(0f, -9.81f);
         private static Vector2 gravityValue = DefaultGravity;
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.FixedUpdateHook += PhysicsWorld2D.Step;

@@ -15,7 +15,10 @@ namespace UnityEngine
         private static Dictionary<string, object> values;
         private static string loadedFrom;
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.ResetHook += Forget;

@@ -25,7 +25,10 @@ namespace UnityEngine
         private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
         private static readonly List<ResourceRequest> pending = new List<ResourceRequest>();
 
+        // Subscribes to the loop's hooks when the stand-in assembly loads.
+#pragma warning disable CA2255
         [ModuleInitializer]
+#pragma warning restore CA2255
         internal static void Hook()
         {
             PlayerLoop.EarlyUpdateHook += FinishPending;
