@@ -1,7 +1,6 @@
 // Stand-in for Unity's PlayerPrefs: int/float/string values kept in PlayerPrefs.json under Application.persistentDataPath.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
