@@ -801,7 +801,7 @@ public class VarMgr : Manager, IGameDatabase
                         if (!(variable.Object is bool))
                             isValidType = false;
                         break;
-                    case VarTypeEnum.Number:
+                    case VarTypeEnum.Integer:
                         if (!(variable.Object is int))
                             isValidType = false;
                         break;
@@ -817,7 +817,7 @@ public class VarMgr : Manager, IGameDatabase
                         if (!(variable.Object is List<string>))
                             isValidType = false;
                         break;
-                    case VarTypeEnum.ObjectList:
+                    case VarTypeEnum.List:
                         if (!(variable.Object is List<object>))
                             isValidType = false;
                         break;
@@ -861,7 +861,7 @@ public class VarMgr : Manager, IGameDatabase
 
                 break;
             }
-            case VarTypeEnum.Number:
+            case VarTypeEnum.Integer:
             {
                 // Both sides are parsed as int before the operator, so Divide truncates, and a
                 // divisor of 0 throws.
@@ -930,7 +930,7 @@ public class VarMgr : Manager, IGameDatabase
             }
             case VarTypeEnum.FloatList:
             case VarTypeEnum.StringList:
-            case VarTypeEnum.ObjectList:
+            case VarTypeEnum.List:
             {
                 // When the current value is not a list, nothing happens for any operator.
                 if (variable.Object is IList tempList)
@@ -945,7 +945,7 @@ public class VarMgr : Manager, IGameDatabase
                             tempList.Clear();
                             break;
                         }
-                        case SetOperator.AddRange:
+                        case SetOperator.Concat:
                         {
                             var addList = (value is null && !(value is IList)) ? null : (IList) value;
                             if (addList != null)
@@ -1001,7 +1001,7 @@ public class VarMgr : Manager, IGameDatabase
                     case SetOperator.Add:
                         variable.Object = originalStr + valueStr;
                         break;
-                    case SetOperator.FormatDuration:
+                    case SetOperator.ConvertDurationToText:
                         var duration = ParsableObject.Parse<float>(value);
                         variable.Object = DurationText.FromDurationToText(duration);
                         break;
