@@ -89,12 +89,6 @@ namespace Zenject
             Info.NonLazy = true;
             return this;
         }
-
-        public IfNotBoundBinder Lazy()
-        {
-            Info.NonLazy = false;
-            return this;
-        }
     }
 
     public class ArgConditionCopyNonLazyBinder : NonLazyBinder
@@ -121,12 +115,6 @@ namespace Zenject
         }
 
         public ConcreteIdArgConditionCopyNonLazyBinder AsSingle()
-        {
-            Info.Scope = ScopeKind.Single;
-            return this;
-        }
-
-        public ConcreteIdArgConditionCopyNonLazyBinder AsCached()
         {
             Info.Scope = ScopeKind.Single;
             return this;
@@ -194,13 +182,6 @@ namespace Zenject
             return this;
         }
 
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder FromMethod(Func<InjectContext, TContract> method)
-        {
-            Info.Kind = ProviderKind.Method;
-            Info.Method = context => method(context);
-            return this;
-        }
-
         public ScopeConcreteIdArgConditionCopyNonLazyBinder FromInstance(TContract instance)
         {
             Info.Kind = ProviderKind.Instance;
@@ -224,20 +205,6 @@ namespace Zenject
         internal FromBinderNonGeneric(BindInfo info)
             : base(info)
         {
-        }
-
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder FromInstance(object instance)
-        {
-            Info.Kind = ProviderKind.Instance;
-            Info.Instance = instance;
-            return this;
-        }
-
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder FromMethod<TConcrete>(Func<InjectContext, TConcrete> method)
-        {
-            Info.Kind = ProviderKind.Method;
-            Info.Method = context => method(context);
-            return this;
         }
     }
 
@@ -267,11 +234,6 @@ namespace Zenject
             }
             return new FromBinderNonGeneric(Info);
         }
-
-        public FromBinderNonGeneric To(params Type[] concreteTypes)
-        {
-            return To((IEnumerable<Type>)concreteTypes);
-        }
     }
 
     public class ConcreteIdBinderGeneric<TContract> : ConcreteBinderGeneric<TContract>
@@ -288,37 +250,11 @@ namespace Zenject
         }
     }
 
-    public class ConcreteBinderNonGeneric : FromBinderNonGeneric
-    {
-        internal ConcreteBinderNonGeneric(BindInfo info)
-            : base(info)
-        {
-        }
-
-        public FromBinderNonGeneric To<TConcrete>()
-        {
-            Info.SetConcretes(new[] { typeof(TConcrete) });
-            return this;
-        }
-
-        public FromBinderNonGeneric To(IEnumerable<Type> concreteTypes)
-        {
-            Info.SetConcretes(concreteTypes);
-            return this;
-        }
-    }
-
-    public class ConcreteIdBinderNonGeneric : ConcreteBinderNonGeneric
+    public class ConcreteIdBinderNonGeneric : FromBinderNonGeneric
     {
         internal ConcreteIdBinderNonGeneric(BindInfo info)
             : base(info)
         {
-        }
-
-        public ConcreteBinderNonGeneric WithId(object identifier)
-        {
-            Info.Identifier = identifier;
-            return this;
         }
     }
 

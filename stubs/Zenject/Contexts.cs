@@ -72,7 +72,7 @@ namespace Zenject
 
         public DiContainer Container { get; private set; }
 
-        public bool HasInstalled { get; private set; }
+        bool installed;
 
         void Awake()
         {
@@ -81,11 +81,11 @@ namespace Zenject
 
         void Install()
         {
-            if (HasInstalled)
+            if (installed)
             {
                 return;
             }
-            HasInstalled = true;
+            installed = true;
             var scene = gameObject.scene;
             var sceneBehaviours = new List<MonoBehaviour>();
             foreach (var behaviour in Object.FindObjectsOfType<MonoBehaviour>(true))

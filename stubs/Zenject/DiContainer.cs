@@ -33,7 +33,7 @@ namespace Zenject
         {
         }
 
-        public DiContainer(DiContainer parentContainer)
+        internal DiContainer(DiContainer parentContainer)
         {
             parent = parentContainer;
             var self = new BindInfo { Kind = ProviderKind.Instance, Instance = this };
@@ -41,9 +41,7 @@ namespace Zenject
             bindings.Add(self);
         }
 
-        public DiContainer ParentContainer => parent;
-
-        public DiContainer CreateSubContainer()
+        internal DiContainer CreateSubContainer()
         {
             return new DiContainer(this) { HierarchyFilter = HierarchyFilter };
         }
@@ -68,23 +66,11 @@ namespace Zenject
             return new ConcreteIdBinderNonGeneric(AddBinding(contractTypes));
         }
 
-        public ConcreteIdBinderNonGeneric Bind(params Type[] contractTypes)
-        {
-            return Bind((IEnumerable<Type>)contractTypes);
-        }
-
         public FromBinderNonGeneric BindInterfacesAndSelfTo<T>()
         {
             var contracts = new List<Type> { typeof(T) };
             contracts.AddRange(typeof(T).GetInterfaces());
             var info = AddBinding(contracts);
-            info.SetConcretes(new[] { typeof(T) });
-            return new FromBinderNonGeneric(info);
-        }
-
-        public FromBinderNonGeneric BindInterfacesTo<T>()
-        {
-            var info = AddBinding(typeof(T).GetInterfaces());
             info.SetConcretes(new[] { typeof(T) });
             return new FromBinderNonGeneric(info);
         }
@@ -124,33 +110,7 @@ namespace Zenject
 
         public T Resolve<T>()
         {
-            return (T)Resolve(typeof(T));
-        }
-
-        public object Resolve(Type contractType)
-        {
-            return ResolveContext(NewContext(contractType, null, false));
-        }
-
-        public T ResolveId<T>(object identifier)
-        {
-            return (T)ResolveContext(NewContext(typeof(T), identifier, false));
-        }
-
-        public T TryResolve<T>()
-            where T : class
-        {
-            return (T)ResolveContext(NewContext(typeof(T), null, true));
-        }
-
-        public List<T> ResolveAll<T>()
-        {
-            return ResolveAllContext(NewContext(typeof(T), null, true)).Cast<T>().ToList();
-        }
-
-        public bool HasBinding<T>()
-        {
-            return FindOwner(typeof(T), null) != null;
+            return (T)ResolveContext(NewContext(typeof(T), null, false));
         }
 
         InjectContext NewContext(Type type, object identifier, bool optional)
@@ -408,16 +368,6 @@ namespace Zenject
             return (T)InstantiateInternal(typeof(T), null, null);
         }
 
-        public T Instantiate<T>(IEnumerable<object> extraArgs)
-        {
-            return (T)InstantiateInternal(typeof(T), extraArgs?.ToArray(), null);
-        }
-
-        public object Instantiate(Type concreteType, IEnumerable<object> extraArgs = null)
-        {
-            return InstantiateInternal(concreteType, extraArgs?.ToArray(), null);
-        }
-
         /// <summary>Adds T to the GameObject and injects it before its Awake.</summary>
         public T InstantiateComponent<T>(GameObject gameObject)
             where T : Component
@@ -425,7 +375,7 @@ namespace Zenject
             return (T)InstantiateComponent(typeof(T), gameObject);
         }
 
-        public Component InstantiateComponent(Type componentType, GameObject gameObject)
+        Component InstantiateComponent(Type componentType, GameObject gameObject)
         {
             using (PlayerLoop.DeferAwake())
             {
@@ -433,11 +383,6 @@ namespace Zenject
                 Inject(component);
                 return component;
             }
-        }
-
-        public GameObject InstantiatePrefab(Object prefab)
-        {
-            return InstantiatePrefab(prefab, null);
         }
 
         /// <summary>Clones the prefab under the parent and injects every MonoBehaviour of the clone before their Awake.</summary>
@@ -461,7 +406,7 @@ namespace Zenject
         }
 
         /// <summary>Injects every MonoBehaviour on the GameObject and its children, inactive ones too.</summary>
-        public void InjectGameObject(GameObject gameObject)
+        void InjectGameObject(GameObject gameObject)
         {
             foreach (var behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
             {
@@ -472,11 +417,6 @@ namespace Zenject
         public void Inject(object injectable)
         {
             InjectMembers(injectable, null);
-        }
-
-        public void Inject(object injectable, IEnumerable<object> extraArgs)
-        {
-            InjectMembers(injectable, extraArgs?.ToArray());
         }
 
         object NewComponentOnNewGameObject(Type type, object[] args, Action<object> register)

@@ -3,21 +3,17 @@ using System;
 
 namespace Zenject
 {
-    public interface IFactory
-    {
-    }
-
-    public interface IFactory<TValue> : IFactory
+    public interface IFactory<TValue>
     {
         TValue Create();
     }
 
-    public interface IFactory<TParam1, TValue> : IFactory
+    public interface IFactory<TParam1, TValue>
     {
         TValue Create(TParam1 param);
     }
 
-    public interface IFactory<TParam1, TParam2, TValue> : IFactory
+    public interface IFactory<TParam1, TParam2, TValue>
     {
         TValue Create(TParam1 param1, TParam2 param2);
     }
@@ -31,7 +27,7 @@ namespace Zenject
     /// Base of the placeholder factories. The container sets the creator when it builds the factory
     /// for a BindFactory binding; Create hands the arguments to it.
     /// </summary>
-    public abstract class PlaceholderFactoryBase<TValue> : IFactory, IPlaceholderFactory
+    public abstract class PlaceholderFactoryBase<TValue> : IPlaceholderFactory
     {
         Func<object[], object> Creator;
 

@@ -29,22 +29,22 @@ namespace Zenject
         }
     }
 
-    /// <summary>What is being resolved, for whom: handed to FromMethod callbacks.</summary>
-    public class InjectContext
+    /// <summary>What is being resolved, and for whom.</summary>
+    internal class InjectContext
     {
-        public DiContainer Container { get; internal set; }
+        public DiContainer Container { get; set; }
 
-        public Type MemberType { get; internal set; }
+        public Type MemberType { get; set; }
 
-        public object Identifier { get; internal set; }
+        public object Identifier { get; set; }
 
-        public bool Optional { get; internal set; }
+        public bool Optional { get; set; }
 
-        public Type ObjectType { get; internal set; }
+        public Type ObjectType { get; set; }
 
-        public object ObjectInstance { get; internal set; }
+        public object ObjectInstance { get; set; }
 
-        public string MemberName { get; internal set; }
+        public string MemberName { get; set; }
 
         internal InjectContext Clone(Type memberType, object identifier)
         {
