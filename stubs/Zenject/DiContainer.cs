@@ -315,9 +315,9 @@ namespace Zenject
 
         Component FindInHierarchy(Type type, bool includeInactive)
         {
-            foreach (var component in Object.FindObjectsOfType<Component>(includeInactive))
+            foreach (var found in Object.FindObjectsOfType(type, includeInactive))
             {
-                if (type.IsInstanceOfType(component) && (HierarchyFilter == null || HierarchyFilter(component)))
+                if (found is Component component && (HierarchyFilter == null || HierarchyFilter(component)))
                 {
                     return component;
                 }
