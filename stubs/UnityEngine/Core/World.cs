@@ -118,6 +118,18 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = owner;
+            // Unity's serializer always gives an event field an empty event.
+            for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.GetValue(c) == null)
+                    {
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+                    }
+                }
+            }
             return c;
         }
 
