@@ -1,0 +1,6 @@
+namespace NORVATEC.SaveData
+{
+	public interface IDataHandler<T> : IDataReader<T>, IStreamHandler where T : class
+	{
+	}
+}
