@@ -157,11 +157,11 @@ public class SoundMgr : Manager
 
 		#region Variables
 		mainVolumeVar		= new NoKeyCustomVar<float>(
-			getter: GetMasterValue, setter: (key, value) => { SetMainVolume(value); });
+			_getValueFunc: GetMasterValue, _setValueFunc: (key, value) => { SetMainVolume(value); });
 		bgmVolumeVar		= new NoKeyCustomVar<float>(
-			getter: GetBGMValue, setter: (key, value) => { SetBgmVolume(value); });
+			_getValueFunc: GetBGMValue, _setValueFunc: (key, value) => { SetBgmVolume(value); });
 		sfxVolumeVar		= new NoKeyCustomVar<float>(
-			getter: GetSFXValue, setter: (key, value) => { SetSfxVolume(value); });
+			_getValueFunc: GetSFXValue, _setValueFunc: (key, value) => { SetSfxVolume(value); });
 
 		float GetMasterValue(string key)
 		{ return GetVolumeFromMixer(MASTER_VOLUME); }
