@@ -180,8 +180,9 @@ public class SoundMgr : Manager
 		DOTween.Kill(this);
 	}
 
-	public void PlayBgm(string name, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float waitTime = 0.0f, float fadeTime = 0f, object token = null)
+	public void PlayBgm(string name, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float waitTime = 0.0f, float fadeTime = 0f, object token = null, object inToken = null)
 	{
+		token ??= inToken;
         if (initChecker.NotInitedLogError(nameof(PlayBgm)))
         { return; }
 
@@ -248,17 +249,17 @@ public class SoundMgr : Manager
         }
 	}
 
-	public void PlaySfx(string name, float volume = DEFAULT_SFX_VOLUME, bool loop = false, float waitTime = 0f, float fadeinTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false)
+	public void PlaySfx(string name, float volume = DEFAULT_SFX_VOLUME, bool loop = false, float delay = 0f, float startVolTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false, float startVol = 0f)
 	{
 		if (initChecker.NotInitedLogError(nameof(PlaySfx)))
 		{ return; }
 
-		if (waitTime > 0f)
+		if (delay > 0f)
 		{
-			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, waitTime, fadeinTime, mixer, pitch));
+			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, delay, startVolTime, mixer, pitch, startVol));
 		}
 		else
-		{ _playSfx(name, volume, loop, fadeinTime, mixer, pitch, ignorePause); }
+		{ _playSfx(name, volume, loop, startVolTime, mixer, pitch, ignorePause, startVol); }
 	}
 
 	public void PlaySfxRandom(string name, float volume, bool dontRepeat = true, float waitTime = 0f, float fadeInTime = 0f, string mixer = null)
@@ -280,7 +281,7 @@ public class SoundMgr : Manager
 		PlaySfx(select_sfx, volume, false, waitTime, fadeInTime, mixer);
 	}
 
-	public void PlaySfxRandom(string id, List<string> list, float volume = DEFAULT_SFX_VOLUME, bool dontRepeat = true, float waitTime = 0f, float fadeInTime = 0f, string mixer = null, bool loop = false)
+	public void PlaySfxRandom(string id, List<string> list, float volume = DEFAULT_SFX_VOLUME, bool dontRepeat = true, float waitTime = 0f, float fadeInTime = 0f, string mixer = null, bool loop = false, bool pitch = false)
 	{
 		int count						= list.Count;
 		if (count <= 0)
@@ -328,7 +329,7 @@ public class SoundMgr : Manager
 			randomList.Remove(sfx);
 		}
 
-		PlaySfx(sfx, volume, loop, waitTime, fadeInTime, mixer);
+		PlaySfx(sfx, volume, loop, waitTime, fadeInTime, mixer, pitch ? UnityEngine.Random.Range(0.9f, 1.1f) : 1f);
 	}
 	
 	/// <summary>
@@ -402,10 +403,16 @@ public class SoundMgr : Manager
 		return GetBgmStatus(name).audioSource;
 	}
 
-	public void StopSfx(string name, float fadeoutTime = 0f)
+	public void StopSfx(string name, float fadeoutTime = 0f, float delayStartSec = 0f)
 	{
 		if (initChecker.NotInitedLogError(nameof(StopSfx)))
         { return; }
+
+		if (delayStartSec > 0f)
+		{
+			coroutineMgr.StartCo(_stopSfxAfterTime(name, fadeoutTime, delayStartSec));
+			return;
+		}
 
 		SfxStatus		audioStatus			= GetSfxStatus(name);
 		if (audioStatus.audioSourceList == null)
@@ -575,7 +582,7 @@ public class SoundMgr : Manager
 	public void PauseAudio(bool _pause)
 	{ AudioListener.pause = _pause; }
 
-    public float GetSoundLength(string name, AudioTypeEnum audioType)
+    public float GetSoundLength(string name, AudioTypeEnum audioType = AudioTypeEnum.BGM)
     {
         var clip							= GetSoundClip(name, audioType);
         if (clip == null)
@@ -640,6 +647,13 @@ public class SoundMgr : Manager
 		}
 	}
 
+	private IEnumerator _stopSfxAfterTime(string name, float fadeoutTime, float delayStartSec)
+	{
+		yield return new WaitForSeconds(delayStartSec);
+
+		StopSfx(name, fadeoutTime);
+	}
+
 	private void _playBgm(string name, float volume, bool loop, float fadeTime = 0f)
 	{
 		AudioConfig			config							= GetAudioConfig(AudioTypeEnum.BGM, name);
@@ -668,14 +682,14 @@ public class SoundMgr : Manager
         }
 	}
 
-	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f)
+	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f, float startVol = 0f)
 	{
 		yield return new WaitForSeconds(waitTime);
 
-		_playSfx(name, volume, loop, fadeinTime, mixer, pitch);
+		_playSfx(name, volume, loop, fadeinTime, mixer, pitch, startVol: startVol);
 	}
 
-	private void _playSfx(string name, float volume, bool loop, float fadeinTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false)
+	private void _playSfx(string name, float volume, bool loop, float fadeinTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false, float startVol = 0f)
 	{
 		AudioConfig			config							= GetAudioConfig(AudioTypeEnum.SFX, name);
 		if (config == null || config.audioClipName == "")
@@ -715,7 +729,7 @@ public class SoundMgr : Manager
 			{
 				if (fadeinTime != 0f)
 				{
-					source.volume				= 0f;
+					source.volume				= startVol * sfxRate;
 					source.Play();
 					source.DOKill();
 					source.DOFade(volume * sfxRate, fadeinTime).SetId(this);
