@@ -18,9 +18,10 @@ namespace NORVATEC.SaveData
 
 		public void ReadFromStream(System.IO.Stream _stream)
 		{
-			using (var ms = new System.IO.MemoryStream(byteArray))
+			using (var ms = new System.IO.MemoryStream())
 			{
 				_stream.CopyTo(ms);
+				byteArray = ms.ToArray();
 			}
 		}
 
