@@ -29,9 +29,9 @@ public class GameStateMgr : Manager
         this.objectPool.OnUse += AddOrSetGameState;
 
         varDictMgr.Register(new CustomVariable<string>(
-            key: SCENE_OBJECT_STATE_VAR,
-            getCallback:(string key) => { return StateVar.ToString(); },
-            setCallback: (string key, string value) => { this.StateVar.Value = Enum.Parse<GameStateEnum>(value); }
+            _key: SCENE_OBJECT_STATE_VAR,
+            _getValueFunc:(string key) => { return StateVar.Value.ToString(); },
+            _setValueFunc: (string key, string value) => { this.StateVar.Value = Enum.Parse<GameStateEnum>(value); }
             ));
 
         this.StateVar.Value = GameStateEnum.System;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using NORVATEC.SpriteObject;
 
 /// <summary>
 /// Exposes a CanvasGroup as a sprite object; only alpha is real, so RGB always reads as white and

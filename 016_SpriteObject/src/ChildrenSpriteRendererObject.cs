@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
+using NORVATEC.SpriteObject;
 
 /// <summary>
 /// Tints every child SpriteRenderer, inactive ones included, with one shared colour.

@@ -9,7 +9,7 @@ using Object = System.Object;
 
 namespace PELTARO.Game
 {
-    public class AssetBundleResourcesLoader : IResourcesLoader, IResourcesGroupHandler, IScenePathGetter
+    public class AssetBundleResourcesLoader : IResourcesLoader, IResourcesGroupHandler, IScenePathGetter, IResDownloader
     {
         private ResourcesLoadResourcesLoader resloader = new ResourcesLoadResourcesLoader();
 
@@ -17,13 +17,13 @@ namespace PELTARO.Game
 
         private Dictionary<string, HashSet<string>> abRuntimeDependBy = new Dictionary<string, HashSet<string>>();
 
-        private DebugLogger logger = new DebugLogger(bEnable: false);
+        private DebugLogger logger = new DebugLogger(isOn: false);
 
         private AssetBundleInfoDict abInfoDict;
         private AssetBundleLoadedDict abLoadedDict;
         private ABToAssetDict abAssetIdInfoDict;
 
-        private ResourcesCache resCache;
+        private ResourcesCache resCache = new ResourcesCache();
 
         Dictionary<string, List<string>> abStaticDependencyDict =
             new Dictionary<string, List<string>>();

@@ -37,6 +37,15 @@ namespace PELTARO.Game
 
             return false;
         }
+        public T Load<T>(string _id) where T : Object
+        {
+            if (!isOn) { return null; }
+            if (dict.TryGetValue(_id, out Object cached))
+            {
+                return cached as T;
+            }
+            return null;
+        }
         public void Remove(string _id)
         {
             if (!isOn) { return; }

@@ -163,7 +163,7 @@ namespace PELTARO.Game
 
         /// <summary>
         /// The callback sets IsDone before invoking the loaded callback, then runs
-        /// _afterConcurrentIsDone once CheckIfAllLoaded is true.
+        /// _afterConcurrentIsDone once IsDone is true.
         /// </summary>
         protected Action<AsyncOperation> OnAsyncOperationComplete_FuncGen<T>(string _id, ManualAsyncOpt _customBundleRequest,
             UnityEngine.Object _result, Action<string, T> _onAssetLoaded, AsyncOperationConcurrent _concurrent = null,
@@ -178,7 +178,7 @@ namespace PELTARO.Game
                 _onAssetLoaded?.Invoke(_id, _result as T);
                 if (_concurrent != null)
                 {
-                    if (_concurrent.CheckIfAllLoaded())
+                    if (_concurrent.IsDone)
                     {
                         _afterConcurrentIsDone?.Invoke();
                     }
