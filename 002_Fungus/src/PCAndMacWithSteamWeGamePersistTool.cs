@@ -2,6 +2,7 @@ using System.IO;
 using System.Text;
 using PELTARO.Steam;
 using NORVATEC;
+using NORVATEC.SaveData;
 using UnityEngine;
 
 /// <summary>
