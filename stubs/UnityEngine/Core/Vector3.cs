@@ -1,6 +1,7 @@
 // Stand-in for Unity's Vector3: a plain 3D float vector with the operators and helpers the game calls.
 using System;
 using System.Globalization;
+using System.Runtime.Serialization;
 
 namespace UnityEngine
 {
@@ -34,9 +35,13 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
 
+        // Saved data holds x, y, z only (computed values are left out of JSON, as Unity's serializers do).
+        [IgnoreDataMember]
         public float sqrMagnitude => x * x + y * y + z * z;
+        [IgnoreDataMember]
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
 
+        [IgnoreDataMember]
         public Vector3 normalized
         {
             get
