@@ -109,11 +109,11 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
         //恢复存档的steam成就
         foreach (Achievement achievement in dict.Values)
         {
-            // Re-sends achievements completed in the save but not unlocked on the platform.
-            // Progress is reassigned to its default of 1, which can lower progressive values.
+            // Re-sends achievements completed in the save but not unlocked on the platform, with
+            // their saved progress.
             if (!HasAchieved(achievement.ID)&&achievement.IsComplete)
             {
-                SetAchievement(achievement.ID);
+                SetAchievement(achievement.ID, achievement.Progress);
             }
         }
 
