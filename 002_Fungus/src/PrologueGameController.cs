@@ -1,5 +1,6 @@
 using DG.Tweening;
 using NORVATEC;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 

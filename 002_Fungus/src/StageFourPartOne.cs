@@ -1,4 +1,5 @@
 using DG.Tweening;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 
@@ -94,7 +95,7 @@ public class StageFourPartOne : StagePart
         // reaches the pillar.
         ballCollider.enabled = false;
 
-        tipsModule.TipsStateVar.Value = TipsState.RollBall;
+        tipsModule.TipsStateVar.Value = TipsName.STAGEFOUR_ROLLBALL;
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UniRx;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 using Random = UnityEngine.Random;

@@ -5,6 +5,7 @@ using System.Linq;
 using DG.Tweening;
 using Fungus;
 using UniRx;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

@@ -4,6 +4,7 @@ using System.Linq;
 using DG.Tweening;
 using Fungus;
 using UniRx;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 

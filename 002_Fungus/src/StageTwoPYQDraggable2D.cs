@@ -1,5 +1,6 @@
 using DG.Tweening;
 using Fungus;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 
