@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using static StageKit;
+
+public class StageFoundationTests
+{
+    class TwoPartStage : MultiPartStageController { }
+
+    public StageFoundationTests()
+    {
+        PlayerLoop.Reset();
+        MakeCamera();
+    }
+
+    [Fact]
+    public void MultiPartStageRunsItsPartsInOrderThenOnComplete()
+    {
+        var stage = Obj("Stage", active: false).Add<TwoPartStage>();
+        var first = Obj("Part1", stage.transform).Add<StagePart>();
+        var second = Obj("Part2", stage.transform).Add<StagePart>();
+        stage.stagePartList = new List<StagePart> { first, second };
+        stage.ScriptEvt_SetOnComplete(OnCompleteParams(out var completed));
+        stage.gameObject.SetActive(true);
+        PlayerLoop.Run(2);
+
+        Assert.True(first.gameObject.activeSelf);
+        Assert.False(second.gameObject.activeSelf);
+        first.onPartComplete();
+        Assert.False(first.gameObject.activeSelf);
+        Assert.True(second.gameObject.activeSelf);
+        Assert.Equal(0, completed());
+        second.onPartComplete();
+        Assert.Equal(1, completed());
+    }
+
+    [Fact]
+    public void ClickableColliderTurnsAPressAndReleaseIntoAClick()
+    {
+        var clickable = Clickable("Button", null, 1, 1);
+        var hidden = Clickable("Hidden", null, -2, 0, hideOnClick: true);
+        int clicks = 0, hiddenClicks = 0;
+        clickable.ClickStream.Subscribe(_ => clicks++);
+        hidden.ClickStream.Subscribe(_ => hiddenClicks++);
+        PlayerLoop.Step();
+
+        Click(clickable);
+        Assert.Equal(1, clicks);
+        PointerInput.Click(ScreenOf(clickable) + new Vector2(200, 0));
+        PlayerLoop.Run(3);
+        Assert.Equal(1, clicks);
+
+        clickable.SetEnabled(false);
+        Click(clickable);
+        Assert.Equal(1, clicks);
+
+        // A click handler on the object (ClickAndDeactive) runs before the stream: hidden, still counted.
+        Click(hidden);
+        Assert.Equal(1, hiddenClicks);
+        Assert.False(hidden.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CollisionAndTriggerStreamsFollowThePhysics()
+    {
+        var ground = Obj("Ground", null, 0, -2);
+        ground.Add<BoxCollider2D>().size = new Vector2(10, 1);
+        var zone = Obj("Zone", null, 0, 0);
+        var zoneBox = zone.Add<BoxCollider2D>();
+        zoneBox.size = new Vector2(4, 1);
+        zoneBox.isTrigger = true;
+        var triggers = zone.Add<TriggerStream>();
+        var ball = Obj("Ball", null, 0, 2);
+        ball.Add<CircleCollider2D>().radius = 0.25f;
+        ball.Add<Rigidbody2D>();
+        var collisions = ball.Add<CollisionStream>();
+        var hits = new List<string>();
+        collisions.CollisionEnterStream.Subscribe(c => hits.Add(c.gameObject.name));
+        triggers.TriggerEnterStream.Subscribe(c => hits.Add("enter " + c.name));
+        triggers.TriggerExitStream.Subscribe(c => hits.Add("exit " + c.name));
+
+        Seconds(2);
+
+        Assert.Equal(new[] { "enter Ball", "exit Ball", "Ground" }, hits);
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.Reflection;
+using Fungus;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// What the stage tests share: a camera for pointer input, objects a stage scene would hold, the
+/// onComplete parameters a flowchart passes, clip events.
+/// </summary>
+static class StageKit
+{
+    public static Camera Cam;
+
+    /// <summary>An orthographic camera at the origin, so pointer presses reach 2D colliders.</summary>
+    public static Camera MakeCamera()
+    {
+        var go = new GameObject("TestCamera");
+        go.transform.position = new Vector3(0, 0, -10);
+        Cam = go.AddComponent<Camera>();
+        Cam.orthographic = true;
+        Cam.orthographicSize = 5;
+        return Cam;
+    }
+
+    public static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        go.transform.position = new Vector3(x, y, 0);
+        go.SetActive(active);
+        return go;
+    }
+
+    public static T Add<T>(this GameObject go) where T : Component => go.AddComponent<T>();
+
+    /// <summary>
+    /// A 1x1 box collider with a ClickableCollider2D that calls onClick, as a scene wires it;
+    /// hideOnClick gives it a ClickAndDeactive.
+    /// </summary>
+    public static ClickableCollider2D Clickable(string name, Transform parent, float x, float y, Action onClick = null, bool hideOnClick = false)
+    {
+        var go = Obj(name, parent, x, y);
+        go.Add<BoxCollider2D>().size = Vector2.one;
+        if (hideOnClick)
+            go.Add<ClickAndDeactive>();
+        var clickable = go.Add<ClickableCollider2D>();
+        if (onClick != null)
+            clickable.unityEvent.AddListener(() => onClick());
+        return clickable;
+    }
+
+    public static Vector2 ScreenOf(Component c)
+    {
+        var p = Cam.WorldToScreenPoint(c.transform.position);
+        return new Vector2(p.x, p.y);
+    }
+
+    /// <summary>A pointer click on the object, then a few frames.</summary>
+    public static void Click(Component c, int frames = 3)
+    {
+        PointerInput.Click(ScreenOf(c));
+        PlayerLoop.Run(frames);
+    }
+
+    public static void Seconds(float s) => PlayerLoop.Run(Mathf.CeilToInt(s * 60) + 1);
+
+    /// <summary>The parameters a flowchart's ScriptEvt_SetOnComplete call carries: its block runs on completion.</summary>
+    public static StringObjectDictionary OnCompleteParams(out Func<int> timesRun)
+    {
+        var flowchart = Obj("StageFlowchart").Add<Flowchart>();
+        int runs = 0;
+        flowchart.AddBlock("OnStageComplete").AddAction(() => runs++);
+        timesRun = () => runs;
+        var dict = new StringObjectDictionary();
+        dict.Set("onComplete", "OnStageComplete");
+        dict.Set("flowchart", flowchart);
+        return dict;
+    }
+
+    public static T Get<T>(object o, string field) =>
+        (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+}
