@@ -69,7 +69,7 @@ public class DemoFinaleController : BaseStageController
         trailerSprite.gameObject.SetActive(false);
         // Binds the cancel action to an empty event so cancel input does nothing while this stage
         // is enabled.
-        inputTable.RegisterEvent(GameActionEnum.CancelMessage, InputEvent.Empty);
+        inputTable.RegisterEvent(GameActionEnum.PauseMenu, InputEvent.Empty);
         inputMgr.Add(inputTable);
         // Pushes a cursor state for this owner; OnDisable removes it by the same owner key.
         cursorMgr.AddState(this,CursorState.None,5);

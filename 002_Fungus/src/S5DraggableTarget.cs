@@ -1,4 +1,5 @@
 using UnityEngine;
+using NORVATEC.CompValueSetter;
 using Zenject;
 using UniRx;
 using TMPro;

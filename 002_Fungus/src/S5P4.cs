@@ -5,6 +5,7 @@ using DG.Tweening;
 using Fungus;
 using UniRx;
 using UnityEngine;
+using NORVATEC.CompValueSetter;
 using UnityEngine.EventSystems;
 
 public class S5P4 : S5Part

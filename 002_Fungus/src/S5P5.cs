@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using I2.Loc;
 using UnityEngine;
+using NORVATEC.CompValueSetter;
 using UniRx;
 using UnityEngine.Rendering.PostProcessing;
 using Zenject;

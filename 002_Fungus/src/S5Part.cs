@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using UniRx;
 using UnityEngine;
+using NORVATEC.SpriteObject;
 
 /// <summary>
 /// Shared flow for a stage five puzzle: the mess appears, a click on it reveals the puzzle, and

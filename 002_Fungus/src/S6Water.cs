@@ -1,4 +1,5 @@
 using UnityEngine;
+using NORVATEC.SpriteObject;
 using System.Collections.Generic;
 using DG.Tweening;
 using Zenject;

@@ -1,4 +1,6 @@
 using System;
+using DG.Tweening;
+using Fungus;
 using UniRx;
 using UnityEngine;
 

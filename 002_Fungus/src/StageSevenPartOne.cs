@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
+using NORVATEC.CompValueSetter;
 using Zenject;
 
 /// <summary>

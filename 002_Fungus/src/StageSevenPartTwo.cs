@@ -4,6 +4,8 @@ using DG.Tweening;
 using Fungus;
 using UniRx;
 using UnityEngine;
+using NORVATEC.SpriteObject;
+using NORVATEC.CompValueSetter;
 using Zenject;
 
 /// <summary>

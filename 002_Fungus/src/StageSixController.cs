@@ -62,7 +62,7 @@ public class StageSixController : BaseStageController
             };
         }
 
-        waterList[0].SetWaterVolume((int)S6Water.Volume.Deep);
+        waterList[0].SetWaterVolume(waterList[0].posList.Count - 1);
         // Pool 0 starts deep and holds the fish. Target 1 is the first pool it must reach.
         waterPosQueue.Enqueue(0);
         Sequence sequence = DOTween.Sequence();
