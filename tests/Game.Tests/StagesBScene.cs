@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using Fungus;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Zenject;
+
+/// <summary>
+/// Builds the objects a stage scene would hold for the stage 5 to 8, off-bed and finale tests, and
+/// drives them as a player and the clips would.
+/// </summary>
+static partial class StagesBScene
+{
+    public static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent, false);
+        }
+        go.transform.localPosition = new Vector3(x, y, 0);
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent = null, float x = 0, float y = 0) where T : Component
+    {
+        return Go(name, parent, x, y).AddComponent<T>();
+    }
+
+    /// <summary>A unit-square clickable; a listener stands for the ClickEvt_ method the scene wires to it.</summary>
+    public static ClickableCollider2D Clickable(string name, Transform parent, float x, float y, Action onClick = null)
+    {
+        var go = Go(name, parent, x, y);
+        go.AddComponent<BoxCollider2D>().size = Vector2.one;
+        var clickable = go.AddComponent<ClickableCollider2D>();
+        if (onClick != null)
+        {
+            clickable.unityEvent.AddListener(() => onClick());
+        }
+        return clickable;
+    }
+
+    /// <summary>An Animator with the AnimEventHandler its clips call.</summary>
+    public static AnimEventHandler Animated(string name, Transform parent = null)
+    {
+        var go = Go(name, parent);
+        go.AddComponent<Animator>();
+        return go.AddComponent<AnimEventHandler>();
+    }
+
+    public static Camera MainCamera()
+    {
+        var cam = Add<Camera>("Main Camera");
+        cam.gameObject.tag = "MainCamera";
+        cam.transform.position = new Vector3(0, 0, -10);
+        return cam;
+    }
+
+    /// <summary>Builds the stage objects with Awake held back, injects them from the container, then wakes them.</summary>
+    public static T Build<T>(DiContainer container, Func<T> build) where T : Component
+    {
+        T root;
+        using (PlayerLoop.DeferAwake())
+        {
+            root = build();
+            foreach (var behaviour in root.transform.root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                container.Inject(behaviour);
+            }
+        }
+        return root;
+    }
+
+    public static Vector2 ScreenOf(Component c)
+    {
+        return Camera.main.WorldToScreenPoint(c.transform.position);
+    }
+
+    public static void Click(Component c)
+    {
+        PointerInput.Click(ScreenOf(c));
+        PlayerLoop.Run(3);
+    }
+
+    public static void Drag(Component c, Vector3 toWorld, int steps = 6)
+    {
+        PointerInput.Drag(ScreenOf(c), Camera.main.WorldToScreenPoint(toWorld), steps);
+        PlayerLoop.Run(steps + 3);
+    }
+
+    public static void Wait(float seconds)
+    {
+        PlayerLoop.Run(Mathf.CeilToInt(seconds * 60) + 2);
+    }
+
+    /// <summary>Sets onComplete as the flowchart does (ScriptEvt_SetOnComplete) and tells whether its block ran.</summary>
+    public static Func<bool> OnComplete(BaseStageController stage)
+    {
+        var flowchart = Add<Flowchart>("Flowchart");
+        bool ran = false;
+        flowchart.AddBlock("StageEnd").AddAction(() => ran = true);
+        var param = new StringObjectDictionary();
+        param.Set("onComplete", "StageEnd");
+        param.Set("flowchart", flowchart);
+        stage.ScriptEvt_SetOnComplete(param);
+        return () => ran;
+    }
+}
