@@ -16,7 +16,7 @@ public class SceneInstaller : MonoInstaller
         Container.BindFactory<CharacterConfigInfo, Character, CharacterFactory>();
         Container.BindFactory<string, string, FlowchartBlockInfo, FlowchartBlockInfoFactory>();
         ObjectFactoryInitialize<ConversationManager>();
-        Container.BindInterfacesAndSelfTo<PELTARO.Game.InputMgr>().AsSingle().NonLazy();
+        Container.BindInterfacesAndSelfTo<InputMgr>().AsSingle().NonLazy();
         
         
         Container.Bind<PELTARO.Game.IResourcesManager>().FromFactory<PELTARO.Game.ResourcesFactory>();

@@ -466,12 +466,12 @@ public class VarMgr : Manager, IGameDatabase
         }
 
         var tempVariable = new CustomVariable<object>(
-            key: $"customVarFor_{keyStr}",
-            getCallback: (string variableKey) =>
+            _key: $"customVarFor_{keyStr}",
+            _getValueFunc: (string variableKey) =>
             {
                 return analyseStringResult.Value;
             },
-            setCallback: (string key, object _value) =>
+            _setValueFunc: (string key, object _value) =>
             {
                 analyseStringResult.Value = _value;
             });

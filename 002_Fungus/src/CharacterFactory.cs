@@ -1,0 +1,6 @@
+using Zenject;
+using Fungus;
+
+public class CharacterFactory : PlaceholderFactory<CharacterConfigInfo, Character>
+{
+}

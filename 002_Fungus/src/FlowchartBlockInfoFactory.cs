@@ -1,0 +1,5 @@
+using Zenject;
+
+public class FlowchartBlockInfoFactory : PlaceholderFactory<string, string, FlowchartBlockInfo>
+{
+}
