@@ -196,6 +196,21 @@ public class SaveTests : IDisposable
     }
 
     [Fact]
+    public void WithSteamTheSaveSitsInTheUsersOwnFolder()
+    {
+        PELTARO.Steam.SteamInit.Initialized = true;
+        var c = SaveTestBoot.Boot(folder);
+        c.Resolve<ProgressModule>().LatestStageEnum = StageStateEnum.StageOne;
+        c.Resolve<GameDataMgr>().Save();
+        string userFolder = Path.Combine(folder, PELTARO.Steam.PELTAROSteamSDK.Instance.GetSteamUserID().ToString());
+        Assert.True(File.Exists(SaveTestBoot.SaveFile(userFolder)));
+        Assert.False(File.Exists(SaveTestBoot.SaveFile(folder)));
+
+        PELTARO.Steam.SteamInit.Initialized = false;
+        Assert.Equal(StageStateEnum.ThreeDays, SaveTestBoot.Boot(folder).Resolve<ProgressModule>().LatestStageEnum);
+    }
+
+    [Fact]
     public void ADamagedFileFailsTheLoad()
     {
         var c = SaveTestBoot.Boot(folder);
