@@ -43,7 +43,7 @@ internal static class SaveTestBoot
         c.BindFactory<string, Transform, GameObject, GOFactory>().FromFactory<GOFromResFactory>();
         c.Bind<SceneObjectManager>().AsSingle();
         // SceneInstaller
-        c.Bind<IResourcesManager>().To<TestResources>().AsSingle();
+        c.Bind<IResourcesManager>().FromFactory<ResourcesFactory>();
         var generalManagers = new List<Type>
         {
             typeof(GameConfigMgr), typeof(GameDataMgr), typeof(PlayerDataMgr), typeof(VarMgr),
@@ -71,16 +71,6 @@ internal static class SaveTestBoot
         c.Resolve<List<IManager>>().ForEach(mgr => mgr.Init());
         c.Resolve<List<IModule>>().ForEach(module => module.Init());
         c.Resolve<SaveDataMgr>().Load();
-    }
-
-    /// <summary> Loads straight from Resources, as the configured Resources loader does. </summary>
-    private class TestResources : IResourcesManager
-    {
-        public bool IfAssetPreloaded(string _name) => IfAssetExist(_name);
-        public bool IfAssetExist(string _name) => Resources.Load<UnityEngine.Object>(_name) != null;
-        public T Load<T>(string _name) where T : UnityEngine.Object => Resources.Load<T>(_name);
-        public void Unload(string _name) { }
-        public ResourcesLoaderTypeEnum GetLoaderType() => ResourcesLoaderTypeEnum.ResourcesLoad;
     }
 }
 
