@@ -79,7 +79,7 @@ public class OptionMenu : ModularMenuController
         base.OnInit(_param);
         
         backBtnImg = backBtn.GetComponent<Image>();
-        inputTable.RegisterEvent(GameActionEnum.ESC, new InputEvent(()=>
+        inputTable.RegisterEvent(GameActionEnum.PauseMenu, new InputEvent(()=>
         {
             OnESCBtnClicked();
         }));

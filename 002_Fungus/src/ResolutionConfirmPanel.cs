@@ -22,7 +22,7 @@ public class ResolutionConfirmPanel : MonoBehaviour
     public IObservable<Unit> CancelBtnClicked => cancelBtnClicked;
     
     private float timer;
-    [Inject] private NORVATEC.Time.TimeMgr timeMgr;
+    [Inject] private TimeMgr timeMgr;
     [Inject] private ConstantsInCodeMgr constInCodeMgr;
 
     private void Start()

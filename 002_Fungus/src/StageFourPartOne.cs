@@ -94,7 +94,7 @@ public class StageFourPartOne : StagePart
         // reaches the pillar.
         ballCollider.enabled = false;
 
-        tipsModule.TipsStateVar.Value = TipsState.RollBall;
+        tipsModule.TipsStateVar.Value = TipsName.STAGEFOUR_ROLLBALL;
     }
 
     /// <summary>

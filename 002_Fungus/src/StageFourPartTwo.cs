@@ -149,7 +149,7 @@ public class StageFourPartTwo : StagePart
                     .AppendCallback(() => {
                         // Hints are switched off just before completion; the timing matches part
                         // one: completion at 1.0 s, the move ends at 1.5 s.
-                        this.tipsModule.TipsStateVar.Value = TipsState.Off;
+                        this.tipsModule.TipsStateVar.Value = TipsName.OFF;
                         onPartComplete?.Invoke();
                     })
                     .Insert(0.5f, rootTrans.DOLocalMoveY(14, 1.0f, false));

@@ -1,0 +1,6 @@
+/// <summary>
+/// The view's shared state, bound once per scene.
+/// </summary>
+public class ViewStatic
+{
+}

@@ -1,0 +1,3 @@
+public interface IHandleMsg {
+    void HandleMsg(IStringObjectDict _param);
+}
