@@ -3,6 +3,7 @@ using System.Reflection;
 using Fungus;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Zenject;
 
 /// <summary>
 /// What the stage tests share: a camera for pointer input, objects a stage scene would hold, the
@@ -11,6 +12,38 @@ using UnityEngine.EventSystems;
 static class StageKit
 {
     public static Camera Cam;
+    public static DiContainer Container;
+
+    /// <summary>Boots the main scene as the host does; its container serves the stage objects.</summary>
+    public static Func<DiContainer> BootMain = () => throw new NotImplementedException();
+
+    public static DiContainer Boot()
+    {
+        Container = BootMain();
+        MakeCamera();
+        return Container;
+    }
+
+    /// <summary>A stage-scene object others get injected, bound as the stage scene's context binds it.</summary>
+    public static T Bind<T>(T instance)
+    {
+        Container.Bind<T>().FromInstance(instance);
+        return instance;
+    }
+
+    /// <summary>Injects every behaviour under the (still inactive) stage root, then activates it.</summary>
+    public static void Start(GameObject root)
+    {
+        foreach (var behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+            Container.Inject(behaviour);
+        root.SetActive(true);
+        PlayerLoop.Run(2);
+    }
+
+    public static Sprite NewSprite() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.one * 0.5f);
+
+    public static SpriteRenderer Renderer(string name, Transform parent, float x = 0, float y = 0) =>
+        Obj(name, parent, x, y).Add<SpriteRenderer>();
 
     /// <summary>An orthographic camera at the origin, so pointer presses reach 2D colliders.</summary>
     public static Camera MakeCamera()
@@ -55,6 +88,14 @@ static class StageKit
     {
         var p = Cam.WorldToScreenPoint(c.transform.position);
         return new Vector2(p.x, p.y);
+    }
+
+    public static void Press(Component c, int frames = 3)
+    {
+        PointerInput.Press(ScreenOf(c));
+        PlayerLoop.Step();
+        PointerInput.Release(ScreenOf(c));
+        PlayerLoop.Run(frames);
     }
 
     /// <summary>A pointer click on the object, then a few frames.</summary>
