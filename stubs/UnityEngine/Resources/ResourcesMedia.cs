@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources loading of art and media: a blank Sprite, Texture2D, AudioClip or VideoClip from a placeholder file.
+// Stand-in for Unity's Resources loading of art and media: a blank Sprite, Texture2D, AudioClip, VideoClip or AudioMixer from a placeholder file.
 using System;
 using System.Globalization;
 using System.IO;
@@ -9,7 +9,8 @@ namespace UnityEngine
     /// <summary>
     /// The placeholder file may be empty. A short text in it sets the blank asset's size: "WxH"
     /// (pixels) for a Sprite or Texture2D (default 100x100, so a sprite is 1 unit at 100 pixels per
-    /// unit), or seconds for an AudioClip or VideoClip (default their stand-ins' length).
+    /// unit), or seconds for an AudioClip or VideoClip (default their stand-ins' length);
+    /// for an AudioMixer, its group paths separated by commas ("BGM,SFX"; Master is always there).
     /// </summary>
     public static partial class Resources
     {
@@ -54,6 +55,10 @@ namespace UnityEngine
             if (type == typeof(VideoClip))
             {
                 result = hasLength ? VideoClip.Create(assetName, seconds) : VideoClip.Create(assetName);
+            }
+            if (type == typeof(UnityEngine.Audio.AudioMixer))
+            {
+                result = UnityEngine.Audio.AudioMixer.Create(assetName, hint.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
             }
         }
 
