@@ -99,8 +99,7 @@ public static class Extensions
     }
 
     /// <summary>
-    /// Fluent: on kill the reference held for the tween is dropped (a caller's field can't be
-    /// reached from here, so callers null-check or re-create their own).
+    /// Fluent; on kill the tween's captured reference is dropped.
     /// </summary>
     public static T OnKillSetNull<T>(this T tween) where T : Tween
     {
