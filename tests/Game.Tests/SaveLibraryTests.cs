@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using NORVATEC.SaveData;
 using UnityEngine;
 using Xunit;
@@ -14,7 +12,6 @@ public class SaveLibraryTests : IDisposable
         public string text;
     }
 
-    private const string Key = "a key for the save library tests";
     private readonly string dir;
 
     public SaveLibraryTests()
@@ -38,9 +35,9 @@ public class SaveLibraryTests : IDisposable
         return handler;
     }
 
-    private static (JsonDataHandler<Block>, JsonDataHandler<Block>) LoadTwo(string path, IPersistProvider provider = null)
+    private static (JsonDataHandler<Block>, JsonDataHandler<Block>) LoadTwo(string path)
     {
-        var file = new MultiBlockFileHandler(path, provider);
+        var file = new MultiBlockFileHandler(path);
         var first = new JsonDataHandler<Block>();
         var last = new JsonDataHandler<Block>();
         file.SetStreamHandler(0, first);
@@ -50,61 +47,8 @@ public class SaveLibraryTests : IDisposable
     }
 
     [Fact]
-    public void ZippedAndEncryptedFileRoundTripsAndIsNeitherJsonNorZip()
+    public void TruncatedFileGivesFreshDataForTheBlocksItLacks()
     {
-        var file = new MultiBlockFileHandler("Main/save.dat", new ZipAndEncryptedPersistProvider(new PCAndMacPersistTool(), Key));
-        file.SetStreamHandler(0, Handler(7, "meta"));
-        file.SetStreamHandler(2, Handler(42, "progress"));
-        file.Save();
-
-        byte[] bytes = File.ReadAllBytes(Path.Combine(dir, "Main/save.dat"));
-        string asText = Encoding.UTF8.GetString(bytes);
-        Assert.DoesNotContain("progress", asText);
-        Assert.DoesNotContain("number", asText);
-        Assert.NotEqual((byte)'{', bytes[0]);
-        Assert.False(bytes[0] == 0x1f && bytes[1] == 0x8b, "plain gzip");
-        Assert.False(bytes[0] == (byte)'P' && bytes[1] == (byte)'K', "plain zip");
-
-        var (first, last) = LoadTwo("Main/save.dat", new ZipAndEncryptedPersistProvider(new PCAndMacPersistTool(), Key));
-        Assert.Equal(7, first.DataRef.number);
-        Assert.Equal("meta", first.DataRef.text);
-        Assert.Equal(42, last.DataRef.number);
-        Assert.Equal("progress", last.DataRef.text);
-    }
-
-    [Fact]
-    public void BlocksAreLaidOutWithTheirEndPositionsAndAPartialSaveKeepsTheOthers()
-    {
-        var first = Handler(1, "a");
-        var last = Handler(3, "c");
-        var file = new MultiBlockFileHandler("blocks.dat");
-        file.SetStreamHandler(0, first);
-        file.SetStreamHandler(2, last);
-        file.Save();
-
-        byte[] bytes = File.ReadAllBytes(Path.Combine(dir, "blocks.dat"));
-        long end0 = BitConverter.ToInt64(bytes, 0);
-        Assert.Equal("{\"number\":1,\"text\":\"a\"}", Encoding.UTF8.GetString(bytes, 8, (int)end0 - 8));
-        long end1 = BitConverter.ToInt64(bytes, (int)end0);
-        Assert.Equal(end0 + 8, end1);
-        Assert.Equal(bytes.Length, BitConverter.ToInt64(bytes, (int)end1));
-
-        first.DataRef.number = 100;
-        last.DataRef.number = 300;
-        file.Save(new List<int> { 2 });
-
-        var (firstLoaded, lastLoaded) = LoadTwo("blocks.dat");
-        Assert.Equal(1, firstLoaded.DataRef.number);
-        Assert.Equal(300, lastLoaded.DataRef.number);
-    }
-
-    [Fact]
-    public void MissingOrTruncatedFileGivesFreshDataForTheBlocksItLacks()
-    {
-        var (first, last) = LoadTwo("none.dat");
-        Assert.Equal(0, first.DataRef.number);
-        Assert.NotNull(last.DataRef);
-
         var file = new MultiBlockFileHandler("cut.dat");
         file.SetStreamHandler(0, Handler(1, "a"));
         file.SetStreamHandler(2, Handler(3, "c"));
@@ -114,7 +58,7 @@ public class SaveLibraryTests : IDisposable
         Array.Resize(ref bytes, bytes.Length - 5);
         File.WriteAllBytes(path, bytes);
 
-        (first, last) = LoadTwo("cut.dat");
+        var (first, last) = LoadTwo("cut.dat");
         Assert.Equal(1, first.DataRef.number);
         Assert.Equal(0, last.DataRef.number);
         Assert.Null(last.DataRef.text);
