@@ -17,10 +17,11 @@ public class ScriptMgr : Manager
     /// </summary>
     public void Execute(string className, string method)
     {
+        Debug.Log($"[ScriptMgr Execute] {className}.{method}");
         var flowchart = Flowchart.GetFlowchart(className);
         if (flowchart == null)
         {
-            Debug.LogWarning($"[ScriptMgr Execute] flowchart not found: {className}, block {method} not executed");
+            Debug.LogWarning($"[ScriptMgr Execute] flowchart {className} is not in the scene, block {method} not executed");
             return;
         }
         flowchart.ExecuteBlock(method);
