@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using NORVATEC.SpriteObject;
 using UnityEngine;
 using Zenject;
 
