@@ -15,12 +15,15 @@ static class StageKit
     public static DiContainer Container;
 
     /// <summary>Boots the main scene as the host does; its container serves the stage objects.</summary>
-    public static Func<DiContainer> BootMain = () => throw new NotImplementedException();
-
     public static DiContainer Boot()
     {
-        Container = BootMain();
-        MakeCamera();
+        GameHost.SetDataPaths(persistentDataPath: System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stagesA-" + Guid.NewGuid()));
+        Container = GameHost.Boot().Container;
+        PlayerLoop.Run(2);
+        Cam = Array.Find(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.name == "右摄像机");
+        var leftScreen = Container.Resolve<LeftScreenController>();
+        if (leftScreen.picture == null)
+            leftScreen.picture = Renderer("LeftScreenPicture", leftScreen.transform);
         return Container;
     }
 
@@ -118,6 +121,22 @@ static class StageKit
         dict.Set("onComplete", "OnStageComplete");
         dict.Set("flowchart", flowchart);
         return dict;
+    }
+
+    /// <summary>A clip event reaching a method of the object, as an animation clip calls it.</summary>
+    public static void ClipEvent(Component c, string method) => c.gameObject.SendMessage(method);
+
+    /// <summary>A clip event raised through the object's AnimEventHandler.</summary>
+    public static void ClipEvent(AnimEventHandler handler, string evt) => handler.TriggerEventByString(evt);
+
+    /// <summary>Counts the times a script event is raised, as a block waiting on it would run.</summary>
+    public static Func<int> Watch(string scriptEvent)
+    {
+        var block = Obj("Wait " + scriptEvent).Add<Flowchart>().AddBlock(scriptEvent);
+        int runs = 0;
+        block.AddAction(() => runs++);
+        Container.Resolve<ScriptMgr>().RegisterEventBlock(scriptEvent, block);
+        return () => runs;
     }
 
     public static T Get<T>(object o, string field) =>

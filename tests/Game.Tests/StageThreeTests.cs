@@ -22,7 +22,7 @@ public class StageThreeTests
         ctrl.sheepBoomInterval = 0.1f;
         ctrl.sheepClickWaitDuration = 0.5f;
         ctrl.animIdleSec = 1;
-        ctrl.rotationSpriteList = new List<string> { "12_侧躺", "13_仰躺" };
+        ctrl.rotationSpriteList = new List<string> { "2_正面轻微皱眉", "11_趴着抱头" };
         rotationAnimator = ctrl.rotationAnimator = root.Add<Animator>();
 
         var sheepClickable = Clickable("羊", root.transform, 0, 3);

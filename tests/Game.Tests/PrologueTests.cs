@@ -1,0 +1,147 @@
+using System;
+using NORVATEC.SpriteObject;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using static StageKit;
+
+public class PrologueTests
+{
+    PrologueGameController ctrl;
+    PrologueFirstShot firstShot;
+    KeElfTipAnim keElf;
+    ClickableCollider2D lampShade, lampLine;
+    Func<int> tipsStart, gamePlayEnd;
+
+    public PrologueTests()
+    {
+        PlayerLoop.Reset();
+        Boot();
+        var root = Obj("序幕", active: false);
+        ctrl = root.Add<PrologueGameController>();
+        var eyes = Obj("眼睛", root.transform);
+        eyes.Add<SpriteRenderer>();
+        ctrl.elfEyes = eyes.Add<SimpleSpriteObject>();
+        ctrl.elfGo = Obj("ke精灵", root.transform, 3, 0, active: false);
+        ctrl.elfGo.Add<Rigidbody2D>();
+        ctrl.elfGo.Add<Animator>();
+        ctrl.lampOnAudioSource = root.Add<AudioSource>();
+        ctrl.lampOffAudioSource = root.Add<AudioSource>();
+        lampShade = Clickable("灯罩", root.transform, 0, 2, ctrl.OnLampShadeClicked);
+        ctrl.lampShadeGO = Obj("灯罩图", root.transform);
+        lampLine = Clickable("拉绳", root.transform, 1, 1, () => { ctrl.OnLampLineClicked(); ctrl.End(); });
+
+        firstShot = Obj("第一个镜头", root.transform).Add<PrologueFirstShot>();
+        firstShot.lamp = Obj("灯", firstShot.transform);
+        firstShot.everythingElse = Obj("其他", firstShot.transform);
+        firstShot.animator = firstShot.gameObject.Add<Animator>();
+
+        keElf = Obj("Ke精灵提示", root.transform).Add<KeElfTipAnim>();
+        keElf.gameObject.Add<Animator>();
+        keElf.cutAudioSource = keElf.gameObject.Add<AudioSource>();
+        keElf.bubbleAudioSource = keElf.gameObject.Add<AudioSource>();
+
+        Container.Resolve<SceneInstanceManager>().AddInstance(ctrl);
+        // The prologue script's variable (nothing in the game registers it yet).
+        if (Container.Resolve<VarMgr>().Get<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE) == null)
+            Container.Resolve<VarDictMgr>().Register(new ValueVariable<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE));
+        tipsStart = Watch("Prologue_TipsAnimStart");
+        gamePlayEnd = Watch("PrologueGamePlayEnd");
+        Start(root);
+    }
+
+    static StringObjectDictionary Continue(Action onContinue)
+    {
+        var dict = new StringObjectDictionary();
+        dict.Set("continue", onContinue);
+        return dict;
+    }
+
+    void PlayTheElfTips()
+    {
+        var animator = keElf.GetComponent<Animator>();
+        int continued = 0;
+        keElf.ScriptEvt_OnElfMoveUp(Continue(() => continued++));
+        ClipEvent(keElf, "AnimEvt_OnElfMoveUpFinished");
+        Assert.Equal(1, continued);
+        keElf.ScriptEvt_OnElfTalkFinished();
+        keElf.ScriptEvt_OnEllipsisFinished();
+        var thrown = Watch("Prologue_ThrowLightBubbleEnd");
+        ClipEvent(keElf, "AnimEvt_OnLightBubbleThrowFinished");
+        keElf.ScriptEvt_StartMoveBubble();
+        var moved = Watch("Prologue_MoveLightBubbleEnd");
+        ClipEvent(keElf, "AnimEvt_OnBubbleMoveFinished");
+        Assert.Equal((1, 1), (thrown(), moved()));
+        keElf.ScriptEvt_OnEndBubbleTalk();
+        Assert.True(animator.ConsumeTrigger("MoveDown"));
+        ClipEvent(keElf, "AnimEvt_OnElfMoveDownFinished");
+        PlayerLoop.Run(2);
+        Assert.True(keElf == null);
+    }
+
+    [Fact]
+    public void TheProloguePlaysFromItsFirstShotToItsEnd()
+    {
+        int continued = 0;
+        firstShot.ScriptEvt_StartHi(Continue(() => continued++));
+        Assert.False(firstShot.lamp.activeSelf);
+        Seconds(1.6f);
+        Assert.True(firstShot.everythingElse.activeSelf);
+        ctrl.ScriptEvt_FadeInElfEyes(Continue(() => continued++));
+        Seconds(1.1f);
+        Assert.Equal((2, 1f), (continued, ctrl.elfEyes.Alpha));
+
+        Click(lampShade);
+        Assert.Equal(1, tipsStart());
+        Assert.False(ctrl.lampShadeGO.activeSelf);
+        PlayTheElfTips();
+        Assert.True(ctrl.elfGo.activeSelf);
+        Assert.Equal(0, gamePlayEnd());
+
+        Click(lampLine);
+        Assert.Equal((1, 1), (tipsStart(), gamePlayEnd()));
+    }
+
+    [Fact]
+    public void PullingTheLampLineFirstEndsThePrologueWhenTheTipsEnd()
+    {
+        Click(lampLine);
+        Assert.Equal((1, 0), (tipsStart(), gamePlayEnd()));
+        Click(lampShade); // the shade no longer answers once the line is pulled
+        Assert.True(ctrl.lampShadeGO.activeSelf);
+        PlayTheElfTips();
+        Assert.False(ctrl.elfGo.activeSelf);
+        Assert.Equal(1, gamePlayEnd());
+    }
+
+    [Fact]
+    public void TheThreeDaysContentShowsTheClockAndAClickRaisesItsEvent()
+    {
+        var content = Obj("三天", active: false).Add<LeftScreenContent_ThreeDays>();
+        content.animator = content.gameObject.Add<Animator>();
+        content.faceAnimator = Obj("脸", content.transform).Add<Animator>();
+        Start(content.gameObject);
+        content.SetParam("按闹钟");
+        Assert.True(content.faceAnimator.ConsumeTrigger("按闹钟"));
+        Assert.Equal(0, content.animator.GetInteger("天数"));
+
+        var menuMgr = Container.Resolve<MenuMgr>();
+        var showClock = Obj("ThreeDaysFlowchart").Add<Fungus.Flowchart>().AddBlock("ShowClock");
+        showClock.AddAction(() => menuMgr.ShowMenu("ThreeDaysClockMenu", null));
+        Container.Resolve<ScriptMgr>().RegisterEventBlock("ThreeDays_OnClockShow", showClock);
+        var clockClicked = Watch("ThreeDays_OnClockClick");
+        ClipEvent(content, "AnimEvt_ShowClock");
+        Seconds(1.5f);
+        var menu = (ThreeDaysClockMenu)menuMgr.GetMenuController("ThreeDaysClockMenu");
+        Assert.True(menu.gameObject.activeSelf);
+        // The button's click call that the prefab holds in the editor.
+        menu.buttonGO.GetComponent<Button>().onClick.AddListener(menu.UIEvt_ClockClicked);
+        var at = menu.buttonGO.transform.position;
+        PointerInput.Click(new Vector2(at.x, at.y));
+        PlayerLoop.Run(3);
+        Assert.Equal(1, clockClicked());
+        Seconds(1.5f);
+        Assert.False(menu.gameObject.activeSelf);
+    }
+}
