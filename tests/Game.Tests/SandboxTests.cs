@@ -12,6 +12,7 @@ public class SandboxTests
         PlayerLoop.Reset();
         bool gameLoaded = false;
         SceneManager.RegisterScene("Game", () => gameLoaded = true);
+        ProjectContext.Create(ScriptableObject.CreateInstance<ProjectInstaller>());
         SceneContext context;
         PlayerController player;
         using (PlayerLoop.DeferAwake())

@@ -48,10 +48,24 @@ static partial class StagesBScene
         return go.AddComponent<AnimEventHandler>();
     }
 
+    /// <summary>Boots the main scene as the host does (data under a fresh temp folder); its container serves the stage objects.</summary>
+    public static DiContainer Main()
+    {
+        string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stagesB-" + Guid.NewGuid().ToString("N"));
+        GameHost.SetDataPaths(System.IO.Path.Combine(root, "Data"), System.IO.Path.Combine(root, "Persistent"));
+        return GameHost.Boot().Container;
+    }
+
+    /// <summary>A clip event, raised as the clip's AnimationEvent calls it.</summary>
+    public static void Clip(AnimEventHandler handler, string evt)
+    {
+        handler.TriggerEventByString(evt);
+    }
+
+    /// <summary>The main scene's camera, where pointer presses go through.</summary>
     public static Camera MainCamera()
     {
-        var cam = Add<Camera>("Main Camera");
-        cam.gameObject.tag = "MainCamera";
+        var cam = Camera.main;
         cam.transform.position = new Vector3(0, 0, -10);
         return cam;
     }

@@ -53,9 +53,8 @@ public class TextAndVideoTests
     static (VideoEventHandler, RawImage) Video(VideoClip clip)
     {
         var container = Main();
-        var rawImage = Go("VideoRawImage").AddComponent<RawImage>();
+        var rawImage = Object.FindObjectOfType<SceneInstaller>().rawImage;
         rawImage.gameObject.SetActive(false);
-        container.Bind<RawImage>().WithId("Video").FromInstance(rawImage);
         var handler = Build(container, () =>
         {
             var h = Add<VideoEventHandler>("Video");
