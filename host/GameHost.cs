@@ -67,23 +67,32 @@ public static class GameHost
     }
 
     /// <summary>
-    /// The main scene's objects that SceneInstaller finds in the hierarchy or by scene-object id.
+    /// The main scene's objects that SceneInstaller finds in the hierarchy or by scene-object id:
+    /// the two cameras, the split screen, the left screen, the HUD pieces (from their prefabs under
+    /// Resources/HUD), the cursor and the video image.
     /// </summary>
     static void BuildMainScene(BootResult result)
     {
         var mainCamera = SceneObject("MainCamera").AddComponent<Camera>();
         mainCamera.gameObject.tag = "MainCamera";
-        SceneObject("右摄像机").AddComponent<Camera>();
-        SceneObject("分割图片", typeof(RectTransform));
+        var rightCamera = SceneObject("右摄像机").AddComponent<Camera>();
+        var splitLine = HUD("分割图片");
+        foreach (var name in new[] { "BlackCurtain", "StageCurtain", "RightBlackCurtain", "左上方对话底", "Tips", "CursorManager" })
+        {
+            HUD(name);
+        }
 
-        new GameObject("TwoCameraControl").AddComponent<TwoCameraControl>();
-        new GameObject("LeftScreenController").AddComponent<LeftScreenController>();
-        SceneObject("BlackCurtain").AddComponent<BlackCurtainController>();
-        SceneObject("StageCurtain").AddComponent<StageCurtainController>();
-        SceneObject("RightBlackCurtain").AddComponent<RightBlackCurtainController>();
-        SceneObject("左上方对话底").AddComponent<LeftUpConvPanel>();
-        SceneObject("Tips").AddComponent<TipsController>();
-        new GameObject("CursorMgr").AddComponent<CursorMgr>();
+        var twoCameraControl = new GameObject("TwoCameraControl").AddComponent<TwoCameraControl>();
+        twoCameraControl.leftCamera = mainCamera;
+        twoCameraControl.rightCamera = rightCamera;
+        twoCameraControl.splitLineTrans = splitLine.GetComponent<RectTransform>();
+
+        var leftScreen = new GameObject("LeftScreenController").AddComponent<LeftScreenController>();
+        leftScreen.picture = new GameObject("Picture").AddComponent<SpriteRenderer>();
+        leftScreen.picture.transform.SetParent(leftScreen.transform, false);
+        leftScreen.contentParent = new GameObject("Content").transform;
+        leftScreen.contentParent.SetParent(leftScreen.transform, false);
+
         var video = new GameObject("Video", typeof(RectTransform)).AddComponent<RawImage>();
 
         // The scene is built inside a deferred-Awake scope: the SceneContext (first by execution
@@ -93,6 +102,13 @@ public static class GameHost
         result.Installer = contextGO.AddComponent<SceneInstaller>();
         result.Installer.rawImage = video;
         result.Scene.Installers.Add(result.Installer);
+    }
+
+    static GameObject HUD(string name)
+    {
+        var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("HUD/" + name));
+        go.name = name;
+        return go;
     }
 
     /// <summary>
