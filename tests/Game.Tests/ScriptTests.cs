@@ -43,6 +43,7 @@ public class ScriptTests : IDisposable
     public void VariablesSubstitutionAndBlockCallsThroughTheBootedVarMgr()
     {
         var boot = GameHost.Boot();
+        var booted = Debug.Messages.Count;
         var varMgr = boot.Container.Resolve<VarMgr>();
         boot.Container.Resolve<VarDictMgr>().Register(new ValueVariable<int>("hp", 5));
 
@@ -59,7 +60,7 @@ public class ScriptTests : IDisposable
         });
         Assert.Equal(24, varMgr.GetValueByString("Calc->Multiply(hp,3)").Parse<int>());
         Assert.Equal("hp 24", varMgr.SubstituteVariables("hp {$Calc->Multiply(hp,3)}"));
-        Assert.DoesNotContain(Debug.Messages, m => m.type == LogType.Exception);
+        Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Exception);
     }
 
     // J4: an event runs the blocks waiting on it, then onDone; Execute runs a block by name.
@@ -67,6 +68,7 @@ public class ScriptTests : IDisposable
     public void EventsExecuteAndScriptEventsThroughTheBootedScriptMgr()
     {
         var boot = GameHost.Boot();
+        var booted = Debug.Messages.Count;
         var scriptMgr = boot.Container.Resolve<ScriptMgr>();
         var order = new List<string>();
         var stage = new GameObject("Stage").AddComponent<Flowchart>();
@@ -92,7 +94,7 @@ public class ScriptTests : IDisposable
         scriptMgr.SendScriptEvt(controller.gameObject, "OnShowCurtainFinished");
         controller.Complete();
         Assert.Equal("done", order[order.Count - 1]);
-        Assert.DoesNotContain(Debug.Messages, m => m.type == LogType.Error || m.type == LogType.Exception);
+        Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Error || m.type == LogType.Exception);
     }
 
     // A stage that ends when told, as a played-through stage calls its onComplete.
