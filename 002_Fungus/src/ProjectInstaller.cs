@@ -11,6 +11,7 @@ public class ProjectInstaller : ScriptableObjectInstaller<ProjectInstaller> {
         // GOFactory builds a GameObject from a string and a parent Transform through
         // GOFromResFactory.
         Container.BindFactory<string, Transform, GameObject, GOFactory>().FromFactory<GOFromResFactory>();
+        Container.Bind<PELTARO.Game.IResourcesManager>().FromFactory<PELTARO.Game.ResourcesFactory>();
         Container.Bind<SceneObjectManager>().AsSingle().NonLazy();
     }
 }

@@ -40,7 +40,7 @@ public class StartTests : IDisposable
             new GameObject("Probe").AddComponent<InitProbe>()));
 
         Assert.Empty(boot.Exceptions);
-        Assert.Equal(new[] { "manager: vars False, progress False", "module: vars True, progress False" }, InitProbe.Seen);
+        Assert.Equal(new[] { "manager: vars True, progress False", "module: vars True, progress False" }, InitProbe.Seen);
         Assert.Equal(StageStateEnum.StageThree, boot.Container.Resolve<ProgressModule>().LatestStageEnum);
         Assert.Equal("StageThree", boot.Container.Resolve<VarMgr>().GetValueByString("LatestStage").Object);
         Assert.True(boot.EntryScriptReached);
