@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -35,11 +36,13 @@ public class StartTests : IDisposable
         first.Container.Resolve<GameDataMgr>().Save();
 
         PlayerLoop.Reset();
+        CultureInfo.DefaultThreadCurrentCulture = null;
         InitProbe.Seen.Clear();
         var boot = GameHost.Boot(() => UnityEngine.Object.FindObjectOfType<SceneContext>().Installers.Add(
             new GameObject("Probe").AddComponent<InitProbe>()));
 
         Assert.Empty(boot.Exceptions);
+        Assert.Equal(CultureInfo.InvariantCulture, CultureInfo.DefaultThreadCurrentCulture);
         Assert.Equal(new[] { "manager: vars True, progress False", "module: vars True, progress False" }, InitProbe.Seen);
         Assert.Equal(StageStateEnum.StageThree, boot.Container.Resolve<ProgressModule>().LatestStageEnum);
         Assert.Equal("StageThree", boot.Container.Resolve<VarMgr>().GetValueByString("LatestStage").Object);
