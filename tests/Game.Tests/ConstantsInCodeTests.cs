@@ -1,24 +1,25 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 using I2.Loc;
-using PELTARO.Game;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
-public class ConstantsInCodeTests
+public class ConstantsInCodeTests : IDisposable
 {
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "const-tests-" + Guid.NewGuid().ToString("N"));
     private readonly ConstantsInCodeMgr constMgr;
 
     public ConstantsInCodeTests()
     {
         PlayerLoop.Reset();
-        var c = new DiContainer();
-        c.Bind<IResourcesManager>().FromFactory<ResourcesFactory>();
-        c.Bind(new List<Type> { typeof(GameConfigMgr), typeof(ConstantsInCodeMgr) }).AsSingle().NonLazy();
-        c.Resolve<GameConfigMgr>().Init();
-        constMgr = c.Resolve<ConstantsInCodeMgr>();
-        constMgr.Init();
+        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
+        constMgr = GameHost.Boot().Container.Resolve<ConstantsInCodeMgr>();
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+        Directory.Delete(folder, true);
     }
 
     [Fact]

@@ -1,31 +1,32 @@
 using System;
 using System.Collections.Generic;
-using PELTARO.Game;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 using Zenject;
 
 /// <summary>
-/// SoundMgr with what it needs, bound as ProjectInstaller and SceneInstaller bind them and
-/// started in MainController.Awake's order.
+/// SoundMgr as the main scene has it after the start.
 /// </summary>
-public class SoundTests
+public class SoundTests : IDisposable
 {
+    private readonly string folder = Path.Combine(Path.GetTempPath(), "sound-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly DiContainer container;
     private readonly SoundMgr sound;
 
     public SoundTests()
     {
         PlayerLoop.Reset();
-        var c = new DiContainer();
-        c.BindFactory<string, Transform, GameObject, GOFactory>().FromFactory<GOFromResFactory>();
-        c.Bind<IResourcesManager>().FromFactory<ResourcesFactory>();
-        c.Bind(new List<Type> { typeof(GameConfigMgr), typeof(SoundMgr) }).AsSingle().NonLazy();
-        c.Bind(new List<Type> { typeof(ObjectPool), typeof(CoroutineManager) }).FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        c.Resolve<GameConfigMgr>().Init();
-        sound = c.Resolve<SoundMgr>();
-        sound.Init();
-        c.Resolve<ObjectPool>().Init();
+        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
+        container = GameHost.Boot().Container;
+        sound = container.Resolve<SoundMgr>();
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+        Directory.Delete(folder, true);
     }
 
     private static void Seconds(float seconds)
@@ -104,12 +105,13 @@ public class SoundTests
     }
 
     [Fact]
-    public void VolumesFollowTheVolumeVariables()
+    public void VolumesFollowThePrefsThroughTheVolumeVariables()
     {
         AudioMixer mixer = sound.GetAudioMixerGroup("BGM").audioMixer;
+        var prefs = container.Resolve<PlayerPrefManager>();
 
-        sound.BGMVolumeVar.Value = 0.5f;
-        sound.SFXVolumeVar.Value = 0f;
+        prefs.BGMVolume = 0.5f;
+        prefs.SFXVolume = 0f;
 
         mixer.GetFloat("BGMVolume", out float bgmDb);
         mixer.GetFloat("SFXVolume", out float sfxDb);
