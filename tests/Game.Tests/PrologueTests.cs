@@ -144,4 +144,30 @@ public class PrologueTests
         Seconds(1.5f);
         Assert.False(menu.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void TheElvesWorkInALoopUntilTheScriptEndsIt()
+    {
+        var elf = Obj("精灵工作", active: false).Add<ElfWorkController>();
+        elf.tweenDuration = 1;
+        var transit = elf.gameObject.Add<CanvasGroupFadeTransition>();
+        transit.fadeDuration = 0.5f;
+        elf.transit = transit;
+        elf.elfWorkingOnLight = Obj("灯光", elf.transform).Add<Image>();
+        elf.elfLeft = new GameObject("左", typeof(RectTransform)).GetComponent<RectTransform>();
+        elf.elfRight = new GameObject("右", typeof(RectTransform)).GetComponent<RectTransform>();
+        Start(elf.gameObject);
+        elf.ScriptEvt_Start(OnCompleteParams(out var done));
+        Seconds(0.5f);
+        Assert.InRange(elf.elfLeft.anchoredPosition.x, 380, 430);
+        Seconds(0.7f); // the walk starts over
+        Assert.InRange(elf.elfLeft.anchoredPosition.x, 100, 250);
+        elf.ScriptEvt_End();
+        Assert.Equal(0, done());
+        Seconds(0.6f);
+        Assert.Equal(1, done());
+        var stoppedAt = elf.elfLeft.anchoredPosition;
+        Seconds(1);
+        Assert.Equal(stoppedAt, elf.elfLeft.anchoredPosition);
+    }
 }
