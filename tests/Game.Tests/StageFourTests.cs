@@ -7,6 +7,8 @@ using static StageKit;
 
 public class StageFourTests
 {
+    class VideoStage : MultiPartStageController { }
+
     StageFourController ctrl;
     StageFourPartZero p0;
     StageFourPartThree p3;
@@ -216,5 +218,23 @@ public class StageFourTests
         var third = Part<StageFourPartOne>();
         Assert.True(second == null);
         Assert.True(third.ballAnimator.GetBool("StartFromClock"));
+    }
+
+    [Fact]
+    public void TheVideoPartShowsTheFilmCursorAndEndsWithItsVideo()
+    {
+        var stage = Obj("StageFourVideo", active: false).Add<VideoStage>();
+        var part = Obj("视频", stage.transform).Add<StageFourVideoPart>();
+        part.videoEventHandler = part.gameObject.Add<VideoEventHandler>();
+        var player = part.videoEventHandler.videoPlayer = part.gameObject.Add<UnityEngine.Video.VideoPlayer>();
+        player.clip = UnityEngine.Video.VideoClip.Create("s4", 1);
+        stage.stagePartList = new List<StagePart> { part };
+        stage.ScriptEvt_SetOnComplete(OnCompleteParams(out var done));
+        Start(stage.gameObject);
+        Assert.Equal("Film", Cursor.CurrentTexture.name);
+        Seconds(0.5f);
+        Assert.Equal(0, done());
+        Seconds(1);
+        Assert.Equal(1, done());
     }
 }
