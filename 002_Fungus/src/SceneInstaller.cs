@@ -13,6 +13,7 @@ public class SceneInstaller : MonoInstaller
         // the container, so its [Inject] fields are filled.
         Container.BindFactory<GameObject, CanvasGroupFadeTransition, ComponentFactory<CanvasGroupFadeTransition>>().FromFactory<NewComponentFactory<CanvasGroupFadeTransition>>();
         Container.BindFactory<GameObject, GameState, ComponentFactory<GameState>>().FromFactory<NewComponentFactory<GameState>>();
+        Container.BindFactory<string, Transform, GameObject, GOFactory>().FromFactory<GOFromResFactory>();
         Container.BindFactory<CharacterConfigInfo, Character, CharacterFactory>();
         Container.BindFactory<string, string, FlowchartBlockInfo, FlowchartBlockInfoFactory>();
         ObjectFactoryInitialize<ConversationManager>();
