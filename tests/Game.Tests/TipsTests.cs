@@ -48,6 +48,10 @@ public class TipsTests
         Assert.True(tips.gameObject.activeSelf);
         PlayerLoop.Run(30);
         Assert.False(tips.gameObject.activeSelf);
+
+        // The state survives a save and a new start.
+        c.Resolve<GameDataMgr>().Save();
+        Assert.Equal("Empty", UiScene.Boot(Application.persistentDataPath).Resolve<TipsModule>().TipsStateVar.Value);
     }
 
     [Fact]
