@@ -3,7 +3,7 @@ using Zenject;
 
 /// <summary>
 /// A module whose data is one sub-block of the "GameData" save block, named by DataID
-/// (<see cref="GameDataID"/>). OnDataLoaded runs after a load and after a reset of the game data.
+/// (<see cref="GameDataID"/>). OnDataLoaded runs after a load.
 /// </summary>
 public abstract class ModuleWithGameSaveData<T> : Module where T : class, new()
 {
@@ -18,14 +18,12 @@ public abstract class ModuleWithGameSaveData<T> : Module where T : class, new()
     public override void Init()
     {
         dataHandler.OnLoad += OnDataLoaded;
-        gameDataMgr.OnDataCleared += OnDataLoaded;
         gameDataMgr.SetStreamHandler(DataID, dataHandler);
     }
 
     public override void OnDestroy()
     {
         dataHandler.OnLoad -= OnDataLoaded;
-        gameDataMgr.OnDataCleared -= OnDataLoaded;
         gameDataMgr.RemoveStreamHandler(DataID);
     }
 
