@@ -32,7 +32,8 @@ public class ParsableObject
     public static T Parse<T>(object obj)
     {
         var (success, result) = TryParse<T>(obj);
-        if (!success)
+        // Null and the "undefined" marker (an unset variable or table key) read as the default.
+        if (!success && obj != null && !"undefined".Equals(obj))
         {
             Debug.LogError($"[ParsableObject Parse] cannot parse {obj} to {typeof(T)}");
         }

@@ -60,7 +60,7 @@ public class ScriptTests : IDisposable
         });
         Assert.Equal(24, varMgr.GetValueByString("Calc->Multiply(hp,3)").Parse<int>());
         Assert.Equal("hp 24", varMgr.SubstituteVariables("hp {$Calc->Multiply(hp,3)}"));
-        Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Exception);
+        Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Error || m.type == LogType.Exception);
     }
 
     // J4: an event runs the blocks waiting on it, then onDone; Execute runs a block by name.
