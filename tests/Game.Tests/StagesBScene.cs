@@ -62,12 +62,15 @@ static partial class StagesBScene
         handler.TriggerEventByString(evt);
     }
 
-    /// <summary>The main scene's camera, where pointer presses go through.</summary>
+    public static Camera Cam;
+
+    /// <summary>The main scene's right (gameplay) camera, where pointer presses on a stage go through; sized to hold the test's layout.</summary>
     public static Camera MainCamera()
     {
-        var cam = Camera.main;
-        cam.transform.position = new Vector3(0, 0, -10);
-        return cam;
+        Cam = Array.Find(UnityEngine.Object.FindObjectsOfType<Camera>(), c => c.name == "右摄像机");
+        Cam.transform.position = new Vector3(0, 0, -10);
+        Cam.orthographicSize = 9;
+        return Cam;
     }
 
     /// <summary>Builds the stage objects with Awake held back, injects them from the container, then wakes them.</summary>
@@ -87,7 +90,7 @@ static partial class StagesBScene
 
     public static Vector2 ScreenOf(Component c)
     {
-        return Camera.main.WorldToScreenPoint(c.transform.position);
+        return Cam.WorldToScreenPoint(c.transform.position);
     }
 
     public static void Click(Component c)
@@ -98,7 +101,7 @@ static partial class StagesBScene
 
     public static void Drag(Component c, Vector3 toWorld, int steps = 6)
     {
-        PointerInput.Drag(ScreenOf(c), Camera.main.WorldToScreenPoint(toWorld), steps);
+        PointerInput.Drag(ScreenOf(c), Cam.WorldToScreenPoint(toWorld), steps);
         PlayerLoop.Run(steps + 3);
     }
 
