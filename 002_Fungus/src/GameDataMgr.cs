@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using NORVATEC.SaveData;
 using UnityEngine;
@@ -22,9 +21,6 @@ public class GameDataMgr : Manager
     };
 
     private MultiStreamHandler multiStreamHandler;
-
-    /// <summary> Raised after ClearData, once every sub-block holds fresh data. </summary>
-    public event Action OnDataCleared;
 
     /// <summary>
     /// MainController calls this directly and again through the IManager list; the second call
@@ -69,7 +65,6 @@ public class GameDataMgr : Manager
     public void ClearData()
     {
         multiStreamHandler.ClearData();
-        OnDataCleared?.Invoke();
         saveDataMgr.Save(SaveDataID.GAME_DATA);
     }
 }

@@ -43,9 +43,6 @@ public class PrologueTests
         keElf.bubbleAudioSource = keElf.gameObject.Add<AudioSource>();
 
         Container.Resolve<SceneInstanceManager>().AddInstance(ctrl);
-        // The prologue script's variable (nothing in the game registers it yet).
-        if (Container.Resolve<VarMgr>().Get<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE) == null)
-            Container.Resolve<VarDictMgr>().Register(new ValueVariable<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE));
         tipsStart = Watch("Prologue_TipsAnimStart");
         gamePlayEnd = Watch("PrologueGamePlayEnd");
         Start(root);
