@@ -5,7 +5,7 @@ using Fungus;
 
 /// <summary>
 /// Bridge from the game's code to its Fungus scripts: runs a block by flowchart and block name,
-/// raises the script events that blocks wait on, and sends ScriptEvt_ messages to scene objects.
+/// and raises the script events that blocks wait on.
 /// </summary>
 public class ScriptMgr : Manager
 {
@@ -85,15 +85,6 @@ public class ScriptMgr : Manager
             }
         }
         onBlockEnd();
-    }
-
-    /// <summary>
-    /// Calls the ScriptEvt_ handler named evtName on the target's components, as a flowchart's
-    /// script event does; a handler without parameters is called without the dictionary.
-    /// </summary>
-    public void SendScriptEvt(GameObject target, string evtName, StringObjectDictionary paramDict = null)
-    {
-        target.SendMessage(ISendMsg.SCRIPT_EVT_PREFIX + evtName, paramDict ?? new StringObjectDictionary(), SendMessageOptions.RequireReceiver);
     }
 
     public override void OnDestroy()

@@ -65,7 +65,7 @@ public class ScriptTests : IDisposable
 
     // J4: an event runs the blocks waiting on it, then onDone; Execute runs a block by name.
     [Fact]
-    public void EventsExecuteAndScriptEventsThroughTheBootedScriptMgr()
+    public void EventsAndExecuteThroughTheBootedScriptMgr()
     {
         var boot = GameHost.Boot();
         var booted = Debug.Messages.Count;
@@ -83,27 +83,7 @@ public class ScriptTests : IDisposable
 
         scriptMgr.Execute("Missing", "Enter");
         Assert.True(Logged(LogType.Warning, "[ScriptMgr Execute] flowchart Missing is not in the scene"));
-
-        // A flowchart's script event reaches the ScriptEvt_ handler with its parameters.
-        stage.AddBlock("Done").AddAction(() => order.Add("done"));
-        var controller = new GameObject("StageController").AddComponent<CompletingStage>();
-        var param = new StringObjectDictionary();
-        param["onComplete"] = "Done";
-        param["flowchart"] = stage;
-        scriptMgr.SendScriptEvt(controller.gameObject, "SetOnComplete", param);
-        scriptMgr.SendScriptEvt(controller.gameObject, "OnShowCurtainFinished");
-        controller.Complete();
-        Assert.Equal("done", order[order.Count - 1]);
         Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Error || m.type == LogType.Exception);
-    }
-
-    // A stage that ends when told, as a played-through stage calls its onComplete.
-    private class CompletingStage : BaseStageController
-    {
-        public void Complete()
-        {
-            onComplete();
-        }
     }
 
     [Fact]
