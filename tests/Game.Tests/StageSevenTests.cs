@@ -16,13 +16,6 @@ public class StageSevenTests
     List<AnimEventHandler> ballClips = new List<AnimEventHandler>();
     AnimEventHandler p3Clip, endClip;
 
-    static Draggable2D Draggable(string name, Transform parent, float x, float y)
-    {
-        var go = Go(name, parent, x, y);
-        go.AddComponent<BoxCollider2D>().size = Vector2.one;
-        return go.AddComponent<Draggable2D>();
-    }
-
     public StageSevenTests()
     {
         PlayerLoop.Reset();

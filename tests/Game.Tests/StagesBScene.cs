@@ -40,6 +40,15 @@ static partial class StagesBScene
         return clickable;
     }
 
+    /// <summary>A unit-square draggable with its sprite.</summary>
+    public static Draggable2D Draggable(string name, Transform parent, float x, float y)
+    {
+        var go = Go(name, parent, x, y);
+        go.AddComponent<BoxCollider2D>().size = Vector2.one;
+        go.AddComponent<SpriteRenderer>();
+        return go.AddComponent<Draggable2D>();
+    }
+
     /// <summary>An Animator with the AnimEventHandler its clips call.</summary>
     public static AnimEventHandler Animated(string name, Transform parent = null)
     {
