@@ -13,21 +13,23 @@ public class StageEightTests
         return Go(name, parent, x, y).transform;
     }
 
-    [Fact]
-    public void FireworksPaintingAndPenPlayToTheEndThePaintingIsSavedAndExported()
+    StageEightController stage;
+    S8P1 p1;
+    S8P2 p2;
+    S8P4 p4;
+    S8P5 p5;
+    S8MoveObject light;
+    AnimEventHandler land, p3Clip, pen;
+    Fungus.Draggable2D part;
+
+    public StageEightTests()
     {
         PlayerLoop.Reset();
         SteamInit.Initialized = true;
         var container = Main();
         MainCamera();
         Go("右屏幕");
-        S8P2 p2 = null;
-        S8P4 p4 = null;
-        S8P5 p5 = null;
-        S8MoveObject light = null;
-        AnimEventHandler land = null, p3Clip = null, pen = null;
-        Fungus.Draggable2D part = null;
-        var stage = Build(container, () =>
+        stage = Build(container, () =>
         {
             var s = Add<StageEightController>("Stage8");
             p2 = s.p2 = Add<S8P2>("P2", s.transform);
@@ -100,36 +102,52 @@ public class StageEightTests
             p5.playerImageExporter.theCamera.enabled = false;
             return s;
         });
-        var done = OnComplete(stage);
         PlayerLoop.Run(2);
+        p1 = Object.FindObjectOfType<S8P1>();
+    }
 
-        var p1 = Object.FindObjectOfType<S8P1>();
+    void PlayPartOne()
+    {
         Assert.Equal("右屏幕", p1.transform.parent.name);
         Drag(p1.draggable2DList[0], p1.draggableTargetList[0].transform.position);
         Assert.True(p1.sparkGOList[0].activeSelf);
         Wait(5.5f);
         Assert.False(p1.gameObject.activeSelf);
         Assert.True(p2.gameObject.activeSelf);
+    }
 
-        // The spark now shows through the left (main) camera; dragging it across the split sends
-        // its light flying to where it paints.
-        var spark = p1.sparkGOList[0];
-        PointerInput.Drag(Camera.main.WorldToScreenPoint(spark.transform.position), new Vector2(100, 540), 8);
+    // The spark shows through the left (main) camera once part one is done; x 100 is left of the split.
+    void DragSpark(float toX)
+    {
+        PointerInput.Drag(Camera.main.WorldToScreenPoint(p1.sparkGOList[0].transform.position), new Vector2(toX, 540), 8);
         PlayerLoop.Run(11);
+    }
+
+    void PlaceThePart()
+    {
+        Clip(p3Clip, "Finished");
+        Assert.True(p4.gameObject.activeSelf);
+        Wait(2.6f);
+        Drag(part, new Vector3(-4, 0, 0));
+        Wait(0.3f);
+        Assert.Equal(new Vector2(-4, -4), (Vector2)part.transform.localPosition);
+        Drag(part, new Vector3(3, -4, 0));
+    }
+
+    [Fact]
+    public void FireworksPaintingAndPenPlayToTheEndThePaintingIsSavedAndExported()
+    {
+        var done = OnComplete(stage);
+        PlayPartOne();
+        var spark = p1.sparkGOList[0];
+        DragSpark(100);
         Assert.False(spark.GetComponent<SpriteRenderer>().enabled);
         Assert.False(spark.GetComponent<Fungus.Draggable2D>().DragEnabled);
         Wait(3);
         Assert.False(light.gameObject.activeSelf);
         Assert.True(land.gameObject.activeSelf);
         Clip(land, "Complete");
-        Clip(p3Clip, "Finished");
-        Assert.True(p4.gameObject.activeSelf);
-
-        Wait(2.6f);
-        Drag(part, new Vector3(-4, 0, 0));
-        Wait(0.3f);
-        Assert.Equal(new Vector2(-4, -4), (Vector2)part.transform.localPosition);
-        Drag(part, new Vector3(3, -4, 0));
+        PlaceThePart();
         Click(part);
         Wait(0.3f);
         Assert.Equal(OnePaintingData.Direction.UpRight, p4.partList[0].direction);
@@ -155,5 +173,36 @@ public class StageEightTests
         Assert.Equal(OnePaintingData.Direction.UpRight, Assert.Single(saved).direciton);
         // Kept under the zoomed-out paper (scale 0.5): the piece at x 3 is at 6 there.
         Assert.Equal(6f, saved[0].localPosition.x, 3);
+    }
+
+    [Fact]
+    public void ASparkLetGoBeforeTheSplitComesBackWithItsLightOut()
+    {
+        PlayPartOne();
+        DragSpark(700);
+        Assert.True(p1.sparkGOList[0].GetComponent<SpriteRenderer>().enabled);
+        Assert.False(light.gameObject.activeSelf);
+        Assert.Equal(new Vector3(3, 0, 0), light.transform.localPosition);
+        Assert.False(land.gameObject.activeSelf);
+        Wait(1.1f);
+        DragSpark(100);
+        Wait(3);
+        Assert.True(land.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ThePaintingClickedInReviewGoesBackToEditing()
+    {
+        p2.onPartComplete();
+        PlaceThePart();
+        Click(p4.lightClickable);
+        Wait(1.1f);
+        Assert.True(p4.lightGO.activeSelf);
+        Assert.False(part.DragEnabled);
+        Click(p4.paintingClickable);
+        Wait(1.1f);
+        Assert.False(p4.lightGO.activeSelf);
+        Assert.True(part.DragEnabled);
+        Assert.False(p5.gameObject.activeSelf);
     }
 }
