@@ -49,7 +49,7 @@ public class StageFiveTests
     {
         PlayerLoop.Reset();
         SteamInit.Initialized = true;
-        var container = Main();
+        var container = Main(StageStateEnum.StageFive);
         MainCamera();
         stage = Build(container, () =>
         {

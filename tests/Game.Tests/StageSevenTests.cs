@@ -19,7 +19,7 @@ public class StageSevenTests
     public StageSevenTests()
     {
         PlayerLoop.Reset();
-        var container = Main();
+        var container = Main(StageStateEnum.StageSeven);
         MainCamera();
         stage = Build(container, () =>
         {

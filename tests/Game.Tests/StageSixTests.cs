@@ -17,7 +17,7 @@ public class StageSixTests
     public StageSixTests()
     {
         PlayerLoop.Reset();
-        var container = Main();
+        var container = Main(StageStateEnum.StageSix);
         MainCamera();
         stage = Build(container, () =>
         {

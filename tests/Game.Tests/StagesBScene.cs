@@ -57,12 +57,20 @@ static partial class StagesBScene
         return go.AddComponent<AnimEventHandler>();
     }
 
-    /// <summary>Boots the main scene as the host does (data under a fresh temp folder); its container serves the stage objects.</summary>
-    public static DiContainer Main()
+    /// <summary>
+    /// Boots the main scene as the host does (data under a fresh temp folder); its container serves
+    /// the stage objects. The stage, if given, is the latest one, as the script sets it on entering.
+    /// </summary>
+    public static DiContainer Main(StageStateEnum? stage = null)
     {
         string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stagesB-" + Guid.NewGuid().ToString("N"));
         GameHost.SetDataPaths(System.IO.Path.Combine(root, "Data"), System.IO.Path.Combine(root, "Persistent"));
-        return GameHost.Boot().Container;
+        var container = GameHost.Boot().Container;
+        if (stage != null)
+        {
+            container.Resolve<ProgressModule>().LatestStageEnum = stage.Value;
+        }
+        return container;
     }
 
     /// <summary>A clip event, raised as the clip's AnimationEvent calls it.</summary>
