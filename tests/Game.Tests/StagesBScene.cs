@@ -40,6 +40,15 @@ static partial class StagesBScene
         return clickable;
     }
 
+    /// <summary>A unit-square draggable with its sprite.</summary>
+    public static Draggable2D Draggable(string name, Transform parent, float x, float y)
+    {
+        var go = Go(name, parent, x, y);
+        go.AddComponent<BoxCollider2D>().size = Vector2.one;
+        go.AddComponent<SpriteRenderer>();
+        return go.AddComponent<Draggable2D>();
+    }
+
     /// <summary>An Animator with the AnimEventHandler its clips call.</summary>
     public static AnimEventHandler Animated(string name, Transform parent = null)
     {
@@ -48,12 +57,20 @@ static partial class StagesBScene
         return go.AddComponent<AnimEventHandler>();
     }
 
-    /// <summary>Boots the main scene as the host does (data under a fresh temp folder); its container serves the stage objects.</summary>
-    public static DiContainer Main()
+    /// <summary>
+    /// Boots the main scene as the host does (data under a fresh temp folder); its container serves
+    /// the stage objects. The stage, if given, is the latest one, as the script sets it on entering.
+    /// </summary>
+    public static DiContainer Main(StageStateEnum? stage = null)
     {
         string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "stagesB-" + Guid.NewGuid().ToString("N"));
         GameHost.SetDataPaths(System.IO.Path.Combine(root, "Data"), System.IO.Path.Combine(root, "Persistent"));
-        return GameHost.Boot().Container;
+        var container = GameHost.Boot().Container;
+        if (stage != null)
+        {
+            container.Resolve<ProgressModule>().LatestStageEnum = stage.Value;
+        }
+        return container;
     }
 
     /// <summary>A clip event, raised as the clip's AnimationEvent calls it.</summary>
