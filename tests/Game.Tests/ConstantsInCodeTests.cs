@@ -1,25 +1,14 @@
-using System;
-using System.IO;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-public class ConstantsInCodeTests : IDisposable
+public class ConstantsInCodeTests : GameTest
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "const-tests-" + Guid.NewGuid().ToString("N"));
     private readonly ConstantsInCodeMgr constMgr;
 
     public ConstantsInCodeTests()
     {
-        PlayerLoop.Reset();
-        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
-        constMgr = GameHost.Boot().Container.Resolve<ConstantsInCodeMgr>();
-    }
-
-    public void Dispose()
-    {
-        PlayerLoop.Reset();
-        Directory.Delete(folder, true);
+        constMgr = Boot().Resolve<ConstantsInCodeMgr>();
     }
 
     [Fact]

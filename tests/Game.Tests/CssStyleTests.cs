@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using I2.CSS;
 using TMPro;
@@ -6,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class CssStyleTests : IDisposable
+public class CssStyleTests : GameTest
 {
     private const string Css = @"
 /* shared look */
@@ -20,20 +19,11 @@ Title {
     };
 }
 ";
-    private readonly string dir;
 
     public CssStyleTests()
     {
-        PlayerLoop.Reset();
-        dir = Path.Combine(Path.GetTempPath(), "css-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(dir, "Styles"));
-        Application.dataPath = dir;
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "Styles"));
         CSS_Manager.Reload();
-    }
-
-    public void Dispose()
-    {
-        Directory.Delete(dir, true);
     }
 
     private static T Child<T>(Transform parent, string name) where T : Component
@@ -46,7 +36,7 @@ Title {
     [Fact]
     public void ParsedRulesStyleTheCustomStyleObjectAndItsChildren()
     {
-        File.WriteAllText(Path.Combine(dir, "Styles/ui.style"), Css);
+        File.WriteAllText(Path.Combine(Application.dataPath, "Styles/ui.style"), Css);
         Assert.NotNull(CSS_Manager.singleton.OpenFile("Styles/ui.style"));
 
         var panel = new GameObject("Panel");
@@ -72,7 +62,7 @@ Title {
     [Fact]
     public void UnknownStyleOrUnclosedElementStylesNothing()
     {
-        File.WriteAllText(Path.Combine(dir, "Styles/broken.style"), "Broken { color: #FF0000;\n");
+        File.WriteAllText(Path.Combine(Application.dataPath, "Styles/broken.style"), "Broken { color: #FF0000;\n");
         CSS_Manager.singleton.OpenFile("Styles/broken.style");
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("Missing '}'"));
 

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,7 +22,7 @@ public class MenuTestMenu : ModularMenuController
     protected override void OnLostTop() { lostTop++; }
 }
 
-public class MenuTests : IDisposable
+public class MenuTests : GameTest
 {
     const string MenuJson = @"{""name"":""M"",""components"":[
         {""type"":""MenuTestMenu""},
@@ -38,8 +37,7 @@ public class MenuTests : IDisposable
 
     public MenuTests()
     {
-        PlayerLoop.Reset();
-        string root = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
+        string root = Path.Combine(Folder, "Resources");
         Directory.CreateDirectory(Path.Combine(root, "Menu"));
         File.WriteAllText(Path.Combine(root, "Menu", "MenuA.prefab.json"), MenuJson);
         File.WriteAllText(Path.Combine(root, "Menu", "MenuB.prefab.json"), MenuJson);
@@ -52,9 +50,10 @@ public class MenuTests : IDisposable
         menuMgr = container.Resolve<MenuMgr>();
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
         Resources.RootPath = savedRoot;
+        base.Dispose();
     }
 
     [Fact]

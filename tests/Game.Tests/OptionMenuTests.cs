@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Fungus;
 using I2.Loc;
@@ -7,17 +5,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Zenject;
 
-public class OptionMenuTests
+public class OptionMenuTests : GameTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "optionmenu-" + Guid.NewGuid().ToString("N"));
-
-    DiContainer Boot()
-    {
-        return UiScene.Boot(folder);
-    }
-
     static T Find<T>(Component root, string path) where T : Component
     {
         return root.transform.Find(path).GetComponent<T>();
@@ -106,7 +96,7 @@ public class OptionMenuTests
         Assert.False(menuMgr.ShowingMenuContains("OptionMenu"));
 
         // After a restart the prefs come back from the save.
-        prefs = Boot().Resolve<PlayerPrefManager>();
+        prefs = Restart().Resolve<PlayerPrefManager>();
         Assert.Equal(0.8f, prefs.BGMVolume, 3);
         Assert.Equal(0.9f, prefs.SFXVolume, 3);
         Assert.Equal("English (United States)", prefs.Language);

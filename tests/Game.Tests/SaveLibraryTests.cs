@@ -4,27 +4,12 @@ using NORVATEC.SaveData;
 using UnityEngine;
 using Xunit;
 
-public class SaveLibraryTests : IDisposable
+public class SaveLibraryTests : GameTest
 {
     public class Block
     {
         public int number;
         public string text;
-    }
-
-    private readonly string dir;
-
-    public SaveLibraryTests()
-    {
-        PlayerLoop.Reset();
-        dir = Path.Combine(Path.GetTempPath(), "savelib-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = dir;
-    }
-
-    public void Dispose()
-    {
-        if (Directory.Exists(dir))
-            Directory.Delete(dir, true);
     }
 
     private static JsonDataHandler<Block> Handler(int number, string text)
@@ -53,7 +38,7 @@ public class SaveLibraryTests : IDisposable
         file.SetStreamHandler(0, Handler(1, "a"));
         file.SetStreamHandler(2, Handler(3, "c"));
         file.Save();
-        string path = Path.Combine(dir, "cut.dat");
+        string path = Path.Combine(Application.persistentDataPath, "cut.dat");
         byte[] bytes = File.ReadAllBytes(path);
         Array.Resize(ref bytes, bytes.Length - 5);
         File.WriteAllBytes(path, bytes);
@@ -72,7 +57,7 @@ public class SaveLibraryTests : IDisposable
         file.Save();
 
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("invalid Index"));
-        Assert.Empty(File.ReadAllBytes(Path.Combine(dir, "x.dat")));
+        Assert.Empty(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "x.dat")));
     }
 
     [Fact]

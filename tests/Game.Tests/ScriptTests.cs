@@ -1,30 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Fungus;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ScriptTests : IDisposable
+public class ScriptTests : GameTest
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "script-tests-" + Guid.NewGuid().ToString("N"));
-
-    public ScriptTests()
-    {
-        PlayerLoop.Reset();
-        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
-    }
-
-    public void Dispose()
-    {
-        PlayerLoop.Reset();
-        if (Directory.Exists(folder))
-        {
-            Directory.Delete(folder, true);
-        }
-    }
-
     private static bool Logged(LogType type, string text)
     {
         return Debug.Messages.Exists(m => m.type == type && m.message.Contains(text));
@@ -42,10 +24,10 @@ public class ScriptTests : IDisposable
     [Fact]
     public void VariablesSubstitutionAndBlockCallsThroughTheBootedVarMgr()
     {
-        var boot = GameHost.Boot();
+        var container = Boot();
         var booted = Debug.Messages.Count;
-        var varMgr = boot.Container.Resolve<VarMgr>();
-        boot.Container.Resolve<VarDictMgr>().Register(new ValueVariable<int>("hp", 5));
+        var varMgr = container.Resolve<VarMgr>();
+        container.Resolve<VarDictMgr>().Register(new ValueVariable<int>("hp", 5));
 
         varMgr.SetValueByString("hp", "3", SetOperator.Add, VarTypeEnum.Integer, null);
         Assert.Equal(8, varMgr.Get<int>("hp").Value);
@@ -67,9 +49,9 @@ public class ScriptTests : IDisposable
     [Fact]
     public void EventsAndExecuteThroughTheBootedScriptMgr()
     {
-        var boot = GameHost.Boot();
+        var container = Boot();
         var booted = Debug.Messages.Count;
-        var scriptMgr = boot.Container.Resolve<ScriptMgr>();
+        var scriptMgr = container.Resolve<ScriptMgr>();
         var order = new List<string>();
         var stage = new GameObject("Stage").AddComponent<Flowchart>();
         var cleared = stage.AddBlock("OnCleared");

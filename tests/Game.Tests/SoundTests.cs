@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
@@ -9,24 +8,15 @@ using Zenject;
 /// <summary>
 /// SoundMgr as the main scene has it after the start.
 /// </summary>
-public class SoundTests : IDisposable
+public class SoundTests : GameTest
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "sound-tests-" + Guid.NewGuid().ToString("N"));
     private readonly DiContainer container;
     private readonly SoundMgr sound;
 
     public SoundTests()
     {
-        PlayerLoop.Reset();
-        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
-        container = GameHost.Boot().Container;
+        container = Boot();
         sound = container.Resolve<SoundMgr>();
-    }
-
-    public void Dispose()
-    {
-        PlayerLoop.Reset();
-        Directory.Delete(folder, true);
     }
 
     private static void Seconds(float seconds)

@@ -1,30 +1,11 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-    private readonly string folder = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-
-    public StartTests()
-    {
-        PlayerLoop.Reset();
-        GameHost.SetDataPaths(Path.Combine(folder, "Data"), Path.Combine(folder, "Persistent"));
-    }
-
-    public void Dispose()
-    {
-        PlayerLoop.Reset();
-        if (Directory.Exists(folder))
-        {
-            Directory.Delete(folder, true);
-        }
-    }
-
     // J1: the start boots the main scene: managers, then modules, then the save is loaded, then the
     // entry script runs; a progress saved by an earlier run is there after the boot.
     [Fact]

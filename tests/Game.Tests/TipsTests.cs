@@ -1,13 +1,16 @@
-using System;
-using System.IO;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class TipsTests
+public class TipsTests : GameTest
 {
-    readonly DiContainer c = UiScene.Boot(Path.Combine(Path.GetTempPath(), "tips-" + Guid.NewGuid().ToString("N")));
+    readonly DiContainer c;
+
+    public TipsTests()
+    {
+        c = Boot();
+    }
 
     [Fact]
     public void TipsStateShowsTheStagesTipThroughTheHudAndOffHidesIt()
@@ -51,7 +54,7 @@ public class TipsTests
 
         // The state survives a save and a new start.
         c.Resolve<GameDataMgr>().Save();
-        Assert.Equal("Empty", UiScene.Boot(Application.persistentDataPath).Resolve<TipsModule>().TipsStateVar.Value);
+        Assert.Equal("Empty", Restart().Resolve<TipsModule>().TipsStateVar.Value);
     }
 
     [Fact]
