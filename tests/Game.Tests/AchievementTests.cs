@@ -1,30 +1,29 @@
-using System;
-using System.IO;
 using System.Linq;
 using Fungus;
 using PELTARO.Steam;
 using UnityEngine;
 using Xunit;
+using Zenject;
 
-public class AchievementTests : IDisposable
+public class AchievementTests : GameTest
 {
-    private readonly string folder;
-
-    public AchievementTests()
+    /// <summary>A scene object that sets an achievement when the scene injects it, before MainController's Awake inits the managers.</summary>
+    private class EarlyAchiever : MonoBehaviour
     {
-        PlayerLoop.Reset();
-        folder = SaveTestBoot.NewFolder();
-    }
+        public AchievementManager achievementManager;
 
-    public void Dispose()
-    {
-        Directory.Delete(folder, true);
+        [Inject]
+        private void SetBeforeInit(AchievementManager manager)
+        {
+            achievementManager = manager;
+            manager.SetAchievement(AchievementEnum.Challenge_S2Like);
+        }
     }
 
     [Fact]
     public void ProgressUnlocksAndPlatinumReachSteamAndSurviveASave()
     {
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         var achievementMgr = c.Resolve<AchievementManager>();
         var steam = PELTAROSteamSDK.Instance;
 
@@ -47,8 +46,7 @@ public class AchievementTests : IDisposable
         c.Resolve<GameDataMgr>().Save();
 
         // A new start with a fresh platform: the saved progress comes back and is sent again.
-        PlayerLoop.Reset();
-        c = SaveTestBoot.Boot(folder);
+        c = Restart();
         steam = PELTAROSteamSDK.Instance;
         Assert.Equal(10, SaveTests.Progress(c, "Challenge_S4Laugh"));
         Assert.Equal(new[] { "Challenge_Platinum", "Challenge_S2Like", "Challenge_S4Laugh", "Challenge_S5MinSteps", "Challenge_S8Painting" },
@@ -58,9 +56,9 @@ public class AchievementTests : IDisposable
     [Fact]
     public void NothingIsRecordedBeforeInitOrForAnUnknownId()
     {
-        var c = SaveTestBoot.Bind(folder);
-        c.Resolve<AchievementManager>().SetAchievement(AchievementEnum.Challenge_S2Like);
-        SaveTestBoot.Start(c);
+        EarlyAchiever early = null;
+        var c = Boot(() => early = new GameObject("EarlyAchiever").AddComponent<EarlyAchiever>());
+        Assert.Same(c.Resolve<AchievementManager>(), early.achievementManager);
         Assert.Equal(0, SaveTests.Progress(c, "Challenge_S2Like"));
         Assert.Empty(PELTAROSteamSDK.Instance.Achievements);
 

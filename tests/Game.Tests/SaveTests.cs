@@ -9,90 +9,18 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-/// <summary>
-/// The save and achievement parts of the main scene, bound as ProjectInstaller and SceneInstaller
-/// bind them and started in MainController.Awake's order, over a save folder of the test's own.
-/// </summary>
-internal static class SaveTestBoot
+public class SaveTests : GameTest
 {
-    public static string NewFolder()
+    /// <summary>The save file under a persistent data folder, the test's own unless given.</summary>
+    private static string SaveFile(string folder = null)
     {
-        string folder = Path.Combine(Path.GetTempPath(), "save-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        return folder;
-    }
-
-    public static string SaveFile(string folder)
-    {
-        return Path.Combine(folder, "Main", "savedata.dat");
-    }
-
-    /// <summary> A new start on the folder: bind, init, load. </summary>
-    public static DiContainer Boot(string folder)
-    {
-        DiContainer c = Bind(folder);
-        Start(c);
-        return c;
-    }
-
-    public static DiContainer Bind(string folder)
-    {
-        Application.persistentDataPath = folder;
-        var c = new DiContainer();
-        // ProjectInstaller
-        c.BindFactory<string, Transform, GameObject, GOFactory>().FromFactory<GOFromResFactory>();
-        c.Bind<SceneObjectManager>().AsSingle();
-        // SceneInstaller
-        c.Bind<IResourcesManager>().FromFactory<ResourcesFactory>();
-        var generalManagers = new List<Type>
-        {
-            typeof(GameConfigMgr), typeof(GameDataMgr), typeof(PlayerDataMgr), typeof(VarMgr),
-            typeof(SceneInstanceManager), typeof(PlayerPrefManager), typeof(SaveMetaDataMgr),
-        };
-        var managers = new List<Type>(generalManagers) { typeof(AchievementManager) };
-        c.Bind<AchievementManager>().To<SteamAchievementManager>().AsSingle();
-        c.Bind(generalManagers).AsSingle();
-        c.Bind<IManager>().To(managers).FromResolveAll();
-        // SoundMgr is bound but left out of the IManager list: it needs the audio config.
-        c.Bind<SoundMgr>().AsSingle();
-        c.Bind(new List<Type> { typeof(ObjectPool), typeof(CoroutineManager) }).FromNewComponentOnNewGameObject().AsSingle();
-        var modules = new List<Type> { typeof(GameMetaDataModule), typeof(ProgressModule), typeof(PaintingDataModule) };
-        c.Bind(modules).AsSingle();
-        c.Bind<IModule>().To(modules).FromResolveAll();
-        c.Bind(new List<Type> { typeof(VarDictMgr), typeof(SaveDataMgr) }).AsSingle();
-        return c;
-    }
-
-    /// <summary> MainController.Awake's order. </summary>
-    public static void Start(DiContainer c)
-    {
-        c.Resolve<SaveDataMgr>().Init();
-        c.Resolve<GameDataMgr>().Init();
-        c.Resolve<List<IManager>>().ForEach(mgr => mgr.Init());
-        c.Resolve<List<IModule>>().ForEach(module => module.Init());
-        c.Resolve<SaveDataMgr>().Load();
-    }
-}
-
-public class SaveTests : IDisposable
-{
-    private readonly string folder;
-
-    public SaveTests()
-    {
-        PlayerLoop.Reset();
-        folder = SaveTestBoot.NewFolder();
-    }
-
-    public void Dispose()
-    {
-        Directory.Delete(folder, true);
+        return Path.Combine(folder ?? Application.persistentDataPath, "Main", "savedata.dat");
     }
 
     [Fact]
     public void SaveLoadAndResetProgress()
     {
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         var progress = c.Resolve<ProgressModule>();
         progress.LatestStageEnum = StageStateEnum.StageFive;
         progress.LatestStageEnum = StageStateEnum.StageTwo;
@@ -113,15 +41,14 @@ public class SaveTests : IDisposable
         c.Resolve<SaveDataMgr>().Save("PlayerPref");
 
         // Zipped and encrypted: neither JSON nor a zip or gzip file, and no plain text inside.
-        byte[] bytes = File.ReadAllBytes(SaveTestBoot.SaveFile(folder));
+        byte[] bytes = File.ReadAllBytes(SaveFile());
         Assert.NotEqual((byte)'{', bytes[0]);
         Assert.False(bytes[0] == 'P' && bytes[1] == 'K');
         Assert.False(bytes[0] == 0x1f && bytes[1] == 0x8b);
         Assert.DoesNotContain("latestStage", Encoding.UTF8.GetString(bytes));
 
         // A restart on the same folder.
-        PlayerLoop.Reset();
-        c = SaveTestBoot.Boot(folder);
+        c = Restart();
         progress = c.Resolve<ProgressModule>();
         Assert.Equal(StageStateEnum.StageTwo, progress.LatestStageEnum);
         Assert.Equal(StageStateEnum.StageFive, progress.FurthestStageEnum);
@@ -141,8 +68,7 @@ public class SaveTests : IDisposable
         c.Resolve<GameDataMgr>().ClearData();
         Assert.Equal(StageStateEnum.ThreeDays, progress.LatestStageEnum);
         Assert.Empty(c.Resolve<PaintingDataModule>().DataRef.partList);
-        PlayerLoop.Reset();
-        c = SaveTestBoot.Boot(folder);
+        c = Restart();
         Assert.Equal(StageStateEnum.ThreeDays, c.Resolve<ProgressModule>().FurthestStageEnum);
         Assert.Empty(c.Resolve<PaintingDataModule>().DataRef.partList);
         Assert.Equal(0.3f, c.Resolve<PlayerPrefManager>().BGMVolume);
@@ -157,8 +83,8 @@ public class SaveTests : IDisposable
     [Fact]
     public void NoSaveFileStartsFromDefaultsWithVariablesRegistered()
     {
-        var c = SaveTestBoot.Boot(folder);
-        Assert.False(File.Exists(SaveTestBoot.SaveFile(folder)));
+        var c = Boot();
+        Assert.False(File.Exists(SaveFile()));
         Assert.Equal(StageStateEnum.ThreeDays, c.Resolve<ProgressModule>().LatestStageEnum);
         Assert.Equal("ThreeDays", c.Resolve<VarDictMgr>().Get<string>("LatestStage").Value);
         Assert.Equal(1f, c.Resolve<PlayerPrefManager>().BGMVolume);
@@ -168,10 +94,10 @@ public class SaveTests : IDisposable
     [Fact]
     public void UnknownDataIdsAreLoggedAndSkipped()
     {
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         var saveDataMgr = c.Resolve<SaveDataMgr>();
         saveDataMgr.Save("Progress");
-        Assert.False(File.Exists(SaveTestBoot.SaveFile(folder)));
+        Assert.False(File.Exists(SaveFile()));
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("invalid dataId , target: Progress"));
 
         saveDataMgr.SetStreamHandler("Settings", new JsonDataHandler<ProgressData>());
@@ -182,52 +108,53 @@ public class SaveTests : IDisposable
         // A known id among unknown ones is still saved.
         c.Resolve<ProgressModule>().LatestStageEnum = StageStateEnum.StageOne;
         saveDataMgr.Save("Nope", "GameData");
-        Assert.Equal(StageStateEnum.StageOne, SaveTestBoot.Boot(folder).Resolve<ProgressModule>().LatestStageEnum);
+        Assert.Equal(StageStateEnum.StageOne, Restart().Resolve<ProgressModule>().LatestStageEnum);
     }
 
     [Fact]
     public void WithSteamTheSaveSitsInTheUsersOwnFolder()
     {
         PELTARO.Steam.SteamInit.Initialized = true;
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         c.Resolve<ProgressModule>().LatestStageEnum = StageStateEnum.StageOne;
         c.Resolve<GameDataMgr>().Save();
-        string userFolder = Path.Combine(folder, PELTARO.Steam.PELTAROSteamSDK.Instance.GetSteamUserID().ToString());
-        Assert.True(File.Exists(SaveTestBoot.SaveFile(userFolder)));
-        Assert.False(File.Exists(SaveTestBoot.SaveFile(folder)));
+        string userFolder = Path.Combine(Application.persistentDataPath, PELTARO.Steam.PELTAROSteamSDK.Instance.GetSteamUserID().ToString());
+        Assert.True(File.Exists(SaveFile(userFolder)));
+        Assert.False(File.Exists(SaveFile()));
 
-        PELTARO.Steam.SteamInit.Initialized = false;
-        Assert.Equal(StageStateEnum.ThreeDays, SaveTestBoot.Boot(folder).Resolve<ProgressModule>().LatestStageEnum);
+        // A new start without Steam (the reset leaves it off) finds no save in the folder itself.
+        Assert.Equal(StageStateEnum.ThreeDays, Restart().Resolve<ProgressModule>().LatestStageEnum);
     }
 
     [Fact]
     public void ADamagedFileFailsTheLoad()
     {
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         c.Resolve<ProgressModule>().LatestStageEnum = StageStateEnum.StageOne;
         c.Resolve<GameDataMgr>().Save();
-        string file = SaveTestBoot.SaveFile(folder);
+        string file = SaveFile();
         byte[] bytes = File.ReadAllBytes(file);
         bytes[bytes.Length / 2] ^= 0xFF;
         bytes[bytes.Length - 1] ^= 0xFF;
         File.WriteAllBytes(file, bytes);
 
-        c = SaveTestBoot.Bind(folder);
-        Assert.ThrowsAny<Exception>(() => SaveTestBoot.Start(c));
+        // A new start: MainController's Awake throws in the load, and the boot logs it.
+        PlayerLoop.Reset();
+        Assert.NotEmpty(GameHost.Boot().Exceptions);
     }
 
     [Fact]
     public void SavingOneBlockKeepsTheOthersFromTheLoadedFile()
     {
-        var c = SaveTestBoot.Boot(folder);
+        var c = Boot();
         c.Resolve<ProgressModule>().LatestStageEnum = StageStateEnum.StageThree;
         c.Resolve<GameDataMgr>().Save();
 
-        c = SaveTestBoot.Boot(folder);
+        c = Restart();
         c.Resolve<PlayerPrefManager>().SFXVolume = 0.5f;
         c.Resolve<SaveDataMgr>().Save("PlayerPref");
 
-        c = SaveTestBoot.Boot(folder);
+        c = Restart();
         Assert.Equal(StageStateEnum.StageThree, c.Resolve<ProgressModule>().LatestStageEnum);
         Assert.Equal(0.5f, c.Resolve<PlayerPrefManager>().SFXVolume);
     }
@@ -235,7 +162,6 @@ public class SaveTests : IDisposable
     [Fact]
     public void MultiBlockFileHandlerWritesEachBlockAfterItsEndPosition()
     {
-        Application.persistentDataPath = folder;
         var first = new JsonDataHandler<ProgressData>();
         var second = new JsonDataHandler<ProgressData>();
         second.DataRef.latestStage = StageStateEnum.StageSix;
@@ -244,7 +170,7 @@ public class SaveTests : IDisposable
         handler.SetStreamHandler(2, second);
         handler.Save();
 
-        byte[] bytes = File.ReadAllBytes(Path.Combine(folder, "plain.dat"));
+        byte[] bytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "plain.dat"));
         long end0 = BitConverter.ToInt64(bytes, 0);
         long end1 = BitConverter.ToInt64(bytes, (int)end0);
         long end2 = BitConverter.ToInt64(bytes, (int)end1);
