@@ -2,15 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class InputTests
+public class InputTests : GameTest
 {
     private readonly List<string> fired = new List<string>();
     private readonly InputMgr input;
 
     public InputTests()
     {
-        PlayerLoop.Reset();
-        input = InfraInstaller.Boot().Resolve<InputMgr>();
+        input = Boot().Resolve<InputMgr>();
     }
 
     private InputTable Table(string name, InputTableType type, params GameActionEnum[] actions)

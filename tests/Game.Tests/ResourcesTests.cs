@@ -5,17 +5,12 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class ResourcesTests
+public class ResourcesTests : GameTest
 {
-    public ResourcesTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     [Fact]
     public void AssetsLoadByIdAndSceneInstancesRegister()
     {
-        DiContainer container = InfraInstaller.Boot();
+        DiContainer container = Boot();
         IResourcesManager resMgr = container.Resolve<IResourcesManager>();
         var instances = container.Resolve<SceneInstanceManager>();
 
@@ -93,7 +88,7 @@ public class ResourcesTests
     [Fact]
     public void SceneObjectsAreFoundByIdOrPath()
     {
-        DiContainer container = InfraInstaller.Boot();
+        DiContainer container = Boot();
         var objects = container.Resolve<SceneObjectManager>();
         var byPath = container.Resolve<SceneObjectByPathMgr>();
         var root = new GameObject("Root");
@@ -128,9 +123,8 @@ public class ResourcesTests
     [Fact]
     public void PooledObjectsAreBufferedAndReused()
     {
-        DiContainer container = InfraInstaller.Boot();
+        DiContainer container = Boot();
         var pool = container.Resolve<ObjectPool>();
-        pool.Init();
         PlayerLoop.Run(3);
         Assert.Equal(2, pool.GetComponentsInChildren<AudioSource>(true).Length);
 
@@ -159,13 +153,11 @@ public class ResourcesTests
     [Fact]
     public void DestroyAllSceneObjectKeepsSystemObjects()
     {
-        DiContainer container = InfraInstaller.Boot();
+        DiContainer container = Boot();
         var objects = container.Resolve<SceneObjectManager>();
         var pool = container.Resolve<ObjectPool>();
         var states = container.Resolve<GameStateMgr>();
         var vars = container.Resolve<VarDictMgr>();
-        states.Init();
-        pool.Init();
 
         var system = new GameObject("SystemThing");
         objects.Register("system", system);

@@ -2,17 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class TimeMgrTests
+public class TimeMgrTests : GameTest
 {
-    public TimeMgrTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     [Fact]
     public void PauseHoldsUntilEveryTokenContinuesAndHighestOrderWins()
     {
-        var time = InfraInstaller.Boot().Resolve<TimeMgr>();
+        var time = Boot().Resolve<TimeMgr>();
         var changes = new List<float>();
         time.Evt_OnTimeScaleChanged += changes.Add;
         object menu = new object();
