@@ -37,7 +37,7 @@ public class ResourcesTests : GameTest
     public void LoaderTriesMappedPathThenFoldersEachByEditionFirst()
     {
         string saved = Resources.RootPath;
-        string root = Path.Combine(Path.GetTempPath(), "infra-res-" + Path.GetRandomFileName());
+        string root = Path.Combine(Folder, "Resources");
         void Write(string path, string text)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, path)));
@@ -70,7 +70,6 @@ public class ResourcesTests : GameTest
         finally
         {
             Resources.RootPath = saved;
-            Directory.Delete(root, true);
         }
     }
 
