@@ -1,24 +1,14 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static StagesBScene;
 
-public class DemoFinaleTests
+public class DemoFinaleTests : StageTest
 {
-    static StringObjectDictionary Continue(Action onContinue)
-    {
-        var param = new StringObjectDictionary();
-        param.Set("continue", onContinue);
-        return param;
-    }
-
     [Fact]
     public void FinaleMovesTheScreensShowsItsEndTextsAndMenuWhichCloses()
     {
-        PlayerLoop.Reset();
-        var container = Main();
+        var container = BootStage();
         var sprites = new List<Sprite>();
         for (int i = 0; i < 7; i++)
         {
@@ -26,19 +16,19 @@ public class DemoFinaleTests
         }
         DemoFinaleEndAnim endAnim = null;
         DemoFinaleEndTextAnim endText = null;
-        var finale = Build(container, () =>
+        var finale = Build(() =>
         {
             var f = Add<DemoFinaleController>("DemoFinale");
             f.stageTrailerSprites = sprites;
             f.trailerSprite = Add<SpriteRenderer>("Trailer", f.transform);
             f.trailerCurtainDuration = 0.1f;
             endAnim = Add<DemoFinaleEndAnim>("EndAnim", f.transform);
-            endAnim.elf = Go("Elf", endAnim.transform).AddComponent<RectTransform>();
+            endAnim.elf = Add<RectTransform>("Elf", endAnim.transform);
             endAnim.elfFadeGO = Add<Image>("ElfFade", endAnim.transform);
             endAnim.curtainElfAnimator = Add<Animator>("CurtainElf", endAnim.transform);
             endText = Add<DemoFinaleEndTextAnim>("EndText", f.transform);
             endText.txtFadeDuration = 0.5f;
-            endText.endTextGO = Go("EndTexts", endText.transform);
+            endText.endTextGO = Obj("EndTexts", endText.transform);
             endText.endTextGO.SetActive(false);
             endText.toBeContinueCanvasGrp = Add<CanvasGroup>("ToBeContinue", endText.endTextGO.transform);
             endText.wishTxtCanVasGrp = Add<CanvasGroup>("Wish", endText.endTextGO.transform);

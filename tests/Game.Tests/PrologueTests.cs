@@ -4,9 +4,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static StageKit;
 
-public class PrologueTests
+public class PrologueTests : StageTest
 {
     PrologueGameController ctrl;
     PrologueFirstShot firstShot;
@@ -16,8 +15,7 @@ public class PrologueTests
 
     public PrologueTests()
     {
-        PlayerLoop.Reset();
-        Boot();
+        BootStage();
         var root = Obj("序幕", active: false);
         ctrl = root.Add<PrologueGameController>();
         var eyes = Obj("眼睛", root.transform);
@@ -32,12 +30,12 @@ public class PrologueTests
         ctrl.lampShadeGO = Obj("灯罩图", root.transform);
         lampLine = Clickable("拉绳", root.transform, 1, 1, () => { ctrl.OnLampLineClicked(); ctrl.End(); });
 
-        firstShot = Obj("第一个镜头", root.transform).Add<PrologueFirstShot>();
+        firstShot = Add<PrologueFirstShot>("第一个镜头", root.transform);
         firstShot.lamp = Obj("灯", firstShot.transform);
         firstShot.everythingElse = Obj("其他", firstShot.transform);
         firstShot.animator = firstShot.gameObject.Add<Animator>();
 
-        keElf = Obj("Ke精灵提示", root.transform).Add<KeElfTipAnim>();
+        keElf = Add<KeElfTipAnim>("Ke精灵提示", root.transform);
         keElf.gameObject.Add<Animator>();
         keElf.cutAudioSource = keElf.gameObject.Add<AudioSource>();
         keElf.bubbleAudioSource = keElf.gameObject.Add<AudioSource>();
@@ -46,13 +44,6 @@ public class PrologueTests
         tipsStart = Watch("Prologue_TipsAnimStart");
         gamePlayEnd = Watch("PrologueGamePlayEnd");
         Start(root);
-    }
-
-    static StringObjectDictionary Continue(Action onContinue)
-    {
-        var dict = new StringObjectDictionary();
-        dict.Set("continue", onContinue);
-        return dict;
     }
 
     void PlayTheElfTips()
@@ -83,10 +74,10 @@ public class PrologueTests
         int continued = 0;
         firstShot.ScriptEvt_StartHi(Continue(() => continued++));
         Assert.False(firstShot.lamp.activeSelf);
-        Seconds(1.6f);
+        Wait(1.6f);
         Assert.True(firstShot.everythingElse.activeSelf);
         ctrl.ScriptEvt_FadeInElfEyes(Continue(() => continued++));
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.Equal((2, 1f), (continued, ctrl.elfEyes.Alpha));
 
         Click(lampShade);
@@ -117,7 +108,7 @@ public class PrologueTests
     {
         var content = Obj("三天", active: false).Add<LeftScreenContent_ThreeDays>();
         content.animator = content.gameObject.Add<Animator>();
-        content.faceAnimator = Obj("脸", content.transform).Add<Animator>();
+        content.faceAnimator = Add<Animator>("脸", content.transform);
         Start(content.gameObject);
         content.SetParam("按闹钟");
         Assert.True(content.faceAnimator.ConsumeTrigger("按闹钟"));
@@ -129,7 +120,7 @@ public class PrologueTests
         Container.Resolve<ScriptMgr>().RegisterEventBlock("ThreeDays_OnClockShow", showClock);
         var clockClicked = Watch("ThreeDays_OnClockClick");
         ClipEvent(content, "AnimEvt_ShowClock");
-        Seconds(1.5f);
+        Wait(1.5f);
         var menu = (ThreeDaysClockMenu)menuMgr.GetMenuController("ThreeDaysClockMenu");
         Assert.True(menu.gameObject.activeSelf);
         // The button's click call that the prefab holds in the editor.
@@ -138,7 +129,7 @@ public class PrologueTests
         PointerInput.Click(new Vector2(at.x, at.y));
         PlayerLoop.Run(3);
         Assert.Equal(1, clockClicked());
-        Seconds(1.5f);
+        Wait(1.5f);
         Assert.False(menu.gameObject.activeSelf);
     }
 
@@ -150,21 +141,21 @@ public class PrologueTests
         var transit = elf.gameObject.Add<CanvasGroupFadeTransition>();
         transit.fadeDuration = 0.5f;
         elf.transit = transit;
-        elf.elfWorkingOnLight = Obj("灯光", elf.transform).Add<Image>();
+        elf.elfWorkingOnLight = Add<Image>("灯光", elf.transform);
         elf.elfLeft = new GameObject("左", typeof(RectTransform)).GetComponent<RectTransform>();
         elf.elfRight = new GameObject("右", typeof(RectTransform)).GetComponent<RectTransform>();
         Start(elf.gameObject);
         elf.ScriptEvt_Start(OnCompleteParams(out var done));
-        Seconds(0.5f);
+        Wait(0.5f);
         Assert.InRange(elf.elfLeft.anchoredPosition.x, 380, 430);
-        Seconds(0.7f); // the walk starts over
+        Wait(0.7f); // the walk starts over
         Assert.InRange(elf.elfLeft.anchoredPosition.x, 100, 250);
         elf.ScriptEvt_End();
         Assert.Equal(0, done());
-        Seconds(0.6f);
+        Wait(0.6f);
         Assert.Equal(1, done());
         var stoppedAt = elf.elfLeft.anchoredPosition;
-        Seconds(1);
+        Wait(1);
         Assert.Equal(stoppedAt, elf.elfLeft.anchoredPosition);
     }
 }

@@ -2,14 +2,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
-using static StagesBScene;
 
-public class SandboxTests
+public class SandboxTests : StageTest
 {
     [Fact]
     public void SandboxBindsItsPlayerMovesFallsAndTheSpikeReloadsTheGame()
     {
-        PlayerLoop.Reset();
         bool gameLoaded = false;
         SceneManager.RegisterScene("Game", () => gameLoaded = true);
         ProjectContext.Create(ScriptableObject.CreateInstance<ProjectInstaller>());
@@ -17,7 +15,7 @@ public class SandboxTests
         PlayerController player;
         using (PlayerLoop.DeferAwake())
         {
-            var contextGO = Go("SceneContext");
+            var contextGO = Obj("SceneContext");
             context = contextGO.AddComponent<SceneContext>();
             context.Installers.Add(contextGO.AddComponent<SandboxInstaller>());
             Add<LeftScreenController>("LeftScreen");

@@ -4,13 +4,12 @@ using PELTARO.Steam;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using static StagesBScene;
 
-public class StageEightTests
+public class StageEightTests : StageTest
 {
     static Transform At(string name, Transform parent, float x = 0, float y = 0)
     {
-        return Go(name, parent, x, y).transform;
+        return Obj(name, parent, x, y).transform;
     }
 
     StageEightController stage;
@@ -24,18 +23,16 @@ public class StageEightTests
 
     public StageEightTests()
     {
-        PlayerLoop.Reset();
         SteamInit.Initialized = true;
-        var container = Main();
-        MainCamera();
-        Go("右屏幕");
-        stage = Build(container, () =>
+        BootStage();
+        Obj("右屏幕");
+        stage = Build(() =>
         {
             var s = Add<StageEightController>("Stage8");
             p2 = s.p2 = Add<S8P2>("P2", s.transform);
             p2.rightTrans = At("Right", p2.transform);
             p2.splitLineTrans = At("SplitLine", p2.transform);
-            p2.startLeftAnimGOList = new List<GameObject> { Go("StartFrame", p2.transform) };
+            p2.startLeftAnimGOList = new List<GameObject> { Obj("StartFrame", p2.transform) };
             p2.followEndDistance = 1;
             var eye = p2.eyeController = Add<S8EyeControlller>("Eye", p2.transform);
             eye.minTrans = At("EyeMin", p2.transform, -1, -1);
@@ -79,14 +76,14 @@ public class StageEightTests
             p4.lightShowTrans = At("LampShow", p4.transform, 0, 5);
             p4.lightScaleDownTrans = At("LampSmall", p4.transform, 0, 6);
             p4.lightHideTrans = At("LampHide", p4.transform, 0, 9);
-            p4.lightGO = Go("LampOn", p4.transform);
+            p4.lightGO = Obj("LampOn", p4.transform);
             p4.paintingTrans = At("Painting", p4.transform);
             p4.paintingOrigTargetTrans = At("PaintingBig", p4.transform);
             p4.paintingScaleDownTargetTrans = At("PaintingSmall", p4.transform);
             p4.paintingScaleDownTargetTrans.localScale = new Vector3(0.5f, 0.5f, 1);
             p4.lightClickable = Clickable("LampSwitch", p4.transform, 6, 6);
             p4.paintingClickable = Clickable("Canvas", p4.transform, 6, -7);
-            p4.startAnimGOList = new List<GameObject> { Go("Frame", p4.transform) };
+            p4.startAnimGOList = new List<GameObject> { Obj("Frame", p4.transform) };
             p4.startAnimDurationList = new List<float>();
             p4.paintingBoradTrans = At("Board", p4.transform, 0, 3);
 
@@ -125,7 +122,7 @@ public class StageEightTests
 
     void PlaceThePart()
     {
-        Clip(p3Clip, "Finished");
+        ClipEvent(p3Clip, "Finished");
         Assert.True(p4.gameObject.activeSelf);
         Wait(2.6f);
         Drag(part, new Vector3(-4, 0, 0));
@@ -146,7 +143,7 @@ public class StageEightTests
         Wait(3);
         Assert.False(light.gameObject.activeSelf);
         Assert.True(land.gameObject.activeSelf);
-        Clip(land, "Complete");
+        ClipEvent(land, "Complete");
         PlaceThePart();
         Click(part);
         Wait(0.3f);
@@ -164,12 +161,12 @@ public class StageEightTests
         Click(p5.clickableCollider);
         Assert.True(pen.GetComponent<Animator>().ConsumeTrigger("Next"));
         Assert.False(done());
-        Clip(pen, "Complete");
+        ClipEvent(pen, "Complete");
         Assert.True(done());
 
         PlayerLoop.Reset();
         SteamInit.Initialized = true;
-        var saved = GameHost.Boot().Container.Resolve<PaintingDataModule>().DataRef.partList;
+        var saved = Boot().Resolve<PaintingDataModule>().DataRef.partList;
         Assert.Equal(OnePaintingData.Direction.UpRight, Assert.Single(saved).direciton);
         // Kept under the zoomed-out paper (scale 0.5): the piece at x 3 is at 6 there.
         Assert.Equal(6f, saved[0].localPosition.x, 3);

@@ -5,9 +5,8 @@ using NORVATEC.SpriteObject;
 using PELTARO.Steam;
 using UnityEngine;
 using Xunit;
-using static StagesBScene;
 
-public class StageFiveTests
+public class StageFiveTests : StageTest
 {
     StageFiveController stage;
     S5P1 p1;
@@ -39,7 +38,7 @@ public class StageFiveTests
         p.messClickable.gameObject.AddComponent<SpriteRenderer>();
         p.messTrans = p.messClickable.transform;
         p.messPointerDownScale = 0.9f;
-        p.oneMessTrans = Go("OneMess", p.transform).transform;
+        p.oneMessTrans = Obj("OneMess", p.transform).transform;
         p.puzzlePO = Add<SimpleSpriteObject>("Puzzle", p.transform, 0, -2);
         p.oneMessAnimator = Animated("OneMessAnim", p.transform).GetComponent<Animator>();
         return p;
@@ -47,11 +46,9 @@ public class StageFiveTests
 
     public StageFiveTests()
     {
-        PlayerLoop.Reset();
         SteamInit.Initialized = true;
-        var container = Main(StageStateEnum.StageFive);
-        MainCamera();
-        stage = Build(container, () =>
+        BootStage(StageStateEnum.StageFive);
+        stage = Build(() =>
         {
             var s = Add<StageFiveController>("Stage5");
             p1 = Part<S5P1>(s.transform);
@@ -61,7 +58,7 @@ public class StageFiveTests
             {
                 var tile = Clickable("Tile" + index, p1.puzzlePO.transform, 0, 0);
                 tiles.Add(tile);
-                p1.unitRefList.Add(new S5P1.UnitRef { index = index, unitTrans = tile.transform, selectedUnitGO = Go("Selected", tile.transform) });
+                p1.unitRefList.Add(new S5P1.UnitRef { index = index, unitTrans = tile.transform, selectedUnitGO = Obj("Selected", tile.transform) });
             }
             p1.cancelClickable2D = Clickable("Cancel", p1.transform, 6, -7);
             var line = Add<SimpleAnimByRef>("Line", p1.transform);
@@ -109,9 +106,9 @@ public class StageFiveTests
                 p5.photoPartTargetList.Add(target);
                 p5.photoPartList.Add(piece.GetComponent<SpriteRenderer>());
             }
-            p5.photoOrigX = orig = Go("Orig", p5.transform, 0, -4).transform;
-            p5.photoLeftX = left = Go("Left", p5.transform, -4, -4).transform;
-            p5.photoRightX = right = Go("Right", p5.transform, 4, -4).transform;
+            p5.photoOrigX = orig = Obj("Orig", p5.transform, 0, -4).transform;
+            p5.photoLeftX = left = Obj("Left", p5.transform, -4, -4).transform;
+            p5.photoRightX = right = Obj("Right", p5.transform, 4, -4).transform;
             p5.photoDragTargetZone = 0.1f;
             p5.leaveStartAlpha = 0.2f;
             photo = p5.photoDraggable = Draggable("Photo", p5.transform, 0, -4);
@@ -124,9 +121,9 @@ public class StageFiveTests
             p5.palSpriteList = Renderers("Pal", p5.transform, 3);
             p5.dogSpriteList = Renderers("Dog", p5.transform, 3);
             p5.loveSpriteList = Renderers("Love", p5.transform, 3);
-            p5.waterInTheEnd = Go("Water", p5.transform);
+            p5.waterInTheEnd = Obj("Water", p5.transform);
             p5.waterTrans = p5.waterInTheEnd.transform;
-            p5.waterTransMoveTarget = Go("WaterTop", p5.transform, 0, 5).transform;
+            p5.waterTransMoveTarget = Obj("WaterTop", p5.transform, 0, 5).transform;
 
             s.stagePartList = new List<StagePart> { p1, p2, p3, p4, p5 };
             return s;
@@ -135,7 +132,7 @@ public class StageFiveTests
     }
 
     /// <summary>The mess fades in; a click on it shows the puzzle, which takes input once faded in.</summary>
-    static void Open(S5Part p)
+    void Open(S5Part p)
     {
         Wait(1.1f);
         Click(p.messClickable);
@@ -147,7 +144,7 @@ public class StageFiveTests
     {
         Wait(3.5f);
         Assert.True(p.oneMessAnimator.ConsumeTrigger("Play"));
-        Clip(p.oneMessAnimator.GetComponent<AnimEventHandler>(), "Complete");
+        ClipEvent(p.oneMessAnimator.GetComponent<AnimEventHandler>(), "Complete");
         Wait(0.6f);
     }
 

@@ -3,15 +3,13 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using static StageKit;
 
-public class StageFoundationTests
+public class StageFoundationTests : StageTest
 {
     class TwoPartStage : MultiPartStageController { }
 
     public StageFoundationTests()
     {
-        PlayerLoop.Reset();
         MakeCamera();
     }
 
@@ -19,8 +17,8 @@ public class StageFoundationTests
     public void MultiPartStageRunsItsPartsInOrderThenOnComplete()
     {
         var stage = Obj("Stage", active: false).Add<TwoPartStage>();
-        var first = Obj("Part1", stage.transform).Add<StagePart>();
-        var second = Obj("Part2", stage.transform).Add<StagePart>();
+        var first = Add<StagePart>("Part1", stage.transform);
+        var second = Add<StagePart>("Part2", stage.transform);
         stage.stagePartList = new List<StagePart> { first, second };
         stage.ScriptEvt_SetOnComplete(OnCompleteParams(out var completed));
         stage.gameObject.SetActive(true);
@@ -81,7 +79,7 @@ public class StageFoundationTests
         triggers.TriggerEnterStream.Subscribe(c => hits.Add("enter " + c.name));
         triggers.TriggerExitStream.Subscribe(c => hits.Add("exit " + c.name));
 
-        Seconds(2);
+        Wait(2);
 
         Assert.Equal(new[] { "enter Ball", "exit Ball", "Ground" }, hits);
     }

@@ -3,9 +3,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Xunit;
-using static StageKit;
 
-public class StageFourTests
+public class StageFourTests : StageTest
 {
     class VideoStage : MultiPartStageController { }
 
@@ -19,8 +18,7 @@ public class StageFourTests
 
     public StageFourTests()
     {
-        PlayerLoop.Reset();
-        Boot();
+        BootStage();
         tips = Container.Resolve<TipsModule>();
         var root = Obj("StageFour", active: false);
         ctrl = root.Add<StageFourController>();
@@ -29,7 +27,7 @@ public class StageFourTests
 
         // Part zero: the bottle (a click area), its inside (cap, walls, top) holding the ball, the
         // rope, the bottle mouth and the bottom of the screen.
-        p0 = ctrl.partZero = Obj("第零部分", root.transform).Add<StageFourPartZero>();
+        p0 = ctrl.partZero = Add<StageFourPartZero>("第零部分", root.transform);
         p0.clickTimesBeforeCapOpen = 1;
         p0.rootTrans = p0.transform;
         p0.animator = p0.gameObject.Add<Animator>();
@@ -51,31 +49,31 @@ public class StageFourTests
         p0.cap = Obj("盖子", inside, 0, 0.9f);
         p0.cap.Add<BoxCollider2D>().size = new Vector2(2, 0.2f);
         foreach (var (x, y, w, h) in new[] { (-0.6f, 2.5f, 0.2f, 4f), (0.6f, 2.5f, 0.2f, 4f), (0, 4.4f, 2f, 0.2f) })
-            Obj("壁", inside, x, y).Add<BoxCollider2D>().size = new Vector2(w, h);
+            Add<BoxCollider2D>("壁", inside, x, y).size = new Vector2(w, h);
         var ball = Obj("球", p0.transform, 0, 1.25f);
         ball.Add<CircleCollider2D>().radius = 0.2f;
         p0.ballRigid = ball.Add<Rigidbody2D>();
         p0.ballCollide = ball.Add<S4P0BallCollide>();
         p0.ballTrigger = Trigger("瓶口", p0.transform, 0, 0.3f, 2);
         p0.partZeroTrigger = Trigger("屏幕下", p0.transform, 0, -12, 40);
-        p0.cursorSetter = Obj("光标", p0.transform).Add<CursorSetter>();
+        p0.cursorSetter = Add<CursorSetter>("光标", p0.transform);
         p0.cursorSetter.enabled = false;
-        p0.cursorTrigger = Obj("刀", p0.transform).Add<S4P0CursorRopeWipe>();
+        p0.cursorTrigger = Add<S4P0CursorRopeWipe>("刀", p0.transform);
         p0.cursorTrigger.triggerVelX = 1;
         p0.cursorTrigger.particleSystem = p0.cursorTrigger.gameObject.Add<ParticleSystem>();
         p0.ropeGO = rope = Obj("绳子", p0.transform, 2.5f, -1);
         rope.Add<BoxCollider2D>();
 
         // Part three: the ball pool.
-        p3 = ctrl.partThree = Obj("第三部分", root.transform).Add<StageFourPartThree>();
+        p3 = ctrl.partThree = Add<StageFourPartThree>("第三部分", root.transform);
         p3.shrinkTargetList = new List<float> { 0.5f };
         p3.startGO = Obj("开始", p3.transform);
         p3.startAnimEventHandler = p3.startGO.Add<AnimEventHandler>();
         p3.rootGO = Obj("泳池", p3.transform);
         p3.animator = p3.rootGO.Add<Animator>();
         p3.rootAnimEventHandler = p3.rootGO.Add<AnimEventHandler>();
-        p3.swimmingPoolSO = Obj("池", p3.rootGO.transform).Add<SimpleSpriteObject>();
-        p3.backgroundSO = Obj("背景", p3.rootGO.transform).Add<SimpleSpriteObject>();
+        p3.swimmingPoolSO = Add<SimpleSpriteObject>("池", p3.rootGO.transform);
+        p3.backgroundSO = Add<SimpleSpriteObject>("背景", p3.rootGO.transform);
         p3Ball = Clickable("黄球", p3.rootGO.transform, 0, 0, p3.ClickEvt_BallClicked);
         p3.ballGO = p3Ball.gameObject;
         p3.ballClickable = p3Ball;
@@ -112,12 +110,12 @@ public class StageFourTests
     void PlayPartZero()
     {
         Click(bottle);
-        Seconds(2.1f);
+        Wait(2.1f);
         Click(bottle);
-        Seconds(2);
+        Wait(2);
         Assert.True(p0.cap.activeSelf); // the first shake leaves the cap on
         Click(bottle);
-        Seconds(3);
+        Wait(3);
         Assert.False(p0.cap.activeSelf);
         Assert.True(p0.animator.ConsumeTrigger("BallOut"));
         Assert.Equal("CutRope", tips.TipsStateVar.Value);
@@ -126,7 +124,7 @@ public class StageFourTests
         PointerInput.Drag(at - new Vector2(60, 0), at + new Vector2(60, 0), 2);
         PlayerLoop.Run(5);
         Assert.False(rope.activeSelf);
-        Seconds(4);
+        Wait(4);
     }
 
     [Fact]
@@ -161,14 +159,14 @@ public class StageFourTests
         Click(latterBall);
         Assert.True(p1.ballAnimator.ConsumeTrigger("StatueClicked"));
         ClipEvent(p1.ballAnimEvtHandler, "Success");
-        Seconds(1.1f);
+        Wait(1.1f);
 
         var p2 = Part<StageFourPartTwo>();
         Assert.True(p1 == null);
         var chart = Wire(p2, "图表", p2.ClickEvt_OnClickChart);
         var up = Wire(p2, "扶梯/左键", p2.ClickEvt_OnClickEscalatorLeft);
         var down = Wire(p2, "扶梯/右键", p2.ClickEvt_OnClickEscalatorRight);
-        Seconds(1.1f);
+        Wait(1.1f);
         Click(chart);
         Assert.True(p2.ballAnimator.ConsumeTrigger("ChartModeDown"));
         Click(up);
@@ -180,7 +178,7 @@ public class StageFourTests
         ClipEvent(p2.ballAnimEvtHandler, "MoveOutEscalator");
         Assert.True(p2.escalatorRightButton.enabled);
         ClipEvent(p2.ballAnimEvtHandler, "Success");
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.Equal(TipsName.OFF, tips.TipsStateVar.Value);
         Assert.True(p2 == null);
 
@@ -192,12 +190,12 @@ public class StageFourTests
         Assert.Equal(1f, p3.ballGO.transform.localScale.x);
         ClipEvent(p3.rootAnimEventHandler, "OnBallFocused");
         Click(p3Ball);
-        Seconds(0.3f);
+        Wait(0.3f);
         Assert.Equal(0.5f, p3.ballGO.transform.localScale.x, 3);
         Click(p3Ball);
         Assert.False(p3.ballGO.activeSelf);
         Assert.Equal(0, completed());
-        Seconds(3.1f);
+        Wait(3.1f);
         Assert.Equal(1, completed());
     }
 
@@ -207,14 +205,14 @@ public class StageFourTests
         PlayPartZero();
         var first = Part<StageFourPartOne>();
         ClipEvent(first.ballAnimEvtHandler, "Fail");
-        Seconds(0.5f);
+        Wait(0.5f);
         var second = Part<StageFourPartOne>();
         Assert.True(first == null);
         Assert.False(second.ballAnimator.GetBool("StartFromClock"));
 
         ClipEvent(second.ballAnimEvtHandler, "FallingIntoWindowFinished");
         ClipEvent(second.ballAnimEvtHandler, "Fail");
-        Seconds(0.5f);
+        Wait(0.5f);
         var third = Part<StageFourPartOne>();
         Assert.True(second == null);
         Assert.True(third.ballAnimator.GetBool("StartFromClock"));
@@ -224,7 +222,7 @@ public class StageFourTests
     public void TheVideoPartShowsTheFilmCursorAndEndsWithItsVideo()
     {
         var stage = Obj("StageFourVideo", active: false).Add<VideoStage>();
-        var part = Obj("视频", stage.transform).Add<StageFourVideoPart>();
+        var part = Add<StageFourVideoPart>("视频", stage.transform);
         part.videoEventHandler = part.gameObject.Add<VideoEventHandler>();
         var player = part.videoEventHandler.videoPlayer = part.gameObject.Add<UnityEngine.Video.VideoPlayer>();
         player.clip = UnityEngine.Video.VideoClip.Create("s4", 1);
@@ -232,9 +230,9 @@ public class StageFourTests
         stage.ScriptEvt_SetOnComplete(OnCompleteParams(out var done));
         Start(stage.gameObject);
         Assert.Equal("Film", Cursor.CurrentTexture.name);
-        Seconds(0.5f);
+        Wait(0.5f);
         Assert.Equal(0, done());
-        Seconds(1);
+        Wait(1);
         Assert.Equal(1, done());
     }
 }

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using static StageKit;
 
-public class StageOneTests
+public class StageOneTests : StageTest
 {
     StageOneGameController ctrl;
     StageOneHourGlass hourGlass;
@@ -22,14 +21,13 @@ public class StageOneTests
 
     public StageOneTests()
     {
-        PlayerLoop.Reset();
-        Boot();
+        BootStage();
         var root = Obj("StageOne", active: false);
         ctrl = root.Add<StageOneGameController>();
         ctrl.endDelaySeconds = 1;
         ctrl.puzzleList = new List<StageOnePuzzle>();
 
-        hourGlass = Obj("沙漏", root.transform).Add<StageOneHourGlass>();
+        hourGlass = Add<StageOneHourGlass>("沙漏", root.transform);
         hourGlass.duration = 0.1f;
         hourGlass.hourGlassdefaultGO = Obj("默认", hourGlass.transform);
         var jump = Obj("跳", hourGlass.transform, active: false).Add<StageOneHourGlassJump>();
@@ -42,7 +40,7 @@ public class StageOneTests
         hourGlass.hourGlassDownGO = down;
         ctrl.hourGlassDownAnimEventHandler = down.Add<AnimEventHandler>();
 
-        sheep = Obj("羊群", root.transform).Add<StageOneSheepGenerator>();
+        sheep = Add<StageOneSheepGenerator>("羊群", root.transform);
         Obj("羊", sheep.transform);
         var tree = Obj("树", root.transform);
         treeAnimator = ctrl.treeAnimator = tree.Add<Animator>();
@@ -60,7 +58,7 @@ public class StageOneTests
             anim.barkAudioFiles = new List<string> { "bark" };
             puzzle.GetType().GetField("animator").SetValue(puzzle, animator);
             puzzle.animalType = type;
-            var body = Clickable(type + "身体", go.transform, x, 0, puzzle.UIEvt_OnAnimalClick);
+            var body = Clickable(type + "身体", go.transform, 0, 0, puzzle.UIEvt_OnAnimalClick);
             puzzle.animalCollider = body.GetComponent<Collider2D>();
             puzzle.animalCollider.enabled = false;
             var clock = Clickable(type + "钟", root.transform, x, 3, () => puzzle.SendMessage("OnClockClicked"));
@@ -76,7 +74,7 @@ public class StageOneTests
         ctrl.scrollerAnimEventHandler = scroller.gameObject.Add<AnimEventHandler>();
         ctrl.scrollerCollider = scroller.GetComponent<BoxCollider2D>();
         ctrl.scrollerCollider.enabled = false;
-        ctrl.blueMask = Renderer("蓝色遮罩", root.transform);
+        ctrl.blueMask = Add<SpriteRenderer>("蓝色遮罩", root.transform);
         endStageGO = ctrl.endStageGO = Obj("终场", root.transform, active: false);
         var endAnim = endStageGO.Add<StageOneEndStageAnim>();
         endAnim.endStageAnimator = endStageGO.Add<Animator>();
@@ -100,7 +98,7 @@ public class StageOneTests
         for (int i = 0; i < 4; i++)
         {
             Click(stand);
-            Seconds(0.6f);
+            Wait(0.6f);
         }
         Assert.True(hourGlass.hourGlassDownGO.activeSelf);
         ClipEvent(ctrl.hourGlassDownAnimEventHandler, "Down");
@@ -112,12 +110,12 @@ public class StageOneTests
             ClipEvent(animal, "AnimEvt_OnAnimalStartToMove");
             ClipEvent(animal, $"AnimEvt_{animal.animalType}JumpTreeFinished");
         }
-        Seconds(2.6f);
+        Wait(2.6f);
         Assert.Equal(0, sheep.transform.childCount);
         Assert.True(scroller.gameObject.activeSelf);
         ClipEvent(ctrl.scrollerAnimEventHandler, "Stop");
         Click(scroller);
-        Seconds(1.5f);
+        Wait(1.5f);
     }
 
     [Fact]
@@ -126,7 +124,7 @@ public class StageOneTests
         PlayToTheSheetMusic();
         foreach (var note in Melody)
             Click(bodies[note]);
-        Seconds(1);
+        Wait(1);
         Assert.True(endStageGO.activeSelf);
         Assert.False(bodies[F].GetComponent<Collider2D>().enabled);
 
@@ -134,7 +132,7 @@ public class StageOneTests
         foreach (var animal in animals.Values)
             Assert.True(animal.GetComponent<Animator>().ConsumeTrigger("Bark"));
         Assert.Equal(0, completed());
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.Equal(1, completed());
     }
 
@@ -153,7 +151,7 @@ public class StageOneTests
         Assert.False(menu.noteGOList[0].activeSelf);
         foreach (var note in Melody)
             Click(bodies[note]);
-        Seconds(1);
+        Wait(1);
         Assert.True(endStageGO.activeSelf);
     }
 }

@@ -4,9 +4,8 @@ using NORVATEC.CompValueSetter;
 using NORVATEC.SpriteObject;
 using UnityEngine;
 using Xunit;
-using static StagesBScene;
 
-public class StageSevenTests
+public class StageSevenTests : StageTest
 {
     StageSevenController stage;
     ClickableCollider2D prop, hanging, closedCurtain, moonball, shelf, box;
@@ -18,10 +17,8 @@ public class StageSevenTests
 
     public StageSevenTests()
     {
-        PlayerLoop.Reset();
-        var container = Main(StageStateEnum.StageSeven);
-        MainCamera();
-        stage = Build(container, () =>
+        BootStage(StageStateEnum.StageSeven);
+        stage = Build(() =>
         {
             var s = Add<StageSevenController>("Stage7");
 
@@ -42,7 +39,7 @@ public class StageSevenTests
             p1.bgDragTargetLength = 20;
 
             var p2 = s.partTwo = Add<StageSevenPartTwo>("P2", s.transform);
-            var windows = Go("Windows", p2.transform);
+            var windows = Obj("Windows", p2.transform);
             window = Draggable("Window", windows.transform, -6, -1);
             var stick = window.gameObject.AddComponent<StickToCenterInAreaYAdjuster>();
             stick.centerLocalY = 2;
@@ -77,7 +74,7 @@ public class StageSevenTests
             p3.animator = p3Clip.GetComponent<Animator>();
             p3.clickableList = order;
             p3.bgDraggable2D = bg3;
-            p3.failGO = Go("Fail", p3.transform);
+            p3.failGO = Obj("Fail", p3.transform);
             p3.moonballColli = moonball;
             p3.shelfColli = shelf;
             p3.moonballScaleSR = Add<SpriteRenderer>("MoonballScale", p3.transform);
@@ -89,7 +86,7 @@ public class StageSevenTests
             p3.maxAnimatorSpeedUp = 3;
 
             var p4 = s.partFour = Add<StageSevenPartFour>("P4", s.transform);
-            var clickGO = Go("Balls", p4.transform);
+            var clickGO = Obj("Balls", p4.transform);
             p4.colorAnimatorList = new List<Animator>();
             for (int i = 0; i < 2; i++)
             {
@@ -152,14 +149,14 @@ public class StageSevenTests
         Assert.False(stage.partTwo.gameObject.activeSelf);
 
         PlayPartThreeClicks();
-        Clip(p3Clip, "EnableBallClickable");
+        ClipEvent(p3Clip, "EnableBallClickable");
         Click(moonball);
-        Clip(p3Clip, "EnableShelfClickable");
+        ClipEvent(p3Clip, "EnableShelfClickable");
         Click(shelf);
         var animator = p3Clip.GetComponent<Animator>();
         Assert.True(animator.ConsumeTrigger("12To13"));
         Assert.True(animator.ConsumeTrigger("13To14"));
-        Clip(p3Clip, "DragBG");
+        ClipEvent(p3Clip, "DragBG");
         Drag(bg3, new Vector3(0, -4.8f, 0));
         Wait(0.5f);
         Assert.False(stage.partThree.gameObject.activeSelf);
@@ -167,9 +164,9 @@ public class StageSevenTests
         for (int i = 0; i < balls.Count; i++)
         {
             Click(balls[i]);
-            Clip(ballClips[i], "IntoAnswerArea");
+            ClipEvent(ballClips[i], "IntoAnswerArea");
             Click(balls[i]);
-            Clip(ballClips[i], "Clicked");
+            ClipEvent(ballClips[i], "Clicked");
         }
         Wait(2.5f);
         Assert.False(balls[0].gameObject.activeSelf);
@@ -177,7 +174,7 @@ public class StageSevenTests
         Click(box);
         Assert.True(endClip.GetComponent<Animator>().ConsumeTrigger("Leave"));
         Assert.False(done());
-        Clip(endClip, "Complete");
+        ClipEvent(endClip, "Complete");
         Assert.True(done());
     }
 
@@ -195,7 +192,7 @@ public class StageSevenTests
         Wait(1);
         Assert.Equal(3f, animator.speed, 3);
 
-        Clip(p3Clip, "Restart");
+        ClipEvent(p3Clip, "Restart");
         Assert.Equal(1f, animator.speed);
         animator.ConsumeTrigger("1To2");
         PlayPartThreeClicks();
@@ -215,7 +212,7 @@ public class StageSevenTests
         Click(balls[0]);
         Assert.Equal(1f, ballAnimator.speed);
         Assert.False(ballAnimator.IsTriggerSet("Clicked"));
-        Clip(ballClips[0], "Clicked");
+        ClipEvent(ballClips[0], "Clicked");
         Wait(3);
         Assert.False(endClip.gameObject.activeSelf);
     }

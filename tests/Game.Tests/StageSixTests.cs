@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using NORVATEC.SpriteObject;
 using UnityEngine;
 using Xunit;
-using static StagesBScene;
 
-public class StageSixTests
+public class StageSixTests : StageTest
 {
     const int Pools = 6;
     StageSixController stage;
@@ -16,10 +15,8 @@ public class StageSixTests
 
     public StageSixTests()
     {
-        PlayerLoop.Reset();
-        var container = Main(StageStateEnum.StageSix);
-        MainCamera();
-        stage = Build(container, () =>
+        BootStage(StageStateEnum.StageSix);
+        stage = Build(() =>
         {
             var s = Add<StageSixController>("Stage6");
             for (int i = 0; i < Pools; i++)
@@ -28,7 +25,7 @@ public class StageSixTests
                 w.posList = new List<float> { -1, 0 };
                 w.animMoveDuration = 0.5f;
                 w.animDuration = 0.2f;
-                w.waterTrans = Go("Level", w.transform).transform;
+                w.waterTrans = Obj("Level", w.transform).transform;
                 w.waterSprtObj = Add<SimpleSpriteObject>("Full", w.transform);
                 w.emptyWaterSprtObj = Add<SimpleSpriteObject>("Empty", w.transform);
                 w.clickable = Clickable("Click", w.transform, 0, 0, w.ClickEvt_OnClick);
@@ -39,8 +36,8 @@ public class StageSixTests
             fishClick = Clickable("Fish", s.transform, 0, -3);
             fish = Animated("FishAnim", s.transform);
             tank = Animated("TankWater", s.transform);
-            cracks.Add(Go("Crack0", s.transform));
-            cracks.Add(Go("Crack1", s.transform));
+            cracks.Add(Obj("Crack0", s.transform));
+            cracks.Add(Obj("Crack1", s.transform));
             s.waterList = water;
             s.waterClickables = poolClicks;
             s.fishTankClickable = tankClick;
@@ -67,7 +64,7 @@ public class StageSixTests
         Assert.Equal(1, water[0].Volume);
         Wait(2);
         Assert.True(FishAnimator.ConsumeTrigger("Next"));
-        Clip(fish, "Next");
+        ClipEvent(fish, "Next");
 
         for (int i = 1; i < Pools; i++)
         {
@@ -82,12 +79,12 @@ public class StageSixTests
             Assert.Equal(0f, water[i].waterTrans.localPosition.y, 3);
             if (i < Pools - 1)
             {
-                Clip(fish, "Next");
+                ClipEvent(fish, "Next");
             }
         }
-        Clip(fish, "AddWaterToFishTank");
+        ClipEvent(fish, "AddWaterToFishTank");
         Assert.Equal(0, water[Pools - 2].Volume);
-        Clip(fish, "ReachFishTank");
+        ClipEvent(fish, "ReachFishTank");
 
         Click(tankClick);
         Assert.True(cracks[0].activeSelf);
@@ -96,10 +93,10 @@ public class StageSixTests
         Assert.True(cracks[1].activeSelf);
         Click(tankClick);
         Assert.True(tank.gameObject.activeSelf);
-        Clip(tank, "WaitForClick");
+        ClipEvent(tank, "WaitForClick");
         Click(fishClick);
         Assert.True(tank.GetComponent<Animator>().ConsumeTrigger("FishClicked"));
-        Clip(tank, "Complete");
+        ClipEvent(tank, "Complete");
         Wait(60);
         Assert.True(done());
     }
@@ -112,7 +109,7 @@ public class StageSixTests
 
         Wait(2);
         FishAnimator.ConsumeTrigger("Next");
-        Clip(fish, "Next");
+        ClipEvent(fish, "Next");
         Click(poolClicks[0]);
         Assert.Equal(1, water[0].Volume);
 
@@ -132,36 +129,34 @@ public class StageSixTests
     {
         var done = OnComplete(stage);
         Wait(2);
-        Clip(fish, "Next");
+        ClipEvent(fish, "Next");
         for (int i = 1; i < Pools; i++)
         {
             Click(poolClicks[i]);
-            Clip(fish, "Next");
+            ClipEvent(fish, "Next");
         }
-        Clip(fish, "ReachFishTank");
+        ClipEvent(fish, "ReachFishTank");
         for (int i = 0; i <= cracks.Count; i++)
         {
             Click(tankClick);
         }
-        Clip(tank, "Complete");
-        Clip(tank, "Complete");
+        ClipEvent(tank, "Complete");
+        ClipEvent(tank, "Complete");
         Assert.False(done());
         Wait(60);
         Assert.True(done());
     }
 }
 
-public class OffBedTests
+public class OffBedTests : StageTest
 {
     [Fact]
     public void OffBedPlaysThroughItsClipsToTheRoomAndCompletes()
     {
-        PlayerLoop.Reset();
-        var container = Main();
-        MainCamera();
+        BootStage();
         ClickableCollider2D med = null, glass = null, mirror = null;
         AnimEventHandler foot = null, medAndGlass = null, room = null;
-        var stage = Build(container, () =>
+        var stage = Build(() =>
         {
             var s = Add<OffBedController>("OffBed");
             foot = Animated("FootToGround", s.transform);
@@ -195,7 +190,7 @@ public class OffBedTests
         Assert.True(foot.gameObject.activeSelf);
         Assert.False(medAndGlass.gameObject.activeSelf);
 
-        Clip(foot, "Finished");
+        ClipEvent(foot, "Finished");
         Assert.False(foot.gameObject.activeSelf);
         Click(med);
         Click(med);
@@ -203,9 +198,9 @@ public class OffBedTests
         var animator = medAndGlass.GetComponent<Animator>();
         Assert.True(animator.ConsumeTrigger("TakeMed"));
         Assert.True(animator.ConsumeTrigger("TakeGlass"));
-        Clip(medAndGlass, "TakeGlassFinished");
+        ClipEvent(medAndGlass, "TakeGlassFinished");
         Assert.False(glass.gameObject.activeSelf);
-        Clip(medAndGlass, "TakeMedFinished");
+        ClipEvent(medAndGlass, "TakeMedFinished");
         Assert.False(med.gameObject.activeSelf);
         Assert.False(room.gameObject.activeSelf);
 
@@ -215,7 +210,7 @@ public class OffBedTests
         Click(mirror);
         Assert.True(room.GetComponent<Animator>().ConsumeTrigger("PutGlass"));
         Assert.False(done());
-        Clip(room, "手放杯子结束");
+        ClipEvent(room, "手放杯子结束");
         Assert.True(done());
     }
 }

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using NORVATEC.SpriteObject;
 using UnityEngine;
 using Xunit;
-using static StageKit;
 
-public class StageThreeTests
+public class StageThreeTests : StageTest
 {
     StageThreeGameController ctrl;
     StageThreeGameController.Container sheep;
@@ -15,8 +14,7 @@ public class StageThreeTests
 
     public StageThreeTests()
     {
-        PlayerLoop.Reset();
-        Boot();
+        BootStage();
         var root = Obj("StageThree", active: false);
         ctrl = root.Add<StageThreeGameController>();
         ctrl.sheepBoomInterval = 0.1f;
@@ -31,7 +29,7 @@ public class StageThreeTests
         {
             clickable2d = sheepClickable,
             go = sheepClickable.gameObject,
-            endSR = Renderer("End", sheepClickable.transform),
+            endSR = Add<SpriteRenderer>("End", sheepClickable.transform),
             boomRigid = sheepClickable.gameObject.Add<Rigidbody2D>(),
             boomSfx = "scene3_sheep_boom",
             disappearGORootTrans = Obj("Disappear", root.transform).transform,
@@ -73,12 +71,12 @@ public class StageThreeTests
     public void StageThreePlaysFromTheSheepToTheEye()
     {
         ctrl.ScriptEvt_StartRotation();
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.True(rotationAnimator.ConsumeTrigger("Rotate"));
 
         for (int i = 0; i < 3; i++)
             Press(sheep.clickable2d);
-        Seconds(0.5f);
+        Wait(0.5f);
         Assert.False(sheep.go.activeSelf);
 
         Click(eye); // not clickable before the last item goes
@@ -87,10 +85,10 @@ public class StageThreeTests
             Click(item);
         Click(lastItem);
         Assert.True(lastItem.gameObject.activeSelf); // not clickable until half a second after the items
-        Seconds(0.6f);
+        Wait(0.6f);
         Click(lastItem);
         Assert.False(lastItem.gameObject.activeSelf);
-        Seconds(0.4f);
+        Wait(0.4f);
         Assert.Equal(1f, lastItemSO.Alpha, 3);
         Assert.Equal(0, completed());
 
@@ -105,9 +103,9 @@ public class StageThreeTests
         Press(sheep.clickable2d);
         Press(sheep.clickable2d);
         Assert.True(sheep.boomGOList[2].activeSelf);
-        Seconds(0.5f);
+        Wait(0.5f);
         Assert.True(sheep.boomGOList[1].activeSelf);
-        Seconds(0.1f);
+        Wait(0.1f);
         Assert.True(sheep.boomGOList[0].activeSelf);
         Assert.True(sheep.go.activeSelf);
     }

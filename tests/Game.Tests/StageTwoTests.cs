@@ -3,9 +3,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using static StageKit;
 
-public class StageTwoTests
+public class StageTwoTests : StageTest
 {
     StageTwoGameController ctrl;
     List<ClickableCollider2D> windows = new List<ClickableCollider2D>();
@@ -19,40 +18,39 @@ public class StageTwoTests
 
     public StageTwoTests()
     {
-        PlayerLoop.Reset();
-        Boot();
+        BootStage();
         var root = Obj("StageTwo", active: false);
         var t = root.transform;
         ctrl = root.Add<StageTwoGameController>();
         for (int i = 0; i < 3; i++)
             windows.Add(Clickable("窗口" + i, t, -3 + i, 2, hideOnClick: true));
         ctrl.computerWindows = windows;
-        ctrl.lastSecondComputerWindowsAnim = Obj("窗口动画", t).Add<Animator>();
-        ctrl.dirtyWordsYellow = new List<GameObject> { Renderer("黄1", t).gameObject };
-        ctrl.windowsYellow = new List<GameObject> { Renderer("黄2", t).gameObject };
-        ctrl.pyqYellow = new List<GameObject> { Renderer("黄3", t).gameObject };
-        ctrl.blackMask = Renderer("黑", t);
+        ctrl.lastSecondComputerWindowsAnim = Add<Animator>("窗口动画", t);
+        ctrl.dirtyWordsYellow = new List<GameObject> { Add<SpriteRenderer>("黄1", t).gameObject };
+        ctrl.windowsYellow = new List<GameObject> { Add<SpriteRenderer>("黄2", t).gameObject };
+        ctrl.pyqYellow = new List<GameObject> { Add<SpriteRenderer>("黄3", t).gameObject };
+        ctrl.blackMask = Add<SpriteRenderer>("黑", t);
         ctrl.blackMask.color = new Color(0, 0, 0, 0);
-        ctrl.mirrorRenderer = Renderer("镜子", t);
+        ctrl.mirrorRenderer = Add<SpriteRenderer>("镜子", t);
         ctrl.dirtyWordBlinkGO = Obj("闪1", t);
         ctrl.computerBlinkGO = Obj("闪2", t);
         ctrl.pyqBlinkGO = Obj("闪3", t);
         ctrl.sheepBlinkGO = Obj("闪羊", t);
         ctrl.finalAnimator = root.Add<Animator>();
-        ctrl.stageTwoFinishAnim = Obj("结束", t).Add<StageTwoFinishAnime>();
-        ctrl.stageOneSheepGenerator = Obj("羊群", t).Add<StageOneSheepGenerator>();
+        ctrl.stageTwoFinishAnim = Add<StageTwoFinishAnime>("结束", t);
+        ctrl.stageOneSheepGenerator = Add<StageOneSheepGenerator>("羊群", t);
         Obj("羊", ctrl.stageOneSheepGenerator.transform);
         ctrl.computerGO = Obj("电脑", t);
         ctrl.tvGO = Obj("电视", t);
         ctrl.glassGO = Obj("镜", t);
 
         // The news: two channels of one room comment each.
-        var news = ctrl.commentsController = Obj("新闻", t).Add<S2NewsCommentsController>();
+        var news = ctrl.commentsController = Add<S2NewsCommentsController>("新闻", t);
         news.duration = 0.1f;
         news.tvSignalAnimator = news.gameObject.Add<Animator>();
         tv = news.tvClickable = Clickable("电视屏", t, 0, 2);
         news.tvSR = tv.gameObject.Add<SpriteRenderer>();
-        news.windowSpriteR = Renderer("窗户", t);
+        news.windowSpriteR = Add<SpriteRenderer>("窗户", t);
         news.windowSpriteList = new List<Sprite> { NewSprite(), NewSprite(), NewSprite(), NewSprite() };
         news.maskGO = Obj("遮罩", t);
         news.moveInitPosInRoom = Obj("起", t).transform;
@@ -60,7 +58,7 @@ public class StageTwoTests
         news.channelList = new List<S2NewsCommentsController.Group>();
         for (int i = 0; i < 2; i++)
         {
-            var inWindow = Obj("窗中评论" + i, t, -4, -3).Add<S2CommentsMoveComp>();
+            var inWindow = Add<S2CommentsMoveComp>("窗中评论" + i, t, -4, -3);
             inWindow.speed = inWindow.moveLength = 1;
             var comment = Clickable("评论" + i, t, 1 + i, 2);
             comment.gameObject.Add<SpriteRenderer>();
@@ -74,8 +72,8 @@ public class StageTwoTests
         }
 
         // The computer: three cards, the start button and the ad.
-        var computer = ctrl.computer = Obj("电脑窗", t).Add<S2Computer>();
-        cardWindow = computer.cardWindow = Obj("卡牌窗", computer.transform).Add<S2ComputerCardWindow>();
+        var computer = ctrl.computer = Add<S2Computer>("电脑窗", t);
+        cardWindow = computer.cardWindow = Add<S2ComputerCardWindow>("卡牌窗", computer.transform);
         cardWindow.cardSwapTimes = 3;
         cardWindow.startSpeedUpIndex = 2;
         cardWindow.speedUp = 2;
@@ -85,7 +83,7 @@ public class StageTwoTests
         cardWindow.cardList = new List<S2ComputerCardWindowCard>();
         for (int i = 0; i < 3; i++)
         {
-            var card = Obj("卡" + i, cardWindow.transform).Add<S2ComputerCardWindowCard>();
+            var card = Add<S2ComputerCardWindowCard>("卡" + i, cardWindow.transform);
             var face = Clickable("卡面" + i, card.transform, -3 + i, 0, card.ClickEvt_OnCardClicked);
             cards.Add(face);
             card.cardTrans = face.transform;
@@ -107,7 +105,7 @@ public class StageTwoTests
         ad.countingDownText = ad.countingDownGO.Add<TextMeshPro>();
 
         // The phone: home button and the app to swipe away.
-        var pyq = ctrl.pyqController = Obj("朋友圈", t).Add<StageTwoPYQController>();
+        var pyq = ctrl.pyqController = Add<StageTwoPYQController>("朋友圈", t);
         pyq.appFrameAnimDuration = 0.2f;
         pyq.pyqAnimator = pyq.gameObject.Add<Animator>();
         var orderSetter = pyq.gameObject.Add<SpriteRendererOrderSetter>();
@@ -116,8 +114,8 @@ public class StageTwoTests
         var feed = Obj("动态", t, -3, -2);
         feed.Add<BoxCollider2D>();
         pyq.draggable = feed.Add<StageTwoPYQDraggable2D>();
-        pyq.draggable.refreshBtnSO = Obj("刷新", t).Add<SimpleSpriteObject>();
-        pyq.appFrameSO = Obj("App框", t).Add<SimpleSpriteObject>();
+        pyq.draggable.refreshBtnSO = Add<SimpleSpriteObject>("刷新", t);
+        pyq.appFrameSO = Add<SimpleSpriteObject>("App框", t);
         pyq.appParent = Obj("App", t).transform;
         var appGO = Obj("App图标", pyq.appParent, 3, -2);
         pyq.appColli = appGO.Add<BoxCollider2D>();
@@ -126,7 +124,7 @@ public class StageTwoTests
         app.enabled = false;
         home = pyq.homeBtn = Clickable("Home", t, 2, 0, pyq.ClickEvt_OnHomeBtnClicked);
         home.gameObject.Add<SpriteRenderer>();
-        pyq.homeBG = Renderer("Home底", t);
+        pyq.homeBG = Add<SpriteRenderer>("Home底", t);
 
         ctrl.ScriptEvt_SetOnComplete(OnCompleteParams(out completed));
         Start(root);
@@ -138,7 +136,7 @@ public class StageTwoTests
         Assert.True(comments[1].gameObject.activeSelf);
         Click(comments[0]);
         Click(tv);
-        Seconds(0.3f);
+        Wait(0.3f);
         Click(comments[1]);
     }
 
@@ -152,12 +150,12 @@ public class StageTwoTests
         ClipEvent(cardWindow.animEventHandler, "FlipAllCards");
         ClipEvent(cardWindow.animEventHandler, "FirstAnimFinished");
         Click(cards[2]); // the first pick always misses
-        Seconds(3.1f);
+        Wait(3.1f);
         Assert.True(ad.gameObject.activeSelf);
         ClipEvent(ad.animEventHandler, "ShowExit");
         Click(adExit);
         Assert.False(ad.gameObject.activeSelf);
-        Seconds(2.1f);
+        Wait(2.1f);
     }
 
     /// <summary>Starts a round and follows the exit button through the swaps, as a player's eye would.</summary>
@@ -165,7 +163,7 @@ public class StageTwoTests
     {
         int exit = cardWindow.cardList.FindIndex(c => c.exitBtnGO.activeSelf);
         Click(startGame);
-        Seconds(2.1f);
+        Wait(2.1f);
         for (int swap = 0; swap < 3; swap++)
         {
             var pair = new[] { "FirstAndSecond", "FirstAndThird", "SecondAndThird" };
@@ -183,25 +181,25 @@ public class StageTwoTests
     {
         var tips = Container.Resolve<TipsModule>();
         ClearTheComments();
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.False(ctrl.dirtyWordBlinkGO.activeSelf);
 
         CloseTheWindows();
         Click(cards[PlayARound()]);
-        Seconds(2.1f);
+        Wait(2.1f);
         Assert.False(cardWindow.gameObject.activeSelf);
-        Seconds(1.1f);
+        Wait(1.1f);
         Assert.Equal("ScrollUp", tips.TipsStateVar.Value);
 
         Click(home);
-        Seconds(0.3f);
+        Wait(0.3f);
         var from = ScreenOf(app);
         PointerInput.Drag(from, from + new Vector2(0, ScreenOf(home).y - from.y + 200));
-        Seconds(2.2f);
+        Wait(2.2f);
         Assert.False(ctrl.sheepBlinkGO.activeSelf);
         Assert.Equal(0.9f, ctrl.blackMask.color.a, 3);
         Assert.Equal(0, ctrl.stageOneSheepGenerator.transform.childCount);
-        Seconds(2);
+        Wait(2);
         Assert.True(ctrl.finalAnimator.ConsumeTrigger("TaskCompleted"));
         Assert.Equal(0, completed());
         ClipEvent(ctrl.stageTwoFinishAnim, "OnAnimationFinished");
@@ -214,7 +212,7 @@ public class StageTwoTests
         CloseTheWindows();
         int exit = PlayARound();
         Click(cards[(exit + 1) % 3]);
-        Seconds(3.1f);
+        Wait(3.1f);
         Assert.True(ad.gameObject.activeSelf);
         Assert.True(cardWindow.gameObject.activeSelf);
     }

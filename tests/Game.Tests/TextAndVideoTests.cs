@@ -4,15 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
-using static StagesBScene;
 
-public class TextAndVideoTests
+public class TextAndVideoTests : StageTest
 {
-    public TextAndVideoTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     static TextAnimator Wiggle(string text)
     {
         var go = new GameObject("SayText");
@@ -50,12 +44,12 @@ public class TextAndVideoTests
         Assert.Equal(0f, Offset(animator, 3).magnitude);
     }
 
-    static (VideoEventHandler, RawImage) Video(VideoClip clip)
+    (VideoEventHandler, RawImage) Video(VideoClip clip)
     {
-        var container = Main();
+        BootStage();
         var rawImage = Object.FindObjectOfType<SceneInstaller>().rawImage;
         rawImage.gameObject.SetActive(false);
-        var handler = Build(container, () =>
+        var handler = Build(() =>
         {
             var h = Add<VideoEventHandler>("Video");
             h.width = 64;
