@@ -2,13 +2,8 @@ using NORVATEC.CompValueSetter;
 using UnityEngine;
 using Xunit;
 
-public class CompValueTests
+public class CompValueTests : GameTest
 {
-    public CompValueTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     [Fact]
     public void AdjustersClampInPriorityOrderFromTheStart()
     {

@@ -4,13 +4,8 @@ using DUCK.Crypto;
 using UnityEngine;
 using Xunit;
 
-public class CryptoTests
+public class CryptoTests : GameTest
 {
-    public CryptoTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     [Fact]
     public void MaskedAesTextRoundTripsAndHidesThePlainText()
     {

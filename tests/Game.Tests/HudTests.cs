@@ -3,13 +3,12 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class HudTests
+public class HudTests : GameTest
 {
     readonly DiContainer container = new DiContainer();
 
     public HudTests()
     {
-        PlayerLoop.Reset();
         container.Bind<SceneObjectManager>().AsSingle();
         container.Bind<HUDMgr>().AsSingle();
     }

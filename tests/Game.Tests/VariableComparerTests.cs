@@ -3,13 +3,8 @@ using BelnoRio.Variable;
 using UnityEngine;
 using Xunit;
 
-public class VariableComparerTests
+public class VariableComparerTests : GameTest
 {
-    public VariableComparerTests()
-    {
-        PlayerLoop.Reset();
-    }
-
     private static bool Logged(string text)
     {
         return Debug.Messages.Exists(m => m.type == LogType.Error && m.message.Contains(text));
