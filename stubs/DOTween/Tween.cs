@@ -11,10 +11,6 @@ namespace DG.Tweening
         public object target;
         public bool isIndependentUpdate;
 
-        public TweenCallback onPlay;
-        public TweenCallback onPause;
-        public TweenCallback onUpdate;
-        public TweenCallback onStepComplete;
         public TweenCallback onComplete;
         public TweenCallback onKill;
         internal TweenCallback onStart;
@@ -107,7 +103,6 @@ namespace DG.Tweening
             {
                 onStartFired = true;
                 Fire(onStart);
-                Fire(onPlay);
                 if (!active)
                 {
                     return;
@@ -133,8 +128,6 @@ namespace DG.Tweening
                 fullPosition = 0f;
                 completedLoops = loops < 0 ? 1 : loops;
                 isComplete = true;
-                Fire(onUpdate);
-                Fire(onStepComplete);
                 Fire(onComplete);
                 return;
             }
@@ -152,14 +145,7 @@ namespace DG.Tweening
                         if (loops >= 0 && completedLoops >= loops)
                         {
                             isComplete = true;
-                            Fire(onUpdate);
-                            Fire(onStepComplete);
                             Fire(onComplete);
-                            return;
-                        }
-                        Fire(onStepComplete);
-                        if (!active)
-                        {
                             return;
                         }
                         // The next loop starts where a restart puts it.
@@ -168,7 +154,6 @@ namespace DG.Tweening
                     }
                     ApplyLoop(completedLoops, to - loopStart, false);
                     fullPosition = to;
-                    Fire(onUpdate);
                     return;
                 }
             }
@@ -183,7 +168,6 @@ namespace DG.Tweening
                 isComplete = false;
                 ApplyLoop(loop, to - loop * duration, false);
                 fullPosition = to;
-                Fire(onUpdate);
             }
         }
 

@@ -41,7 +41,6 @@ namespace DG.Tweening
                 return;
             }
             t.isPlaying = false;
-            t.Fire(t.onPause);
         }
 
         public static void Play(this Tween t)
@@ -51,10 +50,6 @@ namespace DG.Tweening
                 return;
             }
             t.isPlaying = true;
-            if (t.onStartFired)
-            {
-                t.Fire(t.onPlay);
-            }
         }
 
         public static void TogglePause(this Tween t)
