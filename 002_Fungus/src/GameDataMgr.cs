@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using NORVATEC.SaveData;
 using UnityEngine;
@@ -21,6 +22,9 @@ public class GameDataMgr : Manager
     };
 
     private MultiStreamHandler multiStreamHandler;
+
+    /// <summary> Raised by ClearData once the sub-blocks have started over, before they are saved. </summary>
+    public event Action OnDataCleared;
 
     /// <summary>
     /// MainController calls this directly and again through the IManager list; the second call
@@ -65,6 +69,7 @@ public class GameDataMgr : Manager
     public void ClearData()
     {
         multiStreamHandler.ClearData();
+        OnDataCleared?.Invoke();
         saveDataMgr.Save(SaveDataID.GAME_DATA);
     }
 }

@@ -6,8 +6,9 @@ using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// The menu stack. A menu is the prefab Resources/Menu/&lt;name&gt;, made through the container the
-/// first time it is shown and kept for later shows; the last shown menu is the top one.
+/// The menu stack. A menu is the prefab Resources/Menu/&lt;name&gt;, made through the container each
+/// time it is shown and terminated and destroyed once its hide ends; the last shown menu is the top
+/// one. The main scene's base input table opens the pause menu (OptionMenu) on the pause action.
 /// </summary>
 public class MenuMgr : Manager
 {
@@ -15,9 +16,19 @@ public class MenuMgr : Manager
 
     [Inject]
     DiContainer container;
+    [Inject]
+    InputMgr inputMgr;
+
+    InputTable inputTable = new InputTable("MenuMgr");
 
     Dictionary<string, IMenuController> menuDict = new Dictionary<string, IMenuController>();
     List<IMenuController> showingList = new List<IMenuController>();
+
+    public override void Init()
+    {
+        inputTable.RegisterEvent(GameActionEnum.PauseMenu, new InputEvent(() => ShowMenu(MenuName.OptionMenu)));
+        inputMgr.Add(inputTable);
+    }
 
     public void ShowMenu(string _name, Action _onShown = null, IStringObjectDict _param = null)
     {
@@ -41,7 +52,7 @@ public class MenuMgr : Manager
     }
 
     /// <summary>
-    /// The menu made for this name, showing or not; null if it was never shown.
+    /// The showing menu of this name; null if none.
     /// </summary>
     public IMenuController GetMenuController(string _name)
     {
@@ -72,12 +83,18 @@ public class MenuMgr : Manager
 
         bool wasTop = Top == _menu;
         showingList.Remove(_menu);
+        menuDict.Remove(_menu.Name);
         if (wasTop)
         {
             _menu.LostTop();
             Top?.GainTop();
         }
-        _menu.Hide(_onDone);
+        _menu.Hide(() =>
+        {
+            _menu.Terminate();
+            UnityEngine.Object.Destroy((_menu as Component).gameObject);
+            _onDone?.Invoke();
+        });
     }
 
     /// <summary>
@@ -128,6 +145,7 @@ public class MenuMgr : Manager
 
     public override void OnDestroy()
     {
+        inputMgr.Remove(inputTable);
         foreach (var menu in menuDict.Values)
         {
             if ((menu as Component) == null)

@@ -57,6 +57,7 @@ public class OptionMenu : ModularMenuController
     [Inject] private ScriptMgr scriptMgr;
     [Inject] private SaveDataMgr saveDataMgr;
     [Inject] private GameDataMgr gameDataMgr;
+    [Inject] private TimeMgr timeMgr;
 
     private ReactiveProperty<int> languageIndex;
 
@@ -240,12 +241,14 @@ public class OptionMenu : ModularMenuController
         // Input is registered only after the show animation finishes, so ESC cannot act
         // mid-transition.
         inputMgr.Add(inputTable);
+        timeMgr.PauseMenuShow();
     }
 
     protected override void OnStartHide()
     {
         base.OnStartHide();
         inputMgr.Remove(inputTable);
+        timeMgr.PauseMenuHide();
         if (playerPrefChanged)
         {
             // Saved as the hide starts. Resolution is not part of playerPrefChanged, so a

@@ -3,12 +3,14 @@ using Zenject;
 
 /// <summary>
 /// Keeps the script variables that outlast a session in the "SerialVar" block of game data: each
-/// value is written to the block by key as it changes and set back after a load.
+/// value is written to the block by key as it changes, set back after a load and back to its default
+/// when the game data is cleared.
 /// </summary>
 public class SerialVarModule : ModuleWithGameSaveData<Dictionary<string, object>>
 {
     [Inject] VarDictMgr varDictMgr;
     [Inject] TipsModule tipsModule;
+    [Inject] GameDataMgr gameDataMgr;
 
     protected override string DataID => GameDataID.SERIAL_VAR;
 
@@ -19,12 +21,20 @@ public class SerialVarModule : ModuleWithGameSaveData<Dictionary<string, object>
     {
         base.Init();
         varDictMgr.Register(triggeredFromLampShade);
+        gameDataMgr.OnDataCleared += OnDataCleared;
     }
 
     public override void OnDestroy()
     {
         base.OnDestroy();
         varDictMgr.Unregister(triggeredFromLampShade);
+        gameDataMgr.OnDataCleared -= OnDataCleared;
+    }
+
+    void OnDataCleared()
+    {
+        triggeredFromLampShade.Value = false;
+        tipsModule.TipsStateVar.Value = null;
     }
 
     public override void OnDataLoaded()

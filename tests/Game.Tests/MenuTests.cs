@@ -87,12 +87,13 @@ public class MenuTests : GameTest
         Assert.True(dismissed);
         Assert.Equal(0f, group.alpha);
         Assert.False(menu.gameObject.activeSelf);
+        Assert.Null(menuMgr.GetMenuController("MenuA"));
 
-        // Shown again, the same menu is reused and starts from its hidden pose.
+        // Shown again, the menu is made afresh.
         menuMgr.ShowMenu("MenuA");
-        Assert.Same(menu, menuMgr.GetMenuController("MenuA"));
-        Assert.Equal("none", menu.title);
-        Assert.Equal(0f, group.alpha);
+        PlayerLoop.Step();
+        Assert.True(menu == null);
+        Assert.Equal("none", ((MenuTestMenu)menuMgr.GetMenuController("MenuA")).title);
     }
 
     [Fact]

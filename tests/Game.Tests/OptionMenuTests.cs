@@ -18,15 +18,27 @@ public class OptionMenuTests : GameTest
         Find<Button>(root, path).onClick.Invoke();
     }
 
+    /// <summary>Escape in play: the pause menu (OptionMenu) opens over whatever shows.</summary>
+    static OptionMenu PressEscapeForMenu(MenuMgr menuMgr)
+    {
+        Input.TapKey(KeyCode.Escape);
+        PlayerLoop.Run(30);
+        return (OptionMenu)menuMgr.GetMenuController("OptionMenu");
+    }
+
     [Fact]
     public void OptionsChangeTheirPrefsResolutionConfirmsOrRevertsAndThePrefsAreSaved()
     {
         var c = Boot();
         var menuMgr = c.Resolve<MenuMgr>();
         var prefs = c.Resolve<PlayerPrefManager>();
-        menuMgr.ShowMenu("OptionMenu");
-        var menu = (OptionMenu)menuMgr.GetMenuController("OptionMenu");
-        PlayerLoop.Run(30);
+        var timeMgr = c.Resolve<TimeMgr>();
+        int pauseShown = 0, pauseHidden = 0;
+        timeMgr.OnPauseMenuShow += () => pauseShown++;
+        timeMgr.OnPauseMenuHide += () => pauseHidden++;
+        var menu = PressEscapeForMenu(menuMgr);
+        Assert.True(menuMgr.ShowingMenuContains("OptionMenu"));
+        Assert.Equal((1, 0), (pauseShown, pauseHidden));
 
         Assert.False(menu.exitBtn.gameObject.activeSelf);
 
@@ -69,39 +81,56 @@ public class OptionMenuTests : GameTest
         Assert.Equal($"{chosen.width}*{chosen.height}", menu.resolutionText.text);
         Assert.True(menuMgr.ShowingMenuContains("OptionMenu"));
 
-        // Escape closes the menu and saves the prefs.
+        // Escape closes the menu, saves the prefs, and the menu is made afresh for the next show,
+        // where one press acts once.
         Input.TapKey(KeyCode.Escape);
         PlayerLoop.Run(30);
         Assert.False(menuMgr.ShowingMenuContains("OptionMenu"));
-        Assert.False(menu.gameObject.activeSelf);
+        Assert.True(menu == null);
+        Assert.Equal((1, 1), (pauseShown, pauseHidden));
+        menu = PressEscapeForMenu(menuMgr);
+        Click(menu, "Panel/LanguageRight");
+        Click(menu, "Panel/FullscreenRight");
+        Assert.Equal("Chinese (Traditional)", prefs.Language);
+        Assert.True(prefs.Fullscreen);
 
-        // Reset progress: game data is cleared and the reset event runs once every menu is gone.
+        // Reset progress: game data and its script variables are cleared and the reset event runs
+        // once every menu is gone.
         var progress = c.Resolve<ProgressModule>();
         progress.LatestStageEnum = StageStateEnum.StageTwo;
+        var lampShade = c.Resolve<VarDictMgr>().Get<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE);
+        lampShade.Value = true;
         var flowchart = new GameObject("Game").AddComponent<Flowchart>();
         var block = flowchart.AddBlock("OnReset");
         bool resetEvent = false;
         block.AddAction(() => resetEvent = true);
         c.Resolve<ScriptMgr>().RegisterEventBlock("PauseMenu_OnResetProgress", block);
-        menuMgr.ShowMenu("OptionMenu");
-        PlayerLoop.Run(30);
         Click(menu, "Panel/Reset");
         Assert.True(menu.confirmMenuGO.activeSelf);
-        Assert.Equal("Reset your game progress?", menu.confirmTxt.text);
         Click(menu, "ConfirmMenu/Confirm");
         Assert.NotEqual(StageStateEnum.StageTwo, progress.LatestStageEnum);
+        Assert.False(lampShade.Value);
         Assert.False(resetEvent);
         PlayerLoop.Run(30);
         Assert.True(resetEvent);
         Assert.False(menuMgr.ShowingMenuContains("OptionMenu"));
 
         // After a restart the prefs come back from the save.
-        prefs = Restart().Resolve<PlayerPrefManager>();
+        c = Restart();
+        prefs = c.Resolve<PlayerPrefManager>();
         Assert.Equal(0.8f, prefs.BGMVolume, 3);
         Assert.Equal(0.9f, prefs.SFXVolume, 3);
-        Assert.Equal("English (United States)", prefs.Language);
-        Assert.False(prefs.Fullscreen);
+        Assert.Equal("Chinese (Traditional)", prefs.Language);
+        Assert.True(prefs.Fullscreen);
         Assert.Equal(chosen.width, prefs.Resolution.width);
         Assert.Equal(chosen.width, Screen.width);
+
+        // Over the title menu the exit button shows, and its confirm quits.
+        menuMgr = c.Resolve<MenuMgr>();
+        menuMgr.ShowMenu("TitleMenu");
+        menu = PressEscapeForMenu(menuMgr);
+        Click(menu, "Panel/Exit");
+        Click(menu, "ConfirmMenu/Confirm");
+        Assert.True(PlayerLoop.QuitRequested);
     }
 }
