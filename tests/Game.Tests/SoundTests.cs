@@ -123,8 +123,13 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void UnknownSoundsPlayNothingAndAManagerWithoutConfigRefusesCalls()
+    public void SoundsTheCodeNamesPlayUnknownOnesPlayNothingAndAManagerWithoutConfigRefusesCalls()
     {
+        sound.PlayBgm("scene6_fish_swim_loop");
+        sound.PlaySfx("threedays_alarm", loop: true);
+        Assert.True(sound.GetBgmIsPlaying("scene6_fish_swim_loop"));
+        Assert.True(sound.GetSfxIsPlaying("threedays_alarm"));
+
         sound.PlaySfx("no_such_sfx");
         sound.PlayBgm("no_such_bgm");
         Assert.False(sound.GetSfxIsPlaying("no_such_sfx"));
