@@ -76,6 +76,8 @@ public static class GameHost
         var mainCamera = SceneObject("MainCamera").AddComponent<Camera>();
         mainCamera.gameObject.tag = "MainCamera";
         var rightCamera = SceneObject("右摄像机").AddComponent<Camera>();
+        // Drawn over the full-screen main camera on the right part.
+        rightCamera.depth = 1;
         var splitLine = HUD("分割图片");
         foreach (var name in new[] { "BlackCurtain", "StageCurtain", "RightBlackCurtain", "左上方对话底", "Tips", "CursorManager" })
         {

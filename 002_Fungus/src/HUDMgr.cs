@@ -10,7 +10,8 @@ public class HUDMgr : Manager
     SceneObjectManager sceneObjMgr;
 
     /// <summary>
-    /// Activates the piece and hands the params to its IHUDController.
+    /// Activates the piece, shown again if Deactivate hid it through its transition, and hands the
+    /// params to its IHUDController.
     /// </summary>
     public void Activate(string _name, StringObjectDictionary _param = null)
     {
@@ -21,6 +22,7 @@ public class HUDMgr : Manager
             return;
         }
         go.SetActive(true);
+        go.GetComponent<BaseUITransitionComp>()?.SetShowed();
         go.GetComponent<IHUDController>()?.Init(_param ?? new StringObjectDictionary());
     }
 

@@ -2,8 +2,8 @@ using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// The split screen: the left camera fills the screen from 0 to leftScreenRatioVar, the right
-/// (gameplay) camera the rest. The split line image follows the ratio.
+/// The split screen: the left (main) camera fills the whole screen; the right (gameplay) camera
+/// draws over it from leftScreenRatioVar to the right edge. The split line image follows the ratio.
 /// </summary>
 public class TwoCameraControl : MonoBehaviour
 {
@@ -39,8 +39,6 @@ public class TwoCameraControl : MonoBehaviour
 
     void ApplyRatio(float ratio)
     {
-        if (leftCamera != null)
-            leftCamera.rect = new Rect(0, 0, ratio, 1);
         if (rightCamera != null)
             rightCamera.rect = new Rect(ratio, 0, 1 - ratio, 1);
         if (splitLineTrans != null)

@@ -101,7 +101,7 @@ public class HudTests : GameTest
         Assert.InRange(control.leftScreenRatioVar.Value, 0.31f, 0.49f);
         PlayerLoop.Run(40);
         Assert.Equal(0.5f, control.leftScreenRatioVar.Value, 3);
-        Assert.Equal(0.5f, left.rect.width, 3);
+        Assert.Equal(1f, left.rect.width, 3);
         Assert.Equal(0.5f, right.rect.width, 3);
 
         Assert.False(control.GetNewViewport(new Vector2(Screen.width * 0.25f, 10)).Item1);

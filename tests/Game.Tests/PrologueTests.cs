@@ -106,11 +106,9 @@ public class PrologueTests : StageTest
     [Fact]
     public void TheThreeDaysContentShowsTheClockAndAClickRaisesItsEvent()
     {
-        var content = Obj("三天", active: false).Add<LeftScreenContent_ThreeDays>();
-        content.animator = content.gameObject.Add<Animator>();
-        content.faceAnimator = Add<Animator>("脸", content.transform);
-        Start(content.gameObject);
-        content.SetParam("按闹钟");
+        var leftScreen = Container.Resolve<LeftScreenController>();
+        leftScreen.Set("LeftScreenContent_ThreeDays", "按闹钟");
+        var content = leftScreen.contentParent.GetComponentInChildren<LeftScreenContent_ThreeDays>();
         Assert.True(content.faceAnimator.ConsumeTrigger("按闹钟"));
         Assert.Equal(0, content.animator.GetInteger("天数"));
 

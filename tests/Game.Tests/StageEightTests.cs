@@ -113,7 +113,8 @@ public class StageEightTests : StageTest
         Assert.True(p2.gameObject.activeSelf);
     }
 
-    // The spark shows through the left (main) camera once part one is done; x 100 is left of the split.
+    // The spark shows through the left (main) camera once part one is done; x 100 is left of the
+    // split, x 1200 right of it.
     void DragSpark(float toX)
     {
         PointerInput.Drag(Camera.main.WorldToScreenPoint(p1.sparkGOList[0].transform.position), new Vector2(toX, 540), 8);
@@ -176,7 +177,7 @@ public class StageEightTests : StageTest
     public void ASparkLetGoBeforeTheSplitComesBackWithItsLightOut()
     {
         PlayPartOne();
-        DragSpark(700);
+        DragSpark(1200);
         Assert.True(p1.sparkGOList[0].GetComponent<SpriteRenderer>().enabled);
         Assert.False(light.gameObject.activeSelf);
         Assert.Equal(new Vector3(3, 0, 0), light.transform.localPosition);

@@ -167,6 +167,9 @@ public class OffBedTests : StageTest
             mirror = Clickable("GlassInMirror", room.transform, 0, 0, s.ClickEvt_OnGlassInMirrorClicked);
             var view = Add<ViewBoundsControl>("View", s.transform);
             view.content = room.transform;
+            view.range = 0.1f;
+            view.moveSpeed = 2;
+            view.rangeToSpeedRatioCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
             s.viewBoundControl = view;
             s.footToGroundGO = foot.gameObject;
             s.footToGroundAnimator = foot.GetComponent<Animator>();
@@ -207,6 +210,20 @@ public class OffBedTests : StageTest
         Wait(1.5f);
         Assert.True(room.gameObject.activeSelf);
         Assert.False(medAndGlass.gameObject.activeSelf);
+
+        // The pointer at the right screen's right edge scrolls the room left, at its left edge
+        // right, until the hand shows.
+        var roomAnimator = room.GetComponent<Animator>();
+        Input.SetMousePosition(new Vector3(Screen.width * 0.99f, Screen.height / 2f));
+        PlayerLoop.Run(30);
+        Assert.True(room.transform.localPosition.x < 0);
+        Input.SetMousePosition(new Vector3(Screen.width * 0.51f, Screen.height / 2f));
+        PlayerLoop.Run(30);
+        Assert.False(roomAnimator.GetBool("ShowHand"));
+        PlayerLoop.Run(60);
+        Assert.True(roomAnimator.GetBool("ShowHand"));
+        Input.SetMousePosition(Vector3.zero);
+        PlayerLoop.Step();
         Click(mirror);
         Assert.True(room.GetComponent<Animator>().ConsumeTrigger("PutGlass"));
         Assert.False(done());

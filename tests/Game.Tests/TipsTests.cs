@@ -51,6 +51,8 @@ public class TipsTests : GameTest
         Assert.True(tips.gameObject.activeSelf);
         PlayerLoop.Run(30);
         Assert.False(tips.gameObject.activeSelf);
+        hudMgr.Activate("Tips");
+        Assert.Equal(1f, tips.GetComponent<CanvasGroup>().alpha);
 
         // The state survives a save and a new start.
         c.Resolve<GameDataMgr>().Save();
