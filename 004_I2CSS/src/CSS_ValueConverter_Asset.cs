@@ -14,7 +14,7 @@ namespace I2.CSS
 
 		public object Convert(object source, Type destination, string propName)
 		{
-			return null;
+			return Resources.Load((string)source, destination);
 		}
 	}
 }

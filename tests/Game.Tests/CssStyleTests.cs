@@ -14,7 +14,7 @@ Title {
     .base: Base;
     text: 'Chapter One';
     .children: {
-        Icon: { color: #00FF00; };
+        Icon: { color: #00FF00; sprite: Cursor/Rotate; lambType: Emoji; };
         *Label: { color: #0000FF; };
     };
 }
@@ -44,6 +44,7 @@ Title {
         custom.Styles = new[] { "Title" };
         var title = panel.AddComponent<TextMeshProUGUI>();
         var icon = Child<Image>(panel.transform, "Icon");
+        var lamb = icon.gameObject.AddComponent<LambSoudEffectController>();
         var iconLabel = Child<Image>(icon.transform, "IconLabel");
         var nested = Child<Image>(panel.transform, "NestedLabel");
         nested.gameObject.AddComponent<UI_CustomStyle>();
@@ -55,6 +56,8 @@ Title {
         Assert.Equal(new Color(1f, 0f, 0f, 1f), title.color);
         Assert.False(title.raycastTarget);
         Assert.Equal(new Color(0f, 1f, 0f, 1f), icon.color);
+        Assert.Equal("Rotate", icon.sprite.name);
+        Assert.Equal(LambType.Emoji, lamb.lambType);
         Assert.Equal(new Color(0f, 0f, 1f, 1f), iconLabel.color);
         Assert.Equal(new Color(1f, 1f, 1f, 1f), nested.color);
     }
