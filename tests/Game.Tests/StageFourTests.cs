@@ -6,8 +6,6 @@ using Xunit;
 
 public class StageFourTests : StageTest
 {
-    class VideoStage : MultiPartStageController { }
-
     StageFourController ctrl;
     StageFourPartZero p0;
     StageFourPartThree p3;
@@ -221,7 +219,7 @@ public class StageFourTests : StageTest
     [Fact]
     public void TheVideoPartShowsTheFilmCursorAndEndsWithItsVideo()
     {
-        var stage = Obj("StageFourVideo", active: false).Add<VideoStage>();
+        var stage = Obj("StageFourVideo", active: false).Add<StageFourVideoController>();
         var part = Add<StageFourVideoPart>("视频", stage.transform);
         part.videoEventHandler = part.gameObject.Add<VideoEventHandler>();
         var player = part.videoEventHandler.videoPlayer = part.gameObject.Add<UnityEngine.Video.VideoPlayer>();
