@@ -15,7 +15,7 @@ public class SandboxInstaller : MonoInstaller {
         // Managers
         Container.Bind(new List<System.Type> { typeof(GameConfigMgr), typeof(VarMgr), typeof(SceneInstanceManager), typeof(SceneObjectByPathMgr), typeof(UIMgr), typeof(SoundMgr), typeof(HUDMgr), typeof(ScriptMgr) }).AsSingle().NonLazy();
         // These are MonoBehaviours, so each one gets a new GameObject to live on.
-        Container.Bind(new List<System.Type> { typeof(ObjectPool), typeof(TimeMgr) }).FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        Container.Bind(new List<System.Type> { typeof(ObjectPool), typeof(TimeMgr), typeof(CoroutineManager) }).FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         // LeftScreenController must already exist in the scene hierarchy or resolution fails.
         Container.Bind(new List<System.Type> { typeof(LeftScreenController) }).FromComponentInHierarchy().AsSingle().NonLazy();
 

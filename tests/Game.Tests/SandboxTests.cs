@@ -29,6 +29,7 @@ public class SandboxTests : StageTest
             spikeArea.size = new Vector2(20, 1);
             spikeArea.isTrigger = true;
         }
+        Assert.DoesNotContain(Debug.Messages, m => m.type is LogType.Error or LogType.Exception);
         Assert.NotNull(context.Container.Resolve<SoundMgr>());
         Assert.NotNull(context.Container.Resolve<TipsModule>());
         Assert.Same(Object.FindObjectOfType<LeftScreenController>(), context.Container.Resolve<LeftScreenController>());
