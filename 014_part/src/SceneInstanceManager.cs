@@ -43,7 +43,7 @@ public class SceneInstanceManager : Manager
         var go = factory.Create(_id, _parentTransform);
         // A stale entry whose object was destroyed still sits in the dictionary; removing it first
         // keeps Register from rejecting the new instance as a duplicate.
-        if (sceneObjMgr.IfExist(_id))
+        if (sceneObjMgr.GetAll().Exists(e => e.id == _id))
         {
             sceneObjMgr.Unregister(_id);
         }

@@ -29,6 +29,13 @@ public class ResourcesTests : GameTest
         Assert.True(made == null);
         Assert.False(instances.IfExist("AudioSource"));
 
+        // An instance destroyed outside the manager is made and registered again.
+        Object.Destroy(instances.Get("AudioSource"));
+        PlayerLoop.Step();
+        GameObject remade = instances.Get("AudioSource");
+        Assert.NotNull(remade);
+        Assert.Same(remade, instances.Get("AudioSource"));
+
         Assert.Null(instances.Get("NoSuchAsset"));
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("Cannot find resources. _id: NoSuchAsset"));
     }
