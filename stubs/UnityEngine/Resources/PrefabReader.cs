@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -17,7 +18,9 @@ namespace UnityEngine
     /// enums by name, [x,y(,z,w)] for vectors/Color/Rect/Quaternion, arrays for lists and arrays, an
     /// object for a [Serializable] class; for an Object-typed field a string "#Path/To/Child:Type"
     /// is a component in the same tree ("#Path" the GameObject, or its component of the field's
-    /// type; "#" and "#:Type" the root), any other string a Resources path to load.
+    /// type; "#" and "#:Type" the root), any other string a Resources path to load. A UnityEvent
+    /// field takes its saved calls, [{"target": "#Path:Type", "method": "Name"}], each run by name
+    /// when the event is invoked, before its runtime listeners.
     /// </summary>
     internal static class PrefabReader
     {
@@ -369,6 +372,12 @@ namespace UnityEngine
                     return asset;
                 }
                 return null;
+            }
+            if (typeof(UnityEventBase).IsAssignableFrom(type) && json.ValueKind == JsonValueKind.Array)
+            {
+                var unityEvent = (UnityEventBase)Activator.CreateInstance(type, true);
+                unityEvent.calls = (List<PersistentCall>)Convert(json, typeof(List<PersistentCall>), root, where);
+                return unityEvent;
             }
             if (type.IsArray && json.ValueKind == JsonValueKind.Array)
             {

@@ -52,7 +52,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent clicked = new ButtonClickedEvent();
+        [SerializeField] private ButtonClickedEvent clicked = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick
         {
