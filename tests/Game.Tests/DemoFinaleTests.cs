@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -79,7 +80,8 @@ public class DemoFinaleTests : StageTest
         var menu = (DemoFinaleEndMenu)menus.GetMenuController("DemoFinaleEndMenu");
         Assert.Equal(1f, menu.wishTxtCanVasGrp.alpha, 3);
         Assert.True(menu.endBackToTitleBtn.gameObject.activeSelf);
-        menu.UIEvt_Dismiss();
+        var at = menu.endBackToTitleBtn.transform.position;
+        PointerInput.Click(new Vector2(at.x, at.y));
         Wait(2);
         Assert.False(menus.ShowingMenuContains("DemoFinaleEndMenu"));
     }

@@ -123,8 +123,6 @@ public class PrologueTests : StageTest
         Wait(1.5f);
         var menu = (ThreeDaysClockMenu)menuMgr.GetMenuController("ThreeDaysClockMenu");
         Assert.True(menu.gameObject.activeSelf);
-        // The button's click call that the prefab holds in the editor.
-        menu.buttonGO.GetComponent<Button>().onClick.AddListener(menu.UIEvt_ClockClicked);
         var at = menu.buttonGO.transform.position;
         PointerInput.Click(new Vector2(at.x, at.y));
         PlayerLoop.Run(3);
