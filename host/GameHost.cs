@@ -94,6 +94,7 @@ public static class GameHost
         leftScreen.contentParent.SetParent(leftScreen.transform, false);
 
         var video = new GameObject("Video", typeof(RectTransform)).AddComponent<RawImage>();
+        video.gameObject.SetActive(false); // VideoEventHandler shows it while a video plays
 
         // The scene is built inside a deferred-Awake scope: the SceneContext (first by execution
         // order) installs and injects everything after this builder returns.

@@ -1,5 +1,6 @@
 using I2.Loc;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Zenject;
 
@@ -34,6 +35,15 @@ public class TipsTests : GameTest
         Assert.True(tipsModule.IsInCoolDown);
         PlayerLoop.Run(310);
         Assert.False(tipsModule.IsInCoolDown);
+
+        // A click on the bubble shows the tip under the pointer; moving off the tips puts it away.
+        var at = tips.bubbleTrans.position;
+        PointerInput.Click(new Vector2(at.x, at.y));
+        PlayerLoop.Run(3);
+        Assert.True(tips.unmaskImage.enabled);
+        PointerInput.Move(new Vector2(960, 540));
+        PlayerLoop.Run(2);
+        Assert.False(tips.unmaskImage.enabled);
 
         tipsModule.TipsStateVar.Value = TipsName.OFF;
         PlayerLoop.Step();
