@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -97,13 +96,7 @@ public class StageFourTests : StageTest
         return go.Add<Trigger2DEvent>();
     }
 
-    /// <summary>The click call a prefab's ClickableCollider2D holds in the editor.</summary>
-    static ClickableCollider2D Wire(Component part, string path, UnityAction call)
-    {
-        var clickable = part.transform.Find(path).GetComponent<ClickableCollider2D>();
-        (clickable.unityEvent ??= new UnityEvent()).AddListener(call);
-        return clickable;
-    }
+    static ClickableCollider2D At(Component part, string path) => part.transform.Find(path).GetComponent<ClickableCollider2D>();
 
     T Part<T>() where T : Component => ctrl.partParent.GetComponentInChildren<T>();
 
@@ -133,11 +126,11 @@ public class StageFourTests : StageTest
         PlayPartZero();
         var p1 = Part<StageFourPartOne>();
         Assert.False(p0.gameObject.activeSelf);
-        var fish = Wire(p1, "玩具/鱼", p1.ClickEvt_OnClickFish);
-        var ball = Wire(p1, "球", p1.ClickEvt_OnClickBall);
-        var statue = Wire(p1, "雕像", p1.ClickEvt_OnClickStatue);
-        var model = Wire(p1, "模型", p1.ClickEvt_OnClickModel);
-        var latterBall = Wire(p1, "后球", p1.ClickEvt_OnClickLatterBall);
+        var fish = At(p1, "玩具/鱼");
+        var ball = At(p1, "球");
+        var statue = At(p1, "雕像");
+        var model = At(p1, "模型");
+        var latterBall = At(p1, "后球");
         PlayerLoop.Run(2);
         Assert.Equal(TipsName.STAGEFOUR_ROLLBALL, tips.TipsStateVar.Value);
         ClipEvent(p1.ballAnimEvtHandler, "FallOnToy");
@@ -163,9 +156,9 @@ public class StageFourTests : StageTest
 
         var p2 = Part<StageFourPartTwo>();
         Assert.True(p1 == null);
-        var chart = Wire(p2, "图表", p2.ClickEvt_OnClickChart);
-        var up = Wire(p2, "扶梯/左键", p2.ClickEvt_OnClickEscalatorLeft);
-        var down = Wire(p2, "扶梯/右键", p2.ClickEvt_OnClickEscalatorRight);
+        var chart = At(p2, "图表");
+        var up = At(p2, "扶梯/左键");
+        var down = At(p2, "扶梯/右键");
         Wait(1.1f);
         Click(chart);
         Assert.True(p2.ballAnimator.ConsumeTrigger("ChartModeDown"));
