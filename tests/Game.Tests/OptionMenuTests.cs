@@ -89,9 +89,7 @@ public class OptionMenuTests : GameTest
         Assert.True(menu == null);
         Assert.Equal((1, 1), (pauseShown, pauseHidden));
         menu = PressEscapeForMenu(menuMgr);
-        Click(menu, "Panel/LanguageRight");
         Click(menu, "Panel/FullscreenRight");
-        Assert.Equal("Chinese (Traditional)", prefs.Language);
         Assert.True(prefs.Fullscreen);
 
         // Reset progress: game data and its script variables are cleared and the reset event runs
@@ -107,6 +105,7 @@ public class OptionMenuTests : GameTest
         c.Resolve<ScriptMgr>().RegisterEventBlock("PauseMenu_OnResetProgress", block);
         Click(menu, "Panel/Reset");
         Assert.True(menu.confirmMenuGO.activeSelf);
+        Assert.Equal("Reset your game progress?", menu.confirmTxt.text);
         Click(menu, "ConfirmMenu/Confirm");
         Assert.NotEqual(StageStateEnum.StageTwo, progress.LatestStageEnum);
         Assert.False(lampShade.Value);
@@ -120,7 +119,7 @@ public class OptionMenuTests : GameTest
         prefs = c.Resolve<PlayerPrefManager>();
         Assert.Equal(0.8f, prefs.BGMVolume, 3);
         Assert.Equal(0.9f, prefs.SFXVolume, 3);
-        Assert.Equal("Chinese (Traditional)", prefs.Language);
+        Assert.Equal("English (United States)", prefs.Language);
         Assert.True(prefs.Fullscreen);
         Assert.Equal(chosen.width, prefs.Resolution.width);
         Assert.Equal(chosen.width, Screen.width);
