@@ -10,7 +10,8 @@ namespace DG.Tweening
 {
     public static class DOTween
     {
-        // Tweens that run by themselves (not nested in a Sequence), in creation order.
+        // Tweens that run by themselves (not nested in a Sequence), in creation order. Changed and
+        // searched under its lock: the game's SoundMgr finalizer calls Kill from the finalizer thread.
         static readonly List<Tween> roots = new List<Tween>();
         static bool hooked;
         // While set, callbacks inside sequences are not fired (Complete without callbacks).
@@ -133,11 +134,14 @@ namespace DG.Tweening
         static List<Tween> Matching(object targetOrId)
         {
             List<Tween> found = new List<Tween>();
-            foreach (Tween t in roots)
+            lock (roots)
             {
-                if (t.active && (Equals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId)))
+                foreach (Tween t in roots)
                 {
-                    found.Add(t);
+                    if (t.active && (Equals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId)))
+                    {
+                        found.Add(t);
+                    }
                 }
             }
             return found;
@@ -151,13 +155,19 @@ namespace DG.Tweening
                 PlayerLoop.UpdateHook += Update;
                 PlayerLoop.ResetHook += Reset;
             }
-            roots.Add(t);
+            lock (roots)
+            {
+                roots.Add(t);
+            }
             return t;
         }
 
         internal static void Unregister(Tween t)
         {
-            roots.Remove(t);
+            lock (roots)
+            {
+                roots.Remove(t);
+            }
         }
 
         // Runs a callback; an exception in it is logged, as DOTween's safe mode does, and the loop goes on.
@@ -205,7 +215,10 @@ namespace DG.Tweening
                 t.active = false;
                 t.isPlaying = false;
             }
-            roots.Clear();
+            lock (roots)
+            {
+                roots.Clear();
+            }
             muteNestedCallbacks = false;
             shakeRandom = new System.Random(0);
             PlayerLoop.UpdateHook -= Update;
