@@ -99,7 +99,11 @@ public class StageThreeGameController : BaseStageController
             container.clickable2d.PointerDownStream.Subscribe(data =>
             {
                 // Each click advances one stage; once the index passes the last boom object the
-                // sheep bursts instead of changing stage.
+                // sheep bursts instead of changing stage; a burst sheep takes no more clicks.
+                if (container.boomIndex > container.boomGOList.Count - 1)
+                {
+                    return;
+                }
                 container.boomIndex++;
 
                 if (container.boomIndex > container.boomGOList.Count - 1)

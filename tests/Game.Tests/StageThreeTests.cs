@@ -98,6 +98,22 @@ public class StageThreeTests : StageTest
     }
 
     [Fact]
+    public void ABurstSheepClickedAgainDoesNotBurstAgain()
+    {
+        ctrl.forceMultiplier = 1;
+        for (int i = 0; i < 3; i++)
+            Press(sheep.clickable2d);
+        Wait(0.1f);
+        var flung = items[0].GetComponent<Rigidbody2D>().velocity;
+        Assert.NotEqual(Vector2.zero, flung);
+
+        Press(sheep.clickable2d); // the burst sprites still show
+        Wait(0.5f);
+        Assert.False(sheep.go.activeSelf);
+        Assert.Equal(flung, items[0].GetComponent<Rigidbody2D>().velocity);
+    }
+
+    [Fact]
     public void ASheepLeftAloneShrinksBackAStageAtATime()
     {
         Press(sheep.clickable2d);
