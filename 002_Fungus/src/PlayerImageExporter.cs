@@ -62,7 +62,7 @@ public class PlayerImageExporter : MonoBehaviour
 
         // The file name has one-second resolution, so two captures in the same second write to the
         // same file.
-        File.WriteAllBytes($"{folderPath}/TheaterInTheHead_{DateTime.Now:yyyyMMdd-hhmmss}.png", bytes);
+        File.WriteAllBytes($"{folderPath}/TheaterInTheHead_{DateTime.Now:yyyyMMdd-HHmmss}.png", bytes);
     }
 
     void OnDestroy()
