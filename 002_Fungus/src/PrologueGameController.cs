@@ -128,13 +128,11 @@ public class PrologueGameController : MonoBehaviour
     private void FreezeElf()
     {
         Rigidbody2D rigid = elfGo.GetComponent<Rigidbody2D>();
+        // Velocity is read before the position constraints stop the body.
+        _savedVelocity = rigid.velocity;
         rigid.constraints = RigidbodyConstraints2D.FreezePositionX |
         RigidbodyConstraints2D.FreezePositionY;
         elfGo.GetComponent<Animator>().speed =0;
-
-
-        // Velocity is read after the position constraints are applied.
-        _savedVelocity = rigid.velocity;
     }
 
     private void FreeElf()
