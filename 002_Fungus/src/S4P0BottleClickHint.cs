@@ -28,14 +28,14 @@ public class S4P0BottleClickHint : MonoBehaviour
 
         for (int i = 0; i < 2; i++)
         {
-            seq.Append(bottleRigid.DORotate(190f, 0.4f)).
-            SetEase(Ease.InQuad);
+            seq.Append(bottleRigid.DORotate(190f, 0.4f).
+            SetEase(Ease.InQuad));
 
-            seq.Append(bottleRigid.DORotate(170f, 0.4f)).
-            SetEase(Ease.OutQuad);
+            seq.Append(bottleRigid.DORotate(170f, 0.4f).
+            SetEase(Ease.OutQuad));
         }
-        seq.Append(bottleRigid.DORotate(180f, 0.2f)).
-        SetEase(Ease.InOutQuad);
+        seq.Append(bottleRigid.DORotate(180f, 0.2f).
+        SetEase(Ease.InOutQuad));
 
         seq.OnComplete(() => Shake(continueWaitDuration));
     }

@@ -98,14 +98,14 @@ public class StageFourPartZero : StagePart
                             soundMgr.PlaySfx(SFX_BOTTLE_SHAKE);
                         });                
                     }
-                    seq.Append(bottleRigid.DORotate(10f * shakeSpeedMultiplier, 0.4f/ shakeSpeedMultiplier)).
-                    SetEase(Ease.InQuad);
+                    seq.Append(bottleRigid.DORotate(10f * shakeSpeedMultiplier, 0.4f/ shakeSpeedMultiplier).
+                    SetEase(Ease.InQuad));
 
-                    seq.Append(bottleRigid.DORotate(-10f * shakeSpeedMultiplier, 0.4f/ shakeSpeedMultiplier)).
-                    SetEase(Ease.OutQuad);
+                    seq.Append(bottleRigid.DORotate(-10f * shakeSpeedMultiplier, 0.4f/ shakeSpeedMultiplier).
+                    SetEase(Ease.OutQuad));
                 }
-                seq.Append(bottleRigid.DORotate(0, 0.2f / shakeSpeedMultiplier)).
-                SetEase(Ease.InOutQuad);
+                seq.Append(bottleRigid.DORotate(0, 0.2f / shakeSpeedMultiplier).
+                SetEase(Ease.InOutQuad));
                 seq.OnComplete(() =>
                 {
                     // Counts up to clickTimesBeforeCapOpen; on the shake after reaching it, the
