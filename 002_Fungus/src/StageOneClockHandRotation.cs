@@ -37,8 +37,7 @@ public class StageOneClockHandRotation : MonoBehaviour
             // Subtracting instead of resetting keeps the leftover time; for example, 1.02 s with a
             // 1 s interval leaves 0.02 s.
             m_Timer -= intervalSecond;
-            // rotation.z is a quaternion component, not an angle in degrees.
-            transform.Rotate(0, 0, intervalZ + transform.rotation.z, Space.Self);
+            transform.Rotate(0, 0, intervalZ, Space.Self);
         }
     }
 
