@@ -193,7 +193,7 @@ public class StageSevenPartFour : StagePart
                             });
                             // After a 1 s wait, the balls vanish one at a time 0.5 s apart, then
                             // the end animation shows; for 3 balls that takes 1 + 3 × 0.5 = 2.5 s.
-                            var seq = DOTween.Sequence();
+                            var seq = DOTween.Sequence().SetId(this);
                             seq.AppendInterval(1f);
                             for (int clickableIndex = 0; clickableIndex < colorClickableList.Count; clickableIndex++)
                             {
