@@ -33,6 +33,14 @@ public class S4P2EscalatorBtn : MonoBehaviour, IPointerUpHandler, IPointerDownHa
         }
     }
 
+    private void OnEnable() {
+        // Registers again what OnDisable removed; the first enable comes before Init.
+        if(movingUpVar != null)
+        {
+            movingUpVar.RegValueChange(this, OnMoveUpValueChanged);
+        }
+    }
+
     private void OnDisable() {
         movingUpVar.UnregValueChange(this);
     }
