@@ -20,10 +20,9 @@ public class HoverScaler : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     Vector3 origScale;
     // Use this for initialization
     void Awake () {
-        // Reads this object's scale, not overrideGO's, yet the exit tween restores it onto
-        // targetGO.
+        // The scale of the object the tweens act on (overrideGO when set), restored on exit.
         if (isTransform) {
-            origScale = transform.localScale;
+            origScale = (overrideGO != null ? overrideGO.transform : transform).localScale;
         }
 
         if(overrideGO != null) {
