@@ -86,7 +86,7 @@ public static class GameDataParams
     public static bool IfEncrypted => true;
 
     /// <summary> 存档Version </summary>
-    public static int CurSaveDataVersion => 0;
+    public static int CurSaveDataVersion => RELEASE_SAVE_DATA_VERSION;
 
     /// <summary> 存档DataEdition </summary>
     public static string CurSaveDataEdition => SAVE_DATA_EDITION_RELEASE;

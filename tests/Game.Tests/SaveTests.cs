@@ -62,6 +62,7 @@ public class SaveTests : GameTest
         Assert.False(Screen.fullScreen);
         Assert.Equal(1280, Screen.width);
         Assert.Equal(GameDataParams.CurSaveDataEdition, c.Resolve<SaveMetaDataMgr>().DataRef.edition);
+        Assert.Equal(GameDataParams.RELEASE_SAVE_DATA_VERSION, c.Resolve<SaveMetaDataMgr>().DataRef.version);
         Assert.Equal(1, Progress(c, "Challenge_S2Like"));
 
         // Reset progress clears game data only, and a new start still finds it cleared.
