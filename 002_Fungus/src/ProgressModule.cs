@@ -49,11 +49,10 @@ public class ProgressModule : ModuleWithGameSaveData<ProgressData>
 
     public override void OnDestroy() {
         base.OnDestroy();
-        // Unregistered names differ from the registered ones; "FurthestStage" and
-        // "FurthestStageIndex" stay registered.
         varDictMgr.Unregister<string>("LatestStage");
-        varDictMgr.Unregister<string>("IsIntroCompleted");
-        varDictMgr.Unregister<string>("CurStageState");
+        varDictMgr.Unregister<bool>("IsIntroCompleted");
+        varDictMgr.Unregister<string>("FurthestStage");
+        varDictMgr.Unregister<int>("FurthestStageIndex");
     }
 
     /// <summary>

@@ -93,6 +93,15 @@ public class SaveTests : GameTest
     }
 
     [Fact]
+    public void ClosingTheMainSceneUnregistersTheProgressVariables()
+    {
+        var varDictMgr = Boot().Resolve<VarDictMgr>();
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<MainController>().gameObject);
+        PlayerLoop.Step();
+        Assert.DoesNotContain(new[] { "LatestStage", "FurthestStage", "IsIntroCompleted", "FurthestStageIndex" }, varDictMgr.Has);
+    }
+
+    [Fact]
     public void UnknownDataIdsAreLoggedAndSkipped()
     {
         var c = Boot();
