@@ -283,14 +283,15 @@ public class TipsController : BaseHUDController, IHidable
 
 	void RefreshCoolDownMask(float coolDown)
 	{
+		coolDownMask.sizeDelta =
+			new Vector2(coolDownMask.sizeDelta.x, origCoolDownMaskSizeDeltaY * coolDown);
+
 		// Out of cooldown, the blue bubble is hidden and then shown so its show transition plays
 		// again from the start.
 		if ( !tipsModule.IsInCoolDown ) {
 			blueBubbleTransit.SetHided();
 			blueBubbleTransit.StartShow();
 
-			coolDownMask.sizeDelta =
-				new Vector2(coolDownMask.sizeDelta.x, origCoolDownMaskSizeDeltaY * coolDown);
 			coolDownBubbleImg.SetAlpha(1f);
 			bubbleImage.SetAlpha(1f);
 

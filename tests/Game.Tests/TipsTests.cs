@@ -30,9 +30,10 @@ public class TipsTests : GameTest
         Assert.Equal("Tips_StageFour_RollBall", tips.contentParent.GetComponentInChildren<TipsContent>().name);
         Assert.True(tipsModule.IsInCoolDown);
 
-        // The bubble refills over the tip's duration (10 s).
+        // The bubble refills over the tip's duration (10 s), its cooldown mask growing with it.
         PlayerLoop.Run(300);
         Assert.True(tipsModule.IsInCoolDown);
+        Assert.InRange(tips.coolDownMask.sizeDelta.y, 45f, 55f);
         PlayerLoop.Run(310);
         Assert.False(tipsModule.IsInCoolDown);
 
