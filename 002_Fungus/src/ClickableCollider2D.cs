@@ -142,7 +142,7 @@ public class ClickableCollider2D : MonoBehaviour, IPointerClickHandler, IPointer
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (eventData.button == PointerEventData.InputButton.Left)
+        if (!onPointerDown && eventData.button == PointerEventData.InputButton.Left)
         {
             OnClick();
         }

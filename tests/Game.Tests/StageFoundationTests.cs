@@ -54,6 +54,14 @@ public class StageFoundationTests : StageTest
         Click(clickable);
         Assert.Equal(1, clicks);
 
+        // With the pointer-down option the press is the click, and the release clicks no more.
+        var onDown = Clickable("OnDown", null, 3, 1);
+        onDown.onPointerDown = true;
+        int downClicks = 0;
+        onDown.ClickStream.Subscribe(_ => downClicks++);
+        Click(onDown);
+        Assert.Equal(1, downClicks);
+
         // A click handler on the object (ClickAndDeactive) runs before the stream: hidden, still counted.
         Click(hidden);
         Assert.Equal(1, hiddenClicks);
