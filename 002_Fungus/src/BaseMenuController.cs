@@ -77,12 +77,12 @@ public abstract class BaseMenuController : MonoBehaviour, IMenuController
         });
     }
     /// <summary>
-    /// Skips the transition but runs the same hook order as Hide; the cursor state is left in
-    /// place.
+    /// Skips the transition but runs the same hook order as Hide, the cursor state removed too.
     /// </summary>
     public void DismissImmediately(Action onDismissFinished)
     {
         OnStartHide();
+        cursorMgr.RemoveState(this);
         OnHideFinished();
         PoolGeneratedObjects();
         gameObject.SetActive(false);

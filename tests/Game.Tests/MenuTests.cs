@@ -34,6 +34,7 @@ public class MenuTests : GameTest
 
     readonly string savedRoot = Resources.RootPath;
     readonly MenuMgr menuMgr;
+    readonly CursorMgr cursorMgr;
 
     public MenuTests()
     {
@@ -46,7 +47,8 @@ public class MenuTests : GameTest
         var container = new DiContainer();
         container.Bind<MenuMgr>().AsSingle();
         container.Bind<InputMgr>().AsSingle();
-        container.Bind<CursorMgr>().FromInstance(new GameObject("CursorManager").AddComponent<CursorMgr>());
+        cursorMgr = new GameObject("CursorManager").AddComponent<CursorMgr>();
+        container.Bind<CursorMgr>().FromInstance(cursorMgr);
         menuMgr = container.Resolve<MenuMgr>();
     }
 
@@ -94,6 +96,18 @@ public class MenuTests : GameTest
         PlayerLoop.Step();
         Assert.True(menu == null);
         Assert.Equal("none", ((MenuTestMenu)menuMgr.GetMenuController("MenuA")).title);
+    }
+
+    [Fact]
+    public void AMenuDismissedAtOnceGivesTheCursorBack()
+    {
+        cursorMgr.AddState(this, CursorState.None, 1);
+        menuMgr.ShowMenu("MenuA");
+        PlayerLoop.Run(40);
+        Assert.True(Cursor.visible);
+
+        ((MenuTestMenu)menuMgr.GetMenuController("MenuA")).DismissImmediately(null);
+        Assert.False(Cursor.visible);
     }
 
     [Fact]
