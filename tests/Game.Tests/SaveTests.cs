@@ -62,6 +62,7 @@ public class SaveTests : GameTest
         Assert.False(Screen.fullScreen);
         Assert.Equal(1280, Screen.width);
         Assert.Equal(GameDataParams.CurSaveDataEdition, c.Resolve<SaveMetaDataMgr>().DataRef.edition);
+        Assert.Equal(GameDataParams.RELEASE_SAVE_DATA_VERSION, c.Resolve<SaveMetaDataMgr>().DataRef.version);
         Assert.Equal(1, Progress(c, "Challenge_S2Like"));
 
         // Reset progress clears game data only, and a new start still finds it cleared.
@@ -89,6 +90,15 @@ public class SaveTests : GameTest
         Assert.Equal("ThreeDays", c.Resolve<VarDictMgr>().Get<string>("LatestStage").Value);
         Assert.Equal(1f, c.Resolve<PlayerPrefManager>().BGMVolume);
         Assert.DoesNotContain(Debug.Messages, m => m.type == LogType.Error);
+    }
+
+    [Fact]
+    public void ClosingTheMainSceneUnregistersTheProgressVariables()
+    {
+        var varDictMgr = Boot().Resolve<VarDictMgr>();
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<MainController>().gameObject);
+        PlayerLoop.Step();
+        Assert.DoesNotContain(new[] { "LatestStage", "FurthestStage", "IsIntroCompleted", "FurthestStageIndex" }, varDictMgr.Has);
     }
 
     [Fact]
