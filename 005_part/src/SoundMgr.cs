@@ -514,7 +514,7 @@ public class SoundMgr : Manager
 	}
 
 	public void SetMixerFloat(string paramName, float value)
-	{ mixer.SetFloat(paramName, value); }
+	{ mixer?.SetFloat(paramName, value); }
 
 	public void FadeToSnapshot(string snapshotName, float time)
 	{
@@ -523,7 +523,7 @@ public class SoundMgr : Manager
 			Debug.LogWarning("Empty mixer snapshot name:" + snapshotName);
 			return;
 		}
-		AudioMixerSnapshot	snapshot			= mixer.FindSnapshot(snapshotName);
+		AudioMixerSnapshot	snapshot			= mixer?.FindSnapshot(snapshotName);
 		if (snapshot == null)
 		{
 			Debug.LogError("Can't find snapshot in mixer:" + snapshotName);
@@ -540,7 +540,9 @@ public class SoundMgr : Manager
 
 	private float	GetVolumeFromMixer(string mixerValueName)
 	{
-		mixer.GetFloat(mixerValueName, out float volume);
+		// Without a mixer nothing attenuates, so the level reads as 0 dB.
+		float	volume					= MAX_VOLUME;
+		mixer?.GetFloat(mixerValueName, out volume);
 		// Decibels to linear gain: -20 dB gives 0.1, 0 dB gives 1.
 		volume					= Mathf.Pow(10f, volume / 20);
 		return volume;
@@ -549,25 +551,25 @@ public class SoundMgr : Manager
 	private void SetMainVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(MASTER_VOLUME, setValue);
+		mixer?.SetFloat(MASTER_VOLUME, setValue);
 	}
 
 	private void SetBgmVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(BGM_VOLUME, setValue);
+		mixer?.SetFloat(BGM_VOLUME, setValue);
 	}
 
 	private void SetSfxVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(SFX_VOLUME, setValue);
+		mixer?.SetFloat(SFX_VOLUME, setValue);
 	}
 
 	private void SetVoiceVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat("VoiceVolume", setValue);
+		mixer?.SetFloat("VoiceVolume", setValue);
 	}
 
 	private float GetSetValue(float volume)
