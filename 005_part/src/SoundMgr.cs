@@ -842,7 +842,9 @@ public class SoundMgr : Manager
 	
 	private void PoolAudioSource(AudioSource _audioSource)
 	{
-		// Resets everything playback sets, so the next user gets a neutral source.
+		// Resets everything playback sets, so the next user gets a neutral source; a fade still
+		// running on it is killed, so its callback can't stop the source's next sound.
+		_audioSource.DOKill();
 		_audioSource.outputAudioMixerGroup				= null;
 		GameObject	go									= _audioSource.gameObject;
 		go.name											= "AudioSource";
@@ -851,6 +853,8 @@ public class SoundMgr : Manager
 		_audioSource.pitch								= 1f;
 		_audioSource.clip								= null;
 		_audioSource.loop								= false;
+		_audioSource.ignoreListenerPause				= false;
+		_audioSource.volume								= 1f;
 		_audioSource.transform.position					= Vector3.zero;
 		objPool.PoolObject(go);
 	}

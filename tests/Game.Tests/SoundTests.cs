@@ -77,6 +77,44 @@ public class SoundTests : GameTest
     }
 
     [Fact]
+    public void AStopThatCutsAnSfxFadeShortLeavesThePooledSourceAlone()
+    {
+        sound.PlaySfx("finale_pen_roll_lp", loop: true);
+        sound.StopSfx("finale_pen_roll_lp", 1f);
+        sound.StopSfx("finale_pen_roll_lp");
+        sound.PlaySfx("scene8_fireworks_sizzle_lp", loop: true);
+        sound.PlaySfx("threedays_alarm", loop: true);
+        Seconds(1.1f);
+        Assert.True(sound.GetSfxIsPlaying("scene8_fireworks_sizzle_lp"));
+        Assert.True(sound.GetSfxIsPlaying("threedays_alarm"));
+    }
+
+    [Fact]
+    public void StopAllSoundDuringABgmFadeOutLeavesThePooledSourceAlone()
+    {
+        sound.PlayBgm("scene6_amb_ocean_loop");
+        sound.StopBgm("scene6_amb_ocean_loop", 1f);
+        sound.StopAllSound();
+        sound.PlaySfx("scene8_fireworks_sizzle_lp", loop: true);
+        sound.PlaySfx("threedays_alarm", loop: true);
+        Seconds(1.1f);
+        Assert.True(sound.GetSfxIsPlaying("scene8_fireworks_sizzle_lp"));
+        Assert.True(sound.GetSfxIsPlaying("threedays_alarm"));
+    }
+
+    [Fact]
+    public void ABgmOnTheSourceOfAPauseIgnoringSfxPausesWithTheListener()
+    {
+        sound.PlaySfx("scene5_puzzlegame_switch", ignorePause: true);
+        sound.StopSfx("scene5_puzzlegame_switch");
+        sound.PlayBgm("scene6_amb_ocean_loop");
+        sound.PlayBgm("scene6_amb_roomtone_loop");
+        sound.PauseAudio(true);
+        Assert.False(sound.GetAudioSource("scene6_amb_ocean_loop").isPlaying);
+        Assert.False(sound.GetAudioSource("scene6_amb_roomtone_loop").isPlaying);
+    }
+
+    [Fact]
     public void FadeVolumeMovesPlayingSoundsToTheNewLevel()
     {
         sound.PlayBgm("scene6_amb_ocean_loop", 0.5f);
@@ -109,6 +147,20 @@ public class SoundTests : GameTest
         Assert.Equal(-80f, sfxDb);
         Assert.Equal(0.5f, sound.BGMVolumeVar.Value, 4);
         Assert.Equal(0.0001f, sound.SFXVolumeVar.Value, 6);
+    }
+
+    [Fact]
+    public void VolumeVariablesWorkWithoutAMixer()
+    {
+        container.Resolve<GameConfigMgr>().GetConfig<SoundMgrConfig>("Audio").audioMixerName = "";
+        var noMixer = container.Instantiate<SoundMgr>();
+        noMixer.Init();
+
+        noMixer.BGMVolumeVar.Value = 0.5f;
+        noMixer.SFXVolumeVar.Value = 0f;
+        Assert.Equal(1f, noMixer.BGMVolumeVar.Value);
+        noMixer.PlaySfx("threedays_alarm", loop: true);
+        Assert.True(noMixer.GetSfxIsPlaying("threedays_alarm"));
     }
 
     [Fact]
