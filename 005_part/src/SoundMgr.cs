@@ -256,7 +256,7 @@ public class SoundMgr : Manager
 
 		if (delay > 0f)
 		{
-			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, delay, startVolTime, mixer, pitch, startVol));
+			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, delay, startVolTime, mixer, pitch, startVol, ignorePause));
 		}
 		else
 		{ _playSfx(name, volume, loop, startVolTime, mixer, pitch, ignorePause, startVol); }
@@ -684,11 +684,11 @@ public class SoundMgr : Manager
         }
 	}
 
-	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f, float startVol = 0f)
+	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f, float startVol = 0f, bool ignorePause = false)
 	{
 		yield return new WaitForSeconds(waitTime);
 
-		_playSfx(name, volume, loop, fadeinTime, mixer, pitch, startVol: startVol);
+		_playSfx(name, volume, loop, fadeinTime, mixer, pitch, ignorePause, startVol);
 	}
 
 	private void _playSfx(string name, float volume, bool loop, float fadeinTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false, float startVol = 0f)
