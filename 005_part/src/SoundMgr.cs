@@ -264,8 +264,13 @@ public class SoundMgr : Manager
 
 	public void PlaySfxRandom(string name, float volume, bool dontRepeat = true, float waitTime = 0f, float fadeInTime = 0f, string mixer = null)
 	{
+		if (initChecker.NotInitedLogError(nameof(PlaySfxRandom)))
+		{ return; }
+
 		// Prefix match: "hit" picks from "hit1", "hit2" and so on.
 		List<AudioConfig>		allRandomSourceAudio			= audioConfigDict[AudioTypeEnum.SFX].Values.Where((sfx) => sfx.name.StartsWith(name)).ToList();
+		if (allRandomSourceAudio.Count == 0)
+		{ return; }
 		// Drops the last pick only when two or more remain, so one candidate can still repeat.
 		if (dontRepeat && allRandomSourceAudio.Count >= 2 && lastRandomSfxDict.ContainsKey(name))
 		{
