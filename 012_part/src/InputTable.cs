@@ -149,9 +149,9 @@ public class InputTable : IInputTable
     {
         if (bannedInputEvent.Contains(inputAction))
         {
-            // Reported as handled so the dispatcher stops here, but FireAction and
-            // FireTwoAxisAction ignore it. The input is swallowed.
-            return true;//trigger input but do nothing
+            // Reported as unhandled, and IfSearchNextTable stops the search here, so the input is
+            // swallowed: tables below get nothing, or a (0, 0) move axis.
+            return false;
         }
         return inputEventDict.ContainsKey(GetGameAction(inputAction));
     }
@@ -190,7 +190,8 @@ public class InputTable : IInputTable
     {
         // The white list is checked against the mapped game action, not the raw input, so
         // remapping changes what passes through.
-        return Type != InputTableType.Modal || modalWhiteList.Contains(GetGameAction(_inputActionEnum));
+        return !bannedInputEvent.Contains(_inputActionEnum) &&
+            (Type != InputTableType.Modal || modalWhiteList.Contains(GetGameAction(_inputActionEnum)));
     }
     #endregion
 }

@@ -115,4 +115,21 @@ public class InputTests : GameTest
         PlayerLoop.Step();
         Assert.Equal(new[] { "top 0,0", "lower 0,0" }, moves);
     }
+
+    [Fact]
+    public void ATableThatBansTheMoveAxisGivesLowerTablesAZeroMove()
+    {
+        var moves = new List<string>();
+        var lower = new InputTable("lower") { Type = InputTableType.Add };
+        lower.RegisterEvent(GameActionEnum.Move, new InputEvent((x, y) => moves.Add("lower " + x + "," + y)));
+        var top = new InputTable("top") { Type = InputTableType.Add };
+        top.BanInputEvent(InputActionEnum.MoveAxis);
+        input.Add(lower);
+        input.Add(top);
+        PlayerLoop.Step();
+
+        Input.PressKey(KeyCode.D);
+        PlayerLoop.Step();
+        Assert.Equal(new[] { "lower 0,0" }, moves);
+    }
 }
