@@ -35,9 +35,9 @@ public class MsgMgr<T>
         if (!eventDic.ContainsKey(eventType))
             return; 
 
-        var list = eventDic[eventType];
-        // The loop runs in reverse so a handler can remove itself or earlier entries during Call
-        // without skipping others, but handlers run newest first.
+        // A copy is walked, so a handler can register or remove handlers during Call; every
+        // handler registered when Call began runs once, newest first.
+        var list = new List<Action<object>>(eventDic[eventType]);
         for (var i = list.Count - 1; i >= 0; i--)
         {
             list[i](arg);

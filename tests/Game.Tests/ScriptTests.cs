@@ -91,6 +91,30 @@ public class ScriptTests : GameTest
         Assert.Equal(1, done);
     }
 
+#pragma warning disable CS0612 // MsgMgr is marked obsolete
+    [Fact]
+    public void AMessageHandlerCanRemoveEarlierOnesDuringTheCall()
+    {
+        var ran = new List<string>();
+        Action<object> first = _ => ran.Add("first");
+        Action<object> second = _ => ran.Add("second");
+        Action<object> last = _ =>
+        {
+            ran.Add("last");
+            MsgMgr<ScriptTests>.Remove("Cleared", first);
+            MsgMgr<ScriptTests>.Remove("Cleared", second);
+        };
+        MsgMgr<ScriptTests>.Register("Cleared", first);
+        MsgMgr<ScriptTests>.Register("Cleared", second);
+        MsgMgr<ScriptTests>.Register("Cleared", last);
+
+        MsgMgr<ScriptTests>.Call("Cleared");
+        MsgMgr<ScriptTests>.Call("Cleared");
+        MsgMgr<ScriptTests>.ClearAll();
+        Assert.Equal(new[] { "last", "second", "first", "last" }, ran);
+    }
+#pragma warning restore CS0612
+
     [Fact]
     public void ValuesParseByPrecedenceAndStructures()
     {
