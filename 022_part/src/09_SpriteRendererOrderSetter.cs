@@ -36,6 +36,8 @@ public class SpriteRendererOrderSetter : RendererOrderSetter
         // Record base data
         foreach(var sprite in spriteRendererList)
         {
+            if (sprite == null)
+                continue;
             spriteRendererDict[sprite] = (
                 sprite.sortingOrder, 
                 sprite.sortingLayerID, 

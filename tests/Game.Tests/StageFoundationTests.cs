@@ -61,6 +61,23 @@ public class StageFoundationTests : StageTest
     }
 
     [Fact]
+    public void OrderSetterSkipsAnEmptySlotAndOffsetsFromTheBaseOrders()
+    {
+        var phone = Obj("Phone", active: false);
+        var screen = Add<SpriteRenderer>("Screen", phone.transform);
+        screen.sortingOrder = 5;
+        var extra = Add<SpriteRenderer>("Extra");
+        var setter = phone.Add<SpriteRendererOrderSetter>();
+        setter.additional = new List<SpriteRenderer> { null, extra };
+        phone.SetActive(true);
+
+        setter.ApplyOffset(2);
+        Assert.Equal(new[] { 7, 2 }, new[] { screen.sortingOrder, extra.sortingOrder });
+        setter.ApplyOffset(0);
+        Assert.Equal(new[] { 5, 0 }, new[] { screen.sortingOrder, extra.sortingOrder });
+    }
+
+    [Fact]
     public void CollisionAndTriggerStreamsFollowThePhysics()
     {
         var ground = Obj("Ground", null, 0, -2);
