@@ -256,7 +256,7 @@ public class SoundMgr : Manager
 
 		if (delay > 0f)
 		{
-			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, delay, startVolTime, mixer, pitch, startVol));
+			coroutineMgr.StartCo(_playSfxAfterTime(name, volume, loop, delay, startVolTime, mixer, pitch, startVol, ignorePause));
 		}
 		else
 		{ _playSfx(name, volume, loop, startVolTime, mixer, pitch, ignorePause, startVol); }
@@ -264,8 +264,13 @@ public class SoundMgr : Manager
 
 	public void PlaySfxRandom(string name, float volume, bool dontRepeat = true, float waitTime = 0f, float fadeInTime = 0f, string mixer = null)
 	{
+		if (initChecker.NotInitedLogError(nameof(PlaySfxRandom)))
+		{ return; }
+
 		// Prefix match: "hit" picks from "hit1", "hit2" and so on.
 		List<AudioConfig>		allRandomSourceAudio			= audioConfigDict[AudioTypeEnum.SFX].Values.Where((sfx) => sfx.name.StartsWith(name)).ToList();
+		if (allRandomSourceAudio.Count == 0)
+		{ return; }
 		// Drops the last pick only when two or more remain, so one candidate can still repeat.
 		if (dontRepeat && allRandomSourceAudio.Count >= 2 && lastRandomSfxDict.ContainsKey(name))
 		{
@@ -514,7 +519,7 @@ public class SoundMgr : Manager
 	}
 
 	public void SetMixerFloat(string paramName, float value)
-	{ mixer.SetFloat(paramName, value); }
+	{ mixer?.SetFloat(paramName, value); }
 
 	public void FadeToSnapshot(string snapshotName, float time)
 	{
@@ -523,7 +528,7 @@ public class SoundMgr : Manager
 			Debug.LogWarning("Empty mixer snapshot name:" + snapshotName);
 			return;
 		}
-		AudioMixerSnapshot	snapshot			= mixer.FindSnapshot(snapshotName);
+		AudioMixerSnapshot	snapshot			= mixer?.FindSnapshot(snapshotName);
 		if (snapshot == null)
 		{
 			Debug.LogError("Can't find snapshot in mixer:" + snapshotName);
@@ -540,7 +545,9 @@ public class SoundMgr : Manager
 
 	private float	GetVolumeFromMixer(string mixerValueName)
 	{
-		mixer.GetFloat(mixerValueName, out float volume);
+		// Without a mixer nothing attenuates, so the level reads as 0 dB.
+		float	volume					= MAX_VOLUME;
+		mixer?.GetFloat(mixerValueName, out volume);
 		// Decibels to linear gain: -20 dB gives 0.1, 0 dB gives 1.
 		volume					= Mathf.Pow(10f, volume / 20);
 		return volume;
@@ -549,25 +556,25 @@ public class SoundMgr : Manager
 	private void SetMainVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(MASTER_VOLUME, setValue);
+		mixer?.SetFloat(MASTER_VOLUME, setValue);
 	}
 
 	private void SetBgmVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(BGM_VOLUME, setValue);
+		mixer?.SetFloat(BGM_VOLUME, setValue);
 	}
 
 	private void SetSfxVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat(SFX_VOLUME, setValue);
+		mixer?.SetFloat(SFX_VOLUME, setValue);
 	}
 
 	private void SetVoiceVolume(float volume)
 	{
 		float	setValue						= GetSetValue(volume);
-		mixer.SetFloat("VoiceVolume", setValue);
+		mixer?.SetFloat("VoiceVolume", setValue);
 	}
 
 	private float GetSetValue(float volume)
@@ -682,11 +689,11 @@ public class SoundMgr : Manager
         }
 	}
 
-	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f, float startVol = 0f)
+	private IEnumerator _playSfxAfterTime(string name, float volume, bool loop, float waitTime, float fadeinTime = 0f, string mixer = null, float pitch = 1f, float startVol = 0f, bool ignorePause = false)
 	{
 		yield return new WaitForSeconds(waitTime);
 
-		_playSfx(name, volume, loop, fadeinTime, mixer, pitch, startVol: startVol);
+		_playSfx(name, volume, loop, fadeinTime, mixer, pitch, ignorePause, startVol);
 	}
 
 	private void _playSfx(string name, float volume, bool loop, float fadeinTime = 0f, string mixer = null, float pitch = 1f, bool ignorePause = false, float startVol = 0f)
@@ -840,7 +847,9 @@ public class SoundMgr : Manager
 	
 	private void PoolAudioSource(AudioSource _audioSource)
 	{
-		// Resets everything playback sets, so the next user gets a neutral source.
+		// Resets everything playback sets, so the next user gets a neutral source; a fade still
+		// running on it is killed, so its callback can't stop the source's next sound.
+		_audioSource.DOKill();
 		_audioSource.outputAudioMixerGroup				= null;
 		GameObject	go									= _audioSource.gameObject;
 		go.name											= "AudioSource";
@@ -849,6 +858,8 @@ public class SoundMgr : Manager
 		_audioSource.pitch								= 1f;
 		_audioSource.clip								= null;
 		_audioSource.loop								= false;
+		_audioSource.ignoreListenerPause				= false;
+		_audioSource.volume								= 1f;
 		_audioSource.transform.position					= Vector3.zero;
 		objPool.PoolObject(go);
 	}
