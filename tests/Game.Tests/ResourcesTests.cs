@@ -92,6 +92,33 @@ public class ResourcesTests : GameTest
     }
 
     [Fact]
+    public void AssetBundleLoaderFallsBackWhenItsBundleFileIsMissing()
+    {
+        var generated = new AssetBundleGeneratedConfig();
+        generated.abInfoList.Add(new IdABNameStruct { id = "AudioSource", abName = "missing" });
+        generated.dynamicToStaticDependencyList.Add(new DynamicToStaticDependencyStruct { abName = "missing", staticRefAbNameList = new List<string>() });
+        var resMgr = new AssetBundleResourcesManager();
+        resMgr.Init(new ResourcesManagerConfig(), new AssetBundleConfig(), generated,
+            new ResourcesLoadConfig(), new ResourcesLoadGeneratedConfig { pathList = new List<string> { "Prefabs" } });
+
+        string failed = null;
+        resMgr.GetLoader().LoadAsync<AudioSource>("AudioSource", (id, source) => { }, id => failed = id);
+        Assert.Equal("AudioSource", failed);
+        Assert.NotNull(resMgr.Load<AudioSource>("AudioSource"));
+    }
+
+    [Fact]
+    public void AsyncLoadOfAnAssetReportsOnlyItsSuccess()
+    {
+        var loader = new ResourcesLoadResourcesLoader();
+        loader.Init(new ResourcesManagerConfig(), new ResourcesLoadConfig(), new ResourcesLoadGeneratedConfig { pathList = new List<string> { "Prefabs" } });
+        var outcomes = new List<string>();
+        loader.LoadAsync<GameObject>("AudioSource", (id, go) => outcomes.Add("loaded " + go.name), id => outcomes.Add("failed " + id));
+        PlayerLoop.Step();
+        Assert.Equal(new[] { "loaded AudioSource" }, outcomes);
+    }
+
+    [Fact]
     public void SceneObjectsAreFoundByIdOrPath()
     {
         DiContainer container = Boot();

@@ -27,11 +27,11 @@ namespace PELTARO.Game
         public abstract AsyncOpt LoadAssetAsync<T>(string _name, AssetBundle _assetBundle, Action<T> _onComplete) where T : UnityEngine.Object;
         /// <summary>
         /// Only logs when the bundle lacks the name; loading still goes ahead and may return null.
-        /// Throws if the bundle is null, since Contains is called on it.
+        /// A null bundle, whose file failed to load, is skipped; the loaders then give null.
         /// </summary>
         protected void CheckIfAssetExist(AssetBundle _assetBundle, string _assetName)
         {
-            if(!_assetBundle.Contains(_assetName))
+            if(_assetBundle != null && !_assetBundle.Contains(_assetName))
             {
                 Debug.LogError("asset name not valid, assetbundle: " + _assetBundle.name + " name: " + _assetName);
             }
@@ -45,7 +45,7 @@ namespace PELTARO.Game
             CheckIfAssetExist(_assetBundle, _name);
             // Bundles store prefabs, not components, so the GameObject is loaded and the component
             // of type T is taken from it; null if the prefab has no such component.
-            GameObject prefab = _assetBundle.LoadAsset<GameObject>(_name);
+            GameObject prefab = _assetBundle == null ? null : _assetBundle.LoadAsset<GameObject>(_name);
             if (prefab != null)
             {
                 result = prefab.GetComponent<T>();
@@ -100,7 +100,7 @@ namespace PELTARO.Game
         public override T LoadAsset<T>(string _name, AssetBundle _assetBundle) 
         {
             CheckIfAssetExist(_assetBundle, _name);
-            return _assetBundle.LoadAsset<T>(_name);
+            return _assetBundle == null ? null : _assetBundle.LoadAsset<T>(_name);
         }
 
         public override AsyncOpt LoadAssetAsync<T>(string _name, AssetBundle _assetBundle, Action<T> _onComplete)

@@ -139,13 +139,14 @@ namespace PELTARO.Game
                 }
             }
 
-            // Failure is raised only when no request exists. A request that completes with a null
-            // asset still calls the success callback with null.
+            // A request that completes with a null asset still calls the success callback with null,
+            // then the failure callback; one that loads its asset calls the success callback alone.
             if (r != null)
             {
                 concurrent.Add(r);
+                Action onAssetLoadFailed = FailToLoadResourcesAndReturnNull_FuncGen(_id, customBundleRequest, _onAssetLoadFailed);
                 r.completed += OnAsyncOperationComplete_FuncGen(_id, customBundleRequest, result, _onActionLoaded,
-                    concurrent, FailToLoadResourcesAndReturnNull_FuncGen(_id, customBundleRequest, _onAssetLoadFailed));
+                    concurrent, () => { if (r.asset == null) onAssetLoadFailed(); });
             }
             else
             {
