@@ -99,8 +99,8 @@ public class SceneInstanceManager : Manager
         }
 
         var go = sceneObjMgr.Get(id);
-        // On a mismatch the registered object is still destroyed, not the passed instance, and its
-        // entry is kept.
+        // On a mismatch the registered object and its entry are kept; only the passed instance is
+        // destroyed.
         if (go == _instance)
         {
             sceneObjMgr.Unregister(id);
@@ -111,7 +111,7 @@ public class SceneInstanceManager : Manager
         }
 
         // try destroy now
-        GameObject.Destroy(go);
+        GameObject.Destroy(_instance);
     }
 
     public void Destroy(Component _comp)

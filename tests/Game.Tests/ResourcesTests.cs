@@ -38,6 +38,13 @@ public class ResourcesTests : GameTest
 
         Assert.Null(instances.Get("NoSuchAsset"));
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("Cannot find resources. _id: NoSuchAsset"));
+
+        // Another object of the registered name is destroyed itself; the registered one stays.
+        var namesake = new GameObject("AudioSource");
+        instances.Destroy(namesake);
+        PlayerLoop.Step();
+        Assert.True(namesake == null);
+        Assert.Same(remade, instances.Get("AudioSource"));
     }
 
     [Fact]
