@@ -46,11 +46,11 @@ public class SceneObjectAutoReg : MonoBehaviour
             }
             soc.Unregister(id);
         }
-        soc.Register(_id, this.gameObject);
+        soc.TryRegister(_id, this.gameObject);
     }
 
     /// <summary>
-    /// Unregisters by id even if another object now owns that id, removing that object's entry too.
+    /// Unregisters by id only while this object owns that id; another object's entry is kept.
     /// </summary>
     private void OnDestroy()
     {
@@ -58,7 +58,7 @@ public class SceneObjectAutoReg : MonoBehaviour
         {
             return;
         }
-        if (soc == null)
+        if (soc == null || soc.Get(id) != gameObject)
         {
             return;
         }
@@ -79,7 +79,7 @@ public static class SceneObjectExtensions
         var com = go.GetComponent<SceneObjectAutoReg>();
         if (com == null)
         {
-            com = go.AddComponent<SceneObjectAutoReg>();
+            com = ProjectContext.Instance.Container.InstantiateComponent<SceneObjectAutoReg>(go);
         }
         com.Register(_id, true);
     }

@@ -161,6 +161,37 @@ public class ResourcesTests : GameTest
     }
 
     [Fact]
+    public void AutoRegisteredObjectsKeepTheirEntries()
+    {
+        DiContainer container = Boot();
+        var objects = container.Resolve<SceneObjectManager>();
+        // A second object of the same name stays unregistered; destroying it keeps the first's entry.
+        var first = new GameObject("Twin");
+        container.InstantiateComponent<SceneObjectAutoReg>(first);
+        var second = new GameObject("Twin");
+        container.InstantiateComponent<SceneObjectAutoReg>(second);
+        PlayerLoop.Step();
+        Object.Destroy(second);
+        PlayerLoop.Step();
+        Assert.Same(first, objects.Get("Twin"));
+
+        // A root cached by a path lookup and then destroyed leaves its id to a new object.
+        var room = new GameObject("Room");
+        Assert.Same(room, container.Resolve<SceneObjectByPathMgr>().Get("Room"));
+        Object.Destroy(room);
+        PlayerLoop.Step();
+        var newRoom = new GameObject("Room");
+        container.InstantiateComponent<SceneObjectAutoReg>(newRoom);
+        PlayerLoop.Step();
+        Assert.Same(newRoom, objects.Get("Room"));
+
+        // Added at run time, the component is injected and registers.
+        var late = new GameObject("Late");
+        late.AddSceneObjectComp("late");
+        Assert.Same(late, objects.Get("late"));
+    }
+
+    [Fact]
     public void PooledObjectsAreBufferedAndReused()
     {
         DiContainer container = Boot();
