@@ -284,7 +284,11 @@ public class ObjectPool : MonoBehaviour, IInit
                 _t = go.GetComponent<T>();
                 _compList.Add(_t);
                 targetCount++;
-            } while (targetCount < _targetIndex);
+                if (targetCount <= _targetIndex)
+                {
+                    go = GetObjectForType(_prefabName, parent);
+                }
+            } while (targetCount <= _targetIndex);
         }
         return _t;
     }
@@ -314,7 +318,7 @@ public class ObjectPool : MonoBehaviour, IInit
                 _goList.Add(_go);
 
                 targetCount++;
-            } while (targetCount < _targetIndex);
+            } while (targetCount <= _targetIndex);
         }
         return _go;
     }

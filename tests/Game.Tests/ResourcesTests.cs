@@ -222,6 +222,22 @@ public class ResourcesTests : GameTest
     }
 
     [Fact]
+    public void PoolFillsAListUpToTheAskedIndexWithFreshObjects()
+    {
+        DiContainer container = Boot();
+        var pool = container.Resolve<ObjectPool>();
+        var sources = new List<AudioSource>();
+        AudioSource third = pool.GetComponentOrAddToListIfNotEnough(sources, 2, "AudioSource");
+        Assert.Equal(3, new HashSet<AudioSource>(sources).Count);
+        Assert.Same(third, sources[2]);
+
+        var objects = new List<GameObject>();
+        GameObject second = pool.GetGameObjectOrAddToListIfNotEnough(objects, 1, "AudioSource", null);
+        Assert.Equal(2, objects.Count);
+        Assert.Same(second, objects[1]);
+    }
+
+    [Fact]
     public void DestroyAllSceneObjectKeepsSystemObjects()
     {
         DiContainer container = Boot();
