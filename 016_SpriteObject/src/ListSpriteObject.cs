@@ -32,8 +32,8 @@ public class ListSpriteObject : SpriteObject
                 }
             }
 
-            // Reached with no cached renderer when the list is empty or all null.
-            return defaultSpriteRenderer.color;
+            // Reached with no cached renderer when the list is empty or all null; that reads white.
+            return defaultSpriteRenderer == null ? Color.white : defaultSpriteRenderer.color;
         }
         set
         {

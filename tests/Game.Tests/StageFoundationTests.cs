@@ -83,4 +83,18 @@ public class StageFoundationTests : StageTest
 
         Assert.Equal(new[] { "enter Ball", "exit Ball", "Ground" }, hits);
     }
+
+    [Fact]
+    public void ListSpriteObjectReadsWhiteWithNoRendererAndFadesItsRenderers()
+    {
+        var sprites = Add<ListSpriteObject>("Sprites");
+        sprites.spriteRendererList.Add(null);
+        Assert.Equal(1f, sprites.Alpha);
+
+        var renderer = Add<SpriteRenderer>("Renderer");
+        sprites.spriteRendererList.Add(renderer);
+        sprites.DOAlpha(0f, 0.5f);
+        Wait(1);
+        Assert.Equal(0f, renderer.color.a);
+    }
 }
