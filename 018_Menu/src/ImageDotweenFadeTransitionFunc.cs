@@ -26,8 +26,9 @@ public class ImageDotweenFadeTransitionFunc : IUITransitionFunction, IUITransiti
             return;
         }
         
-        // Only the latest tween is kept; a Show started while a Hide runs leaves the older tween
-        // running, and its completion clears this field.
+        // Only the latest tween is kept; a Show started while a Hide runs kills the older tween,
+        // so its completion never runs.
+        tween?.Kill();
         tween = image.DOFade(showTarget, fadeDuration).OnComplete(() => {
             _onShowFinished?.Invoke();
             tween = null;
@@ -40,6 +41,7 @@ public class ImageDotweenFadeTransitionFunc : IUITransitionFunction, IUITransiti
             return;
         }
         
+        tween?.Kill();
         tween = image.DOFade(hideTarget, fadeDuration).OnComplete(() => {
             _onHideFinished?.Invoke();
             tween = null;

@@ -138,4 +138,19 @@ public class MenuTests : GameTest
         menuMgr.DismissAllMenu(() => done = true);
         Assert.True(done);
     }
+
+    [Fact]
+    public void ImageFadeShownDuringAHideStaysShown()
+    {
+        var go = new GameObject("Bubble");
+        var image = go.AddComponent<UnityEngine.UI.Image>();
+        var fade = go.AddComponent<ImageDotweenFadeTransitionComp>();
+        fade.fadeDuration = 0.5f;
+        fade.StartHide();
+        PlayerLoop.Run(10);
+        fade.SetShowed();
+        PlayerLoop.Run(40);
+        Assert.True(fade.IsShowed());
+        Assert.Equal(1f, image.color.a);
+    }
 }
