@@ -19,12 +19,12 @@ namespace PELTARO.Game
                 TextAsset asset = Resources.Load<TextAsset>(path);
                 string content = System.Text.Encoding.UTF8.GetString(asset.bytes);
 
-                return JsonConvert.DeserializeObject<T>((new Encryption4SDV4().Decrypt(content, Boot.Flower)));
+                return JsonConvert.DeserializeObject<T>((new Encryption4SDV4().Decrypt(content, Boot.Flower))) ?? new T();
             }
             T LoadConfig(string path)
             {
-                // A parse of JSON text "null" yields null rather than new T.
-                return JsonConvert.DeserializeObject<T>(Resources.Load<TextAsset>(path).text);
+                // Empty text or JSON "null" parses to null, which falls back to new T.
+                return JsonConvert.DeserializeObject<T>(Resources.Load<TextAsset>(path).text) ?? new T();
             }
 
             T returnConfig;
