@@ -38,6 +38,13 @@ public class ResourcesTests : GameTest
 
         Assert.Null(instances.Get("NoSuchAsset"));
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("Cannot find resources. _id: NoSuchAsset"));
+
+        // Another object of the registered name is destroyed itself; the registered one stays.
+        var namesake = new GameObject("AudioSource");
+        instances.Destroy(namesake);
+        PlayerLoop.Step();
+        Assert.True(namesake == null);
+        Assert.Same(remade, instances.Get("AudioSource"));
     }
 
     [Fact]
@@ -92,6 +99,33 @@ public class ResourcesTests : GameTest
     }
 
     [Fact]
+    public void AssetBundleLoaderFallsBackWhenItsBundleFileIsMissing()
+    {
+        var generated = new AssetBundleGeneratedConfig();
+        generated.abInfoList.Add(new IdABNameStruct { id = "AudioSource", abName = "missing" });
+        generated.dynamicToStaticDependencyList.Add(new DynamicToStaticDependencyStruct { abName = "missing", staticRefAbNameList = new List<string>() });
+        var resMgr = new AssetBundleResourcesManager();
+        resMgr.Init(new ResourcesManagerConfig(), new AssetBundleConfig(), generated,
+            new ResourcesLoadConfig(), new ResourcesLoadGeneratedConfig { pathList = new List<string> { "Prefabs" } });
+
+        string failed = null;
+        resMgr.GetLoader().LoadAsync<AudioSource>("AudioSource", (id, source) => { }, id => failed = id);
+        Assert.Equal("AudioSource", failed);
+        Assert.NotNull(resMgr.Load<AudioSource>("AudioSource"));
+    }
+
+    [Fact]
+    public void AsyncLoadOfAnAssetReportsOnlyItsSuccess()
+    {
+        var loader = new ResourcesLoadResourcesLoader();
+        loader.Init(new ResourcesManagerConfig(), new ResourcesLoadConfig(), new ResourcesLoadGeneratedConfig { pathList = new List<string> { "Prefabs" } });
+        var outcomes = new List<string>();
+        loader.LoadAsync<GameObject>("AudioSource", (id, go) => outcomes.Add("loaded " + go.name), id => outcomes.Add("failed " + id));
+        PlayerLoop.Step();
+        Assert.Equal(new[] { "loaded AudioSource" }, outcomes);
+    }
+
+    [Fact]
     public void SceneObjectsAreFoundByIdOrPath()
     {
         DiContainer container = Boot();
@@ -127,6 +161,37 @@ public class ResourcesTests : GameTest
     }
 
     [Fact]
+    public void AutoRegisteredObjectsKeepTheirEntries()
+    {
+        DiContainer container = Boot();
+        var objects = container.Resolve<SceneObjectManager>();
+        // A second object of the same name stays unregistered; destroying it keeps the first's entry.
+        var first = new GameObject("Twin");
+        container.InstantiateComponent<SceneObjectAutoReg>(first);
+        var second = new GameObject("Twin");
+        container.InstantiateComponent<SceneObjectAutoReg>(second);
+        PlayerLoop.Step();
+        Object.Destroy(second);
+        PlayerLoop.Step();
+        Assert.Same(first, objects.Get("Twin"));
+
+        // A root cached by a path lookup and then destroyed leaves its id to a new object.
+        var room = new GameObject("Room");
+        Assert.Same(room, container.Resolve<SceneObjectByPathMgr>().Get("Room"));
+        Object.Destroy(room);
+        PlayerLoop.Step();
+        var newRoom = new GameObject("Room");
+        container.InstantiateComponent<SceneObjectAutoReg>(newRoom);
+        PlayerLoop.Step();
+        Assert.Same(newRoom, objects.Get("Room"));
+
+        // Added at run time, the component is injected and registers.
+        var late = new GameObject("Late");
+        late.AddSceneObjectComp("late");
+        Assert.Same(late, objects.Get("late"));
+    }
+
+    [Fact]
     public void PooledObjectsAreBufferedAndReused()
     {
         DiContainer container = Boot();
@@ -154,6 +219,22 @@ public class ResourcesTests : GameTest
 
         Assert.Null(pool.GetObjectForType("NotPooled"));
         Assert.Contains(Debug.Messages, m => m.type == LogType.Error && m.message.Contains("not configured for type : NotPooled"));
+    }
+
+    [Fact]
+    public void PoolFillsAListUpToTheAskedIndexWithFreshObjects()
+    {
+        DiContainer container = Boot();
+        var pool = container.Resolve<ObjectPool>();
+        var sources = new List<AudioSource>();
+        AudioSource third = pool.GetComponentOrAddToListIfNotEnough(sources, 2, "AudioSource");
+        Assert.Equal(3, new HashSet<AudioSource>(sources).Count);
+        Assert.Same(third, sources[2]);
+
+        var objects = new List<GameObject>();
+        GameObject second = pool.GetGameObjectOrAddToListIfNotEnough(objects, 1, "AudioSource", null);
+        Assert.Equal(2, objects.Count);
+        Assert.Same(second, objects[1]);
     }
 
     [Fact]
