@@ -50,7 +50,8 @@ namespace NORVATEC.CompValueSetter
         /// </summary>
         protected void Awake()
         {
-            Init();
+            if (comp == null)//not inited by an earlier write
+                Init();
             //Adjust normally
             Value = Value;
         }
@@ -64,8 +65,9 @@ namespace NORVATEC.CompValueSetter
             GetComponents(tempList);
             adjusterList.AddRange(tempList);
 
-            // OrderBy is a stable sort, so adjusters with equal priority keep their list order.
-            adjusterList = adjusterList.OrderBy(adjuster => adjuster.Priority).ToList();
+            // OrderBy is a stable sort, so adjusters with equal priority keep their list order;
+            // empty inspector slots are dropped.
+            adjusterList = adjusterList.Where(adjuster => adjuster != null).OrderBy(adjuster => adjuster.Priority).ToList();
         }
     }
 }
