@@ -36,6 +36,9 @@ namespace NORVATEC.CompValueSetter
             // Stops the same trigger from registering this adjuster twice.
             if (target.curAdjusterList.Contains(this))//already added
                 return;
+            // Entering a second target moves the snap to it, off the first one.
+            if (curTarget != null)
+                curTarget.curAdjusterList.Remove(this);
             curTarget = target;
             curTarget.curAdjusterList.Add(this);
         }

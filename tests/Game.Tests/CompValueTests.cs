@@ -31,6 +31,22 @@ public class CompValueTests : GameTest
     }
 
     [Fact]
+    public void AnEmptySlotAndAWriteBeforeAwakeLeaveEachAdjusterOnce()
+    {
+        var go = new GameObject("unit");
+        go.SetActive(false);
+        go.AddComponent<FreezePosAdjuster>().y = true;
+        var pos = go.AddComponent<TransWorldPos>();
+        pos.adjusterList.Add(null);
+        pos.Value = new Vector3(1f, 2f, 0f);
+        go.SetActive(true);
+
+        Assert.Single(pos.adjusterList);
+        pos.Value = new Vector3(3f, 5f, 0f);
+        Assert.Equal(new Vector3(3f, 0f, 0f), go.transform.position);
+    }
+
+    [Fact]
     public void HoverStickSnapsOntoTheTouchedTargetOnlyWithinItsRadius()
     {
         var targetGO = new GameObject("target");
@@ -59,6 +75,40 @@ public class CompValueTests : GameTest
         PlayerLoop.Step();
         Assert.Null(stick.curTarget);
         Assert.Empty(target.curAdjusterList);
+    }
+
+    [Fact]
+    public void HoverStickMovesToASecondTargetAndSnapsBackOntoTheFirst()
+    {
+        HoverStickTarget Target(float x)
+        {
+            var targetGO = new GameObject("target");
+            targetGO.transform.position = new Vector3(x, 5f, 0f);
+            targetGO.AddComponent<BoxCollider2D>().isTrigger = true;
+            return targetGO.AddComponent<HoverStickTarget>();
+        }
+        var first = Target(5f);
+        var second = Target(6.5f);
+        var go = new GameObject("unit");
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        var stick = go.AddComponent<HoverStickAdjuster>();
+        stick.stickRadius = 0.5f;
+        var pos = go.AddComponent<TransWorldPos>();
+
+        pos.Value = new Vector3(5f, 5f, 0f);
+        PlayerLoop.Step();
+        pos.Value = new Vector3(5.75f, 5f, 0f);
+        PlayerLoop.Step();
+        Assert.Same(second, stick.curTarget);
+        pos.Value = new Vector3(20f, 20f, 0f);
+        PlayerLoop.Step();
+
+        pos.Value = new Vector3(5.2f, 5f, 0f);
+        PlayerLoop.Step();
+        Assert.Same(first, stick.curTarget);
+        pos.Value = new Vector3(5.2f, 5.1f, -1f);
+        Assert.Equal(new Vector3(5f, 5f, -1f), go.transform.position);
     }
 
     [Fact]
