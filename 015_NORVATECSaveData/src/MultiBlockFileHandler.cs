@@ -73,6 +73,19 @@ namespace NORVATEC.SaveData
 				untargetedStreamList.Add(new byte[0]);
 			}
 			
+			// Blocks left out of this save keep what the file holds, even before any load
+			if (cachedData == null && untargetList.Count != 0)
+			{
+				persistProvider.Unpersist(path, (stream) =>
+				{
+					using (var ms = new MemoryStream())
+					{
+						stream.CopyTo(ms);
+						cachedData = ms.ToArray();
+					}
+				});
+			}
+
 			if (cachedData != null && untargetList.Count != 0)
 			{
 				long curPosInFile = 0;
@@ -200,7 +213,7 @@ namespace NORVATEC.SaveData
 		private List<int> GetAllList()
 		{
 			int diff = serialAndDeserialList.Count;
-			if (indexList == null)
+			if (indexList == null || indexList.Count != diff)
 			{
 				indexList = new List<int>();
 				for (int i = 0; i < diff; i++)

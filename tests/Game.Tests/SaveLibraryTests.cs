@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using NORVATEC.SaveData;
 using UnityEngine;
@@ -47,6 +48,24 @@ public class SaveLibraryTests : GameTest
         Assert.Equal(1, first.DataRef.number);
         Assert.Equal(0, last.DataRef.number);
         Assert.Null(last.DataRef.text);
+    }
+
+    [Fact]
+    public void SavingOneBlockBeforeALoadKeepsTheOthersOnDisk()
+    {
+        var file = new MultiBlockFileHandler("part.dat");
+        file.SetStreamHandler(0, Handler(1, "a"));
+        file.SetStreamHandler(2, Handler(3, "c"));
+        file.Save();
+
+        var again = new MultiBlockFileHandler("part.dat");
+        again.SetStreamHandler(0, Handler(5, "e"));
+        again.SetStreamHandler(2, new JsonDataHandler<Block>());
+        again.Save(new List<int> { 0 });
+
+        var (first, last) = LoadTwo("part.dat");
+        Assert.Equal(5, first.DataRef.number);
+        Assert.Equal("c", last.DataRef.text);
     }
 
     [Fact]
