@@ -39,7 +39,17 @@ namespace NORVATEC.SaveData
 				stream = File.Open(tempPath, FileMode.Create, FileAccess.Write);
 			}
 
-			_streamProcessAction.Invoke(stream);
+			try
+			{
+				_streamProcessAction.Invoke(stream);
+			}
+			catch
+			{
+				// A failed write closes its file and leaves no partial file behind
+				stream.Close();
+				File.Delete(needReplace ? tempPath : path);
+				throw;
+			}
 			stream.Close();
 
 			if (needReplace && File.Exists(tempPath))
@@ -61,8 +71,14 @@ namespace NORVATEC.SaveData
 			if (File.Exists(path))
 			{
 				var stream = File.OpenRead(path);
-				_streamProcessAction?.Invoke(stream);
-				stream.Close();
+				try
+				{
+					_streamProcessAction?.Invoke(stream);
+				}
+				finally
+				{
+					stream.Close();
+				}
 			}
 		}
 
