@@ -49,9 +49,15 @@ namespace I2.CSS
 				var reader = new CSS_FileReader { data=text, index=0, filePath = filePath, file = new CSS_File()};
 				LoadingFiles.Add(reader);
 
-				bool validFile = reader.ReadFileData(true);
-
-				LoadingFiles.Remove(reader);
+				bool validFile;
+				try
+				{
+					validFile = reader.ReadFileData(true);
+				}
+				finally
+				{
+					LoadingFiles.Remove(reader);
+				}
 				return validFile ? reader.file : null;
 			}
 			catch (Exception e)
