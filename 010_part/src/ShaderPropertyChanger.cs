@@ -53,10 +53,16 @@ public class ShaderPropertyChanger : MonoBehaviour
         {
             // Assumes the SpriteRenderer or MeshRenderer found above is the Renderer returned
             // here.
-            var origin = GetComponent<Renderer>().material;
+            var origin = GetComponent<Renderer>().sharedMaterial;
             GetComponent<Renderer>().material = new Material(origin);
             mat = GetComponent<Renderer>().material;
         }
+    }
+
+    private void OnDestroy()
+    {
+        // The copy made in Awake belongs to this object alone.
+        Destroy(mat);
     }
 
     private void OnEnable()
