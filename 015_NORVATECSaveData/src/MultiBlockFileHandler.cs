@@ -180,7 +180,8 @@ namespace NORVATEC.SaveData
 			{
 				if (curPosInFile + IStreamHandler.LONG_BYTE_LENGTH > cachedData.Length)
 				{
-					ReadBlock(new byte[0], i);
+					if (targetList.Contains(i))
+						ReadBlock(new byte[0], i);
 					continue;
 				}
 

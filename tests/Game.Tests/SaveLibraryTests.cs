@@ -69,6 +69,20 @@ public class SaveLibraryTests : GameTest
     }
 
     [Fact]
+    public void LoadingOneBlockFromAShortFileLeavesTheOthersAlone()
+    {
+        var file = new MultiBlockFileHandler("none.dat");
+        var first = Handler(1, "a");
+        var last = Handler(3, "c");
+        file.SetStreamHandler(0, first);
+        file.SetStreamHandler(2, last);
+        file.Load(new List<int> { 0 });
+
+        Assert.Null(first.DataRef.text);
+        Assert.Equal("c", last.DataRef.text);
+    }
+
+    [Fact]
     public void InvalidBlockIndexIsLoggedAndIgnored()
     {
         var file = new MultiBlockFileHandler("x.dat");
