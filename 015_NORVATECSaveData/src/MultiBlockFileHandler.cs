@@ -73,6 +73,19 @@ namespace NORVATEC.SaveData
 				untargetedStreamList.Add(new byte[0]);
 			}
 			
+			// Blocks left out of this save keep what the file holds, even before any load
+			if (cachedData == null && untargetList.Count != 0)
+			{
+				persistProvider.Unpersist(path, (stream) =>
+				{
+					using (var ms = new MemoryStream())
+					{
+						stream.CopyTo(ms);
+						cachedData = ms.ToArray();
+					}
+				});
+			}
+
 			if (cachedData != null && untargetList.Count != 0)
 			{
 				long curPosInFile = 0;
@@ -167,7 +180,8 @@ namespace NORVATEC.SaveData
 			{
 				if (curPosInFile + IStreamHandler.LONG_BYTE_LENGTH > cachedData.Length)
 				{
-					ReadBlock(new byte[0], i);
+					if (targetList.Contains(i))
+						ReadBlock(new byte[0], i);
 					continue;
 				}
 
@@ -200,7 +214,7 @@ namespace NORVATEC.SaveData
 		private List<int> GetAllList()
 		{
 			int diff = serialAndDeserialList.Count;
-			if (indexList == null)
+			if (indexList == null || indexList.Count != diff)
 			{
 				indexList = new List<int>();
 				for (int i = 0; i < diff; i++)
