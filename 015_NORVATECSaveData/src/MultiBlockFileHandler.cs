@@ -76,14 +76,7 @@ namespace NORVATEC.SaveData
 			// Blocks left out of this save keep what the file holds, even before any load
 			if (cachedData == null && untargetList.Count != 0)
 			{
-				persistProvider.Unpersist(path, (stream) =>
-				{
-					using (var ms = new MemoryStream())
-					{
-						stream.CopyTo(ms);
-						cachedData = ms.ToArray();
-					}
-				});
+				Load(new List<int>());
 			}
 
 			if (cachedData != null && untargetList.Count != 0)
