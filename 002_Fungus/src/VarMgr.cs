@@ -947,7 +947,7 @@ public class VarMgr : Manager, IGameDatabase
                         }
                         case SetOperator.Concat:
                         {
-                            var addList = (value is null && !(value is IList)) ? null : (IList) value;
+                            var addList = (value is null || !(value is IList)) ? null : (IList) value;
                             if (addList != null)
                             {
                                 foreach (var obj in addList)
