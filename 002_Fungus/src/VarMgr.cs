@@ -1029,6 +1029,9 @@ public class VarMgr : Manager, IGameDatabase
                         break;
                     case SetOperator.Merge:
                         var StringObjectDictionaryValue2 = value as StringObjectDictionary;
+                        // A table that is still null or undefined is merged into a new one.
+                        if (tempTable == null)
+                            variable.Object = tempTable = new StringObjectDictionary();
                         // A Merge whose value is not a table throws here. String entries are
                         // evaluated before they are stored; keys that already exist are
                         // overwritten.
@@ -1046,7 +1049,11 @@ public class VarMgr : Manager, IGameDatabase
 
                         break;
                     case SetOperator.Clear:
-                        tempTable.Clear();
+                        // A table that is still null or undefined becomes an empty one.
+                        if (tempTable == null)
+                            variable.Object = new StringObjectDictionary();
+                        else
+                            tempTable.Clear();
                         break;
                     default:
                         break;
