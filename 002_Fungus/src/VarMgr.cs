@@ -543,6 +543,7 @@ public class VarMgr : Manager, IGameDatabase
                             SetParameters(allParmaList, _privateFlowchart, resultBlock);
                             // The block runs synchronously and its result is read back from the
                             // global returnValue, so nested calls overwrite each other's results.
+                            this.Get<ParsableObject>("returnValue").Value = null;
                             resultBlock.ExecuteImmediately();
                             var resultVariable = this.Get<ParsableObject>("returnValue");
                             var value = resultVariable.Value;
@@ -633,6 +634,7 @@ public class VarMgr : Manager, IGameDatabase
                     if (varBlock != null)
                     {
                         SetParameters(allParmaList, _privateFlowchart, varBlock);
+                        this.Get<ParsableObject>("returnValue").Value = null;
                         varBlock.ExecuteImmediately();
                         var resultVariable = this.Get<ParsableObject>("returnValue");
                         var value = resultVariable.Value.Parse<object>();
