@@ -637,7 +637,7 @@ public class VarMgr : Manager, IGameDatabase
                         this.Get<ParsableObject>("returnValue").Value = null;
                         varBlock.ExecuteImmediately();
                         var resultVariable = this.Get<ParsableObject>("returnValue");
-                        var value = resultVariable.Value.Parse<object>();
+                        var value = resultVariable.Value?.Parse<object>();
                         
                         returnResult.type = InputStringType.FunctionResult;
                         returnResult.param.Clear();
