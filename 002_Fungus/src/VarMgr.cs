@@ -250,6 +250,10 @@ public class VarMgr : Manager, IGameDatabase
             // Every "]" is removed, not only the closing one, so "a[0]" inside a list becomes
             // "a[0".
             value = value.Replace("]", "");
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return array;
+            }
             string[] array2 = value.Split(',');
             for (int i = 0; i < array2.Length; i++)
             {
@@ -307,6 +311,10 @@ public class VarMgr : Manager, IGameDatabase
         var result = new List<string>();
         value = value.Replace("@[", "");
         value = value.Replace("]", "");
+        if (string.IsNullOrWhiteSpace(value))
+        {
+            return result;
+        }
         string[] array2 = value.Split(',');
         for (int i = 0; i < array2.Length; i++)
         {
