@@ -281,6 +281,10 @@ public class VarMgr : Manager, IGameDatabase
             return emptyResult;
         }
         var result = new List<(string, string)>();
+        if (value == "@{}")
+        {
+            return result;
+        }
 
         value = value.Replace("@{", "");
         var lastEndTagIndex = value.LastIndexOf("}");
