@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace BelnoRio.Variable
@@ -254,9 +255,8 @@ namespace BelnoRio.Variable
             var (rhList_parsed, rhList) = rightHandValue.TryParse<List<string>>();
             if (lhList_parsed && rhList_parsed)
             {
-                // The parsed list is passed as the right side, so in index mode its comparison
-                // with the item goes through the string comparer, which needs a string.
-                return stringListVariableComparer.Compare(_operator, lhList, rhList, _parameters);
+                // Two lists are equal when they hold the same items in the same order.
+                return boolComparer.Compare(_operator, lhList.SequenceEqual(rhList), true, _parameters);
             }
 
             // normal case: string
