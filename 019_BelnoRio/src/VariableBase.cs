@@ -37,7 +37,7 @@ public abstract class VariableBase<T> : IVariable<T>
             Set(_targetValue);
 
             // Callbacks receive key, previous and new value, after Set has run.
-            foreach (var action in onValueChangeActionDict.Values)
+            foreach (var action in new List<Action<string, T, T>>(onValueChangeActionDict.Values))
             {
                 action?.Invoke(Key, _preValue, _targetValue);
             }
