@@ -40,8 +40,11 @@ public class ScriptTests : GameTest
             varMgr.SetValueByString("returnValue", "param0", SetOperator.Assign, VarTypeEnum.Integer, null);
             varMgr.SetValueByString("returnValue", "param1", SetOperator.Multiply, VarTypeEnum.Integer, null);
         });
+        calc.AddBlock("Nothing");
         Assert.Equal(24, varMgr.GetValueByString("Calc->Multiply(hp,3)").Parse<int>());
         Assert.Equal("hp 24", varMgr.SubstituteVariables("hp {$Calc->Multiply(hp,3)}"));
+        // A block that sets no return value gives no earlier call's result.
+        Assert.Equal("Calc->Nothing()", varMgr.GetValueByString("Calc->Nothing()").Object);
         Assert.DoesNotContain(Debug.Messages.GetRange(booted, Debug.Messages.Count - booted), m => m.type == LogType.Error || m.type == LogType.Exception);
     }
 
@@ -112,6 +115,7 @@ public class ScriptTests : GameTest
         Assert.Equal("Ke", table.Get("b"));
         Assert.Equal("x=y", table.Get("c"));
         Assert.Empty((StringObjectDictionary)varMgr.ParseString("@{}"));
+        Assert.Empty((List<object>)varMgr.GetValueByString("@[]").Object);
         Assert.Equal(new List<object> { 2, "Ke", 0.5f }, varMgr.GetValueByString("@[2, name, 0.5]").Object);
 
         Assert.Equal(2, varMgr.GetValueByString("items->Count").Object);
@@ -141,6 +145,7 @@ public class ScriptTests : GameTest
         varDictMgr.Register(new ValueVariable<List<object>>("list", new List<object> { "x", "y", "x" }));
         varDictMgr.Register(new ValueVariable<StringObjectDictionary>("table", new StringObjectDictionary()));
         varDictMgr.Register(new ValueVariable<string>("who", "text"));
+        varDictMgr.Register(new ValueVariable<StringObjectDictionary>("bag", null));
 
         varMgr.SetValueByString("speed", "0.5", SetOperator.Divide, VarTypeEnum.Float, null);
         Assert.Equal(4f, varMgr.Get<float>("speed").Value);
@@ -155,11 +160,17 @@ public class ScriptTests : GameTest
 
         varMgr.SetValueByString("list", "x", SetOperator.Remove, VarTypeEnum.List, null);
         varMgr.SetValueByString("list", "@[1, 2]", SetOperator.Concat, VarTypeEnum.List, null);
+        varMgr.SetValueByString("list", "3", SetOperator.Concat, VarTypeEnum.List, null);
         varMgr.SetValueByString("list", "0", SetOperator.RemoveAt, VarTypeEnum.List, null);
         Assert.Equal(new List<object> { 1, 2 }, varMgr.Get<List<object>>("list").Value);
 
         varMgr.SetValueByString("table", "@{hp=speed, tag=\"x\"}", SetOperator.Merge, VarTypeEnum.Table, null);
         Assert.Equal(4f, varMgr.Get<StringObjectDictionary>("table").Value.Get("hp"));
+        // A table that is still null or undefined is merged into or cleared as an empty one.
+        varMgr.SetValueByString("bag", "@{a=1}", SetOperator.Merge, VarTypeEnum.Table, null);
+        Assert.Equal(1, varMgr.Get<StringObjectDictionary>("bag").Value.Get("a"));
+        varMgr.SetValueByString("table->inner", null, SetOperator.Clear, VarTypeEnum.Table, null);
+        Assert.Empty((StringObjectDictionary)varMgr.Get<StringObjectDictionary>("table").Value.Get("inner"));
         varMgr.SetValueByString("table", "5", SetOperator.Assign, VarTypeEnum.Table, null);
         Assert.True(Logged(LogType.Error, "[VariableOperatorUtils DoOperation Table Assign] value is not StringObjectDictionary"));
 
@@ -183,6 +194,7 @@ public class ScriptTests : GameTest
         own.SetVar("label", new ValueVariable<string>("label", "mine"));
         own.AddBlock("Twice").AddAction(() =>
             varMgr.SetValueByString("returnValue", "param0", SetOperator.Assign, VarTypeEnum.String, null));
+        own.AddBlock("Silent");
 
         Assert.Equal(10, varMgr.Get<int>("n", own).Value);
         Assert.Equal(1, varMgr.Get<int>("n").Value);
@@ -191,7 +203,10 @@ public class ScriptTests : GameTest
         Assert.Equal("mine 10", varMgr.SubstituteVariables("{$label} {$n}", own));
         Assert.Equal("label", varMgr.SubstituteVariables("{$label}"));
         Assert.Equal(10, varMgr.GetValueByString("Own->n").Object);
+        // A block that sets no return value gives the call's text, before and after one that does.
+        Assert.Equal("Silent()", varMgr.GetValueByString("Silent()", own).Object);
         Assert.Equal("10", varMgr.GetValueByString("Twice(n)", own).Object);
+        Assert.Equal("Silent()", varMgr.GetValueByString("Silent()", own).Object);
         varMgr.SetValueByString("n", "5", SetOperator.Add, VarTypeEnum.Integer, own);
         Assert.Equal(15, varMgr.Get<int>("n", own).Value);
     }

@@ -83,6 +83,8 @@ public class VariableComparerTests : GameTest
         Assert.Equal((true, true), parsables.Compare(CompareOperator.Equals, Wrap("2.5"), Wrap(2.5)));
         Assert.Equal((true, true), parsables.Compare(CompareOperator.Equals, Wrap("abc"), Wrap("abc")));
         Assert.Equal((false, false), parsables.Compare(CompareOperator.GreaterThan, Wrap("abc"), Wrap("abd")));
+        Assert.Equal((true, true), parsables.Compare(CompareOperator.Equals, Wrap("[\"a\", \"b\"]"), Wrap(new List<string> { "a", "b" })));
+        Assert.Equal((true, true), parsables.Compare(CompareOperator.NotEquals, Wrap("[\"a\", \"b\"]"), Wrap("[\"a\", \"c\"]")));
 
         var variable = new ParsableObjectVariable("p");
         variable.Value = Wrap(7L);
