@@ -250,6 +250,10 @@ public class VarMgr : Manager, IGameDatabase
             // Every "]" is removed, not only the closing one, so "a[0]" inside a list becomes
             // "a[0".
             value = value.Replace("]", "");
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return array;
+            }
             string[] array2 = value.Split(',');
             for (int i = 0; i < array2.Length; i++)
             {
@@ -277,6 +281,10 @@ public class VarMgr : Manager, IGameDatabase
             return emptyResult;
         }
         var result = new List<(string, string)>();
+        if (value == "@{}")
+        {
+            return result;
+        }
 
         value = value.Replace("@{", "");
         var lastEndTagIndex = value.LastIndexOf("}");
@@ -307,6 +315,10 @@ public class VarMgr : Manager, IGameDatabase
         var result = new List<string>();
         value = value.Replace("@[", "");
         value = value.Replace("]", "");
+        if (string.IsNullOrWhiteSpace(value))
+        {
+            return result;
+        }
         string[] array2 = value.Split(',');
         for (int i = 0; i < array2.Length; i++)
         {
@@ -543,6 +555,7 @@ public class VarMgr : Manager, IGameDatabase
                             SetParameters(allParmaList, _privateFlowchart, resultBlock);
                             // The block runs synchronously and its result is read back from the
                             // global returnValue, so nested calls overwrite each other's results.
+                            this.Get<ParsableObject>("returnValue").Value = null;
                             resultBlock.ExecuteImmediately();
                             var resultVariable = this.Get<ParsableObject>("returnValue");
                             var value = resultVariable.Value;
@@ -633,9 +646,10 @@ public class VarMgr : Manager, IGameDatabase
                     if (varBlock != null)
                     {
                         SetParameters(allParmaList, _privateFlowchart, varBlock);
+                        this.Get<ParsableObject>("returnValue").Value = null;
                         varBlock.ExecuteImmediately();
                         var resultVariable = this.Get<ParsableObject>("returnValue");
-                        var value = resultVariable.Value.Parse<object>();
+                        var value = resultVariable.Value?.Parse<object>();
                         
                         returnResult.type = InputStringType.FunctionResult;
                         returnResult.param.Clear();
@@ -947,7 +961,7 @@ public class VarMgr : Manager, IGameDatabase
                         }
                         case SetOperator.Concat:
                         {
-                            var addList = (value is null && !(value is IList)) ? null : (IList) value;
+                            var addList = (value is null || !(value is IList)) ? null : (IList) value;
                             if (addList != null)
                             {
                                 foreach (var obj in addList)
@@ -1029,6 +1043,9 @@ public class VarMgr : Manager, IGameDatabase
                         break;
                     case SetOperator.Merge:
                         var StringObjectDictionaryValue2 = value as StringObjectDictionary;
+                        // A table that is still null or undefined is merged into a new one.
+                        if (tempTable == null)
+                            variable.Object = tempTable = new StringObjectDictionary();
                         // A Merge whose value is not a table throws here. String entries are
                         // evaluated before they are stored; keys that already exist are
                         // overwritten.
@@ -1046,7 +1063,11 @@ public class VarMgr : Manager, IGameDatabase
 
                         break;
                     case SetOperator.Clear:
-                        tempTable.Clear();
+                        // A table that is still null or undefined becomes an empty one.
+                        if (tempTable == null)
+                            variable.Object = new StringObjectDictionary();
+                        else
+                            tempTable.Clear();
                         break;
                     default:
                         break;
