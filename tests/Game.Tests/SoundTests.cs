@@ -77,21 +77,13 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void AStopThatCutsAnSfxFadeShortLeavesThePooledSourceAlone()
+    public void AStopThatCutsAFadeShortLeavesThePooledSourceAlone()
     {
+        // An SFX fade-out cut by a plain stop, a BGM fade-out cut by StopAllSound: both sources are
+        // pooled and taken by the next two sounds.
         sound.PlaySfx("finale_pen_roll_lp", loop: true);
         sound.StopSfx("finale_pen_roll_lp", 1f);
         sound.StopSfx("finale_pen_roll_lp");
-        sound.PlaySfx("scene8_fireworks_sizzle_lp", loop: true);
-        sound.PlaySfx("threedays_alarm", loop: true);
-        Seconds(1.1f);
-        Assert.True(sound.GetSfxIsPlaying("scene8_fireworks_sizzle_lp"));
-        Assert.True(sound.GetSfxIsPlaying("threedays_alarm"));
-    }
-
-    [Fact]
-    public void StopAllSoundDuringABgmFadeOutLeavesThePooledSourceAlone()
-    {
         sound.PlayBgm("scene6_amb_ocean_loop");
         sound.StopBgm("scene6_amb_ocean_loop", 1f);
         sound.StopAllSound();
