@@ -60,7 +60,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
     /// </summary>
     protected Dictionary<string, Achievement> dict = new Dictionary<string, Achievement>();
 
-    protected override string DataID => "Achievement";
+    protected override string DataID => PlayerDataID.ACHIEVEMENT;
 
     /// <summary>
     /// 平台已经初始化成功
@@ -74,7 +74,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
     {
         base.Init();
         //加载配置
-        config = gameConfigMgr.GetConfig<AchievementConfig>("Achievement");
+        config = gameConfigMgr.GetConfig<AchievementConfig>(GameConfigName.ACHIEVEMENT);
 
         //platform的初始化
         platformInitImpl();

@@ -7,7 +7,7 @@ public class GameMetaDataModule : ModuleWithGameSaveData<GameMetaData>
     /// <summary>
     /// Data id under which this module's block is registered with the save system.
     /// </summary>
-    protected override string DataID => "MetaData";
+    protected override string DataID => GameDataID.META;
 
     public override void OnDataLoaded()
     {

@@ -19,8 +19,8 @@ public class GameStateMgr : Manager
 
     private List<string> forceSystemList = new List<string>()
     {
-        "左上方对话底",
-        "分割图片",
+        HUDName.LEFT_UP_CONV,
+        HUDName.SPLIT_LINE,
     };
 
     public override void Init()

@@ -205,13 +205,13 @@ public class OptionMenu : ModularMenuController
                     scriptMgr.TriggerEvent("PauseMenu_OnResetProgress");
                 });
             });
-            confirmTxt.text = constInCodeMgr.Get("UI_PauseMenu_ResetGameConfirm");
+            confirmTxt.text = constInCodeMgr.Get(ConstInCodeID.UI_PAUSEMENU_RESET_GAME_CONFIRM);
             confirmMenuGO.SetActive(true);
         });
         
         // Checked once at init: quitting is offered only when the title menu is showing, otherwise
         // the button is hidden.
-        if (menuMgr.ShowingMenuContains("TitleMenu"))
+        if (menuMgr.ShowingMenuContains(MenuName.TitleMenu))
         {
             exitBtn.OnClickAsObservable().Subscribe(_ =>
             {
@@ -220,7 +220,7 @@ public class OptionMenu : ModularMenuController
                 {
                     Application.Quit();
                 });
-                confirmTxt.text = constInCodeMgr.Get("UI_PauseMenu_QuitGameConfirm");
+                confirmTxt.text = constInCodeMgr.Get(ConstInCodeID.UI_PAUSEMENU_QUIT_GAME_CONFIRM);
                 confirmMenuGO.SetActive(true);
             });
         }
@@ -253,7 +253,7 @@ public class OptionMenu : ModularMenuController
         {
             // Saved as the hide starts. Resolution is not part of playerPrefChanged, so a
             // confirmed resolution alone does not trigger this save.
-            saveDataMgr.Save("PlayerPref");
+            saveDataMgr.Save(SaveDataID.PLAYER_PREF);
         }
     }
 
@@ -262,7 +262,7 @@ public class OptionMenu : ModularMenuController
     /// </summary>
     private void Update()
     {
-        fullscreenText.text = playerPrefMgr.Fullscreen ? constInCodeMgr.Get("UI_Yes") : constInCodeMgr.Get("UI_No");
+        fullscreenText.text = playerPrefMgr.Fullscreen ? constInCodeMgr.Get(ConstInCodeID.UI_YES) : constInCodeMgr.Get(ConstInCodeID.UI_NO);
     }
 
     /// <summary>
@@ -353,14 +353,14 @@ public class OptionMenu : ModularMenuController
         // Built once, on first call, with text from constInCodeMgr, so later changes to that text
         // are not picked up while this menu exists.
         languageStringToTerm ??= new() {
-            { LocalizationManager.GetSupportedLanguage("Chinese (Simplified)"), constInCodeMgr.Get("UI_Language_Chinese")},
-            { LocalizationManager.GetSupportedLanguage("Chinese (Traditional)"), constInCodeMgr.Get("UI_Language_TraditionalChinese")},
-            { LocalizationManager.GetSupportedLanguage("English (United States)"), constInCodeMgr.Get("UI_Language_English")},
-            { LocalizationManager.GetSupportedLanguage("Russian"), constInCodeMgr.Get("UI_Language_Russian")},
-            { LocalizationManager.GetSupportedLanguage("Japanese"), constInCodeMgr.Get("UI_Language_Japanese")},
-            { LocalizationManager.GetSupportedLanguage("Korean"), constInCodeMgr.Get("UI_Language_Korean")},
-            { LocalizationManager.GetSupportedLanguage("Turkish"), constInCodeMgr.Get("UI_Language_Turkish")},
-            { LocalizationManager.GetSupportedLanguage("Ukrainian"), constInCodeMgr.Get("UI_Language_Ukrainian")},
+            { LocalizationManager.GetSupportedLanguage("Chinese (Simplified)"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_CHINESE)},
+            { LocalizationManager.GetSupportedLanguage("Chinese (Traditional)"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_TRADITIONAL_CHINESE)},
+            { LocalizationManager.GetSupportedLanguage("English (United States)"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_ENGLISH)},
+            { LocalizationManager.GetSupportedLanguage("Russian"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_RUSSIAN)},
+            { LocalizationManager.GetSupportedLanguage("Japanese"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_JAPANESE)},
+            { LocalizationManager.GetSupportedLanguage("Korean"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_KOREAN)},
+            { LocalizationManager.GetSupportedLanguage("Turkish"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_TURKISH)},
+            { LocalizationManager.GetSupportedLanguage("Ukrainian"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_UKRAINIAN)},
         };
         // A language missing from the map logs an error and leaves the previous label in place.
         if (!languageStringToTerm.ContainsKey(l))

@@ -9,7 +9,7 @@ using Zenject;
 /// </summary>
 public class ProgressModule : ModuleWithGameSaveData<ProgressData>
 {
-    protected override string DataID { get=> "Progress"; }
+    protected override string DataID { get=> GameDataID.PROGRESS; }
     [Inject] VarDictMgr varDictMgr;
     [Inject] VarMgr varMgr;
     [Inject] SceneInstanceManager sceneInstanceMgr;

@@ -60,7 +60,7 @@ public class PrologueGameController : MonoBehaviour
         {
             _isTipsTriggered = true;
             _isTriggeredFromLampLine = true;
-            varMgr.Get<bool>("Tips_TriggeredFromLampShade").Value = false;
+            varMgr.Get<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE).Value = false;
             scriptMgr.TriggerEvent("Prologue_TipsAnimStart");
         }
         else
@@ -80,7 +80,7 @@ public class PrologueGameController : MonoBehaviour
         if (_isTipsTriggered == false)
         {
             _isTipsTriggered = true;
-            varMgr.Get<bool>("Tips_TriggeredFromLampShade").Value = true;
+            varMgr.Get<bool>(TipsMsg.SCRIPTKEY_TRIGGEREDFROMLAMPSHADE).Value = true;
             scriptMgr.TriggerEvent("Prologue_TipsAnimStart");
             isElfStartAnim = true;
         }

@@ -41,7 +41,7 @@ public class ResolutionConfirmPanel : MonoBehaviour
     {
         // Unscaled time keeps the countdown running while game time is paused.
         timer -= timeMgr.unscaledDeltaTime;
-        text.text = string.Format(constInCodeMgr.Get("UI_OptionMenu_ResolutionFormat"), Mathf.FloorToInt(timer));
+        text.text = string.Format(constInCodeMgr.Get(ConstInCodeID.UI_OPTIONMENU_RESOLUTION_CONFIRM_FORMAT), Mathf.FloorToInt(timer));
         
         if (timer < 0)
         {
