@@ -47,11 +47,9 @@ public class GameStateMgr : Manager
     /// </summary>
     public void DestroyAllSceneObject()
     {
-        foreach ((string, GameObject) item in this.sceneObjMgr.GetAll())
+        foreach ((string instanceName, GameObject go) in this.sceneObjMgr.GetAll())
         {
-            string instanceName = item.Item1;
-            GameObject go = item.Item2;
-            if (!string.IsNullOrEmpty(instanceName) && !(go == null))
+            if (!string.IsNullOrEmpty(instanceName) && go != null)
             {
                 GameState component = go.GetComponent<GameState>();
                 if (component == null || component.State == GameStateEnum.Game)

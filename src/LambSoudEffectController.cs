@@ -14,7 +14,6 @@ public class LambSoudEffectController : MonoBehaviour, IClickEventHandler {
     List<string> sfx = new List<string> { "scene2_noise_emojisheep01", "scene2_noise_emojisheep02", "scene2_noise_emojisheep03" };
 
     public void OnClick() {
-        LambType lambType = this.lambType;
         switch (lambType) {
         case LambType.Normal:
             break;

@@ -271,8 +271,7 @@ public class OptionMenu : ModularMenuController
     /// </summary>
     public void OnBGMLeftBtnClicked()
     {
-        var v = bgmSliderController.RatioVar.Value;
-        playerPrefMgr.BGMVolume = v;
+        playerPrefMgr.BGMVolume = bgmSliderController.RatioVar.Value;
         PlayButtonClickSfx();
         playerPrefChanged = true;
     }
@@ -284,22 +283,19 @@ public class OptionMenu : ModularMenuController
 
     public void OnBGMRightBtnClicked()
     {
-        var v = bgmSliderController.RatioVar.Value;
-        playerPrefMgr.BGMVolume = v;
+        playerPrefMgr.BGMVolume = bgmSliderController.RatioVar.Value;
         PlayButtonClickSfx();
         playerPrefChanged = true;
     }
     public void OnSFXLeftBtnClicked()
     {
-        var v = sfxSliderController.RatioVar.Value;
-        playerPrefMgr.SFXVolume = v;
+        playerPrefMgr.SFXVolume = sfxSliderController.RatioVar.Value;
         PlayButtonClickSfx();
         playerPrefChanged = true;
     }
     public void OnSFXRightBtnClicked()
     {
-        var v = sfxSliderController.RatioVar.Value;
-        playerPrefMgr.SFXVolume = v;
+        playerPrefMgr.SFXVolume = sfxSliderController.RatioVar.Value;
         PlayButtonClickSfx();
         playerPrefChanged = true;
     }

@@ -64,8 +64,7 @@ public class ProgressModule : ModuleWithGameSaveData<ProgressData>
         }, (key, value) => {
             // The incoming value is resolved through VarMgr before parsing, so it may name a
             // variable rather than hold a stage name.
-            var enumVal = varMgr.GetValueByString(value).Parse<StageStateEnum>();
-            LatestStageEnum = enumVal;
+            LatestStageEnum = varMgr.GetValueByString(value).Parse<StageStateEnum>();
         }));
 
         varDictMgr.Register<string>(new CustomVariable<string>("FurthestStage", (key) => {
