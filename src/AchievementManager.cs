@@ -208,7 +208,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
         //检查全部小于白金的奖杯是否都解锁
         bool unlockPlatinum = true;
 
-        string last = config.platinumTrophyId;
+        string platinumId = config.platinumTrophyId;
 
         //遍历成就
         foreach (Achievement achi in dict.Values)
@@ -216,7 +216,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
             string curId = achi.ID;
 
             //跳过白金
-            if(curId.Equals(last))continue;
+            if(curId.Equals(platinumId))continue;
 
             if (!HasAchieved(curId))
             {

@@ -68,9 +68,9 @@ public class OffBedController : BaseStageController
         });
     }
 
-    private void FootToGroundAnimEventHandler_OnEventTriggeredByString(string obj)
+    private void FootToGroundAnimEventHandler_OnEventTriggeredByString(string evt)
     {
-        if (obj == "Finished")
+        if (evt == "Finished")
         {
             footToGroundGO.SetActive(false);
             medAndGlassGO.SetActive(true);
@@ -100,9 +100,9 @@ public class OffBedController : BaseStageController
     /// The med and the glass can finish in either order; whichever finishes second moves on to the
     /// room, so ContinueToRoom runs once.
     /// </summary>
-    private void MedAndGlassAnimEventHandler_OnEventTriggeredByString(string obj)
+    private void MedAndGlassAnimEventHandler_OnEventTriggeredByString(string evt)
     {
-        if (obj == "TakeMedFinished")
+        if (evt == "TakeMedFinished")
         {
             medGO.SetActive(false);
             medTaken = true;
@@ -111,7 +111,7 @@ public class OffBedController : BaseStageController
                 ContinueToRoom();
             }
         }
-        else if (obj == "TakeGlassFinished")
+        else if (evt == "TakeGlassFinished")
         {
             glassTaken = true;
             glassGO.SetActive(false);
@@ -145,10 +145,10 @@ public class OffBedController : BaseStageController
         roomAnimator.SetTrigger("PutGlass");
     }
 
-    private void RoomAnimEventHandler_OnEventTriggeredByString(string obj)
+    private void RoomAnimEventHandler_OnEventTriggeredByString(string evt)
     {
         //手放杯子结束触发
-        if (obj == "手放杯子结束")
+        if (evt == "手放杯子结束")
         {
             onComplete?.Invoke();
         }

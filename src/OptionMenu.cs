@@ -345,7 +345,7 @@ public class OptionMenu : ModularMenuController
 
     private void refreshLanguageText()
     {
-        string l = LocalizationManager.GetSupportedLanguage(playerPrefMgr.Language);
+        string supportedLanguage = LocalizationManager.GetSupportedLanguage(playerPrefMgr.Language);
         // Built once, on first call, with text from constInCodeMgr, so later changes to that text
         // are not picked up while this menu exists.
         languageStringToTerm ??= new() {
@@ -359,13 +359,13 @@ public class OptionMenu : ModularMenuController
             { LocalizationManager.GetSupportedLanguage("Ukrainian"), constInCodeMgr.Get(ConstInCodeID.UI_LANGUAGE_UKRAINIAN)},
         };
         // A language missing from the map logs an error and leaves the previous label in place.
-        if (!languageStringToTerm.ContainsKey(l))
+        if (!languageStringToTerm.ContainsKey(supportedLanguage))
         {
-            Debug.LogError($"languageStringToTerm not set properly supportedLanguge: {l}");
+            Debug.LogError($"languageStringToTerm not set properly supportedLanguge: {supportedLanguage}");
             return;
         }
         
-        languageText.text = languageStringToTerm[l];
+        languageText.text = languageStringToTerm[supportedLanguage];
     }
     
     private Dictionary<string, string> languageStringToTerm;

@@ -52,7 +52,7 @@ public class S2AdWindow:MonoBehaviour
     /// The animation event hides the count and shows the exit button whatever the count has
     /// reached.
     /// </summary>
-    private void AnimEventHandler_OnEventTriggeredByString(string obj)
+    private void AnimEventHandler_OnEventTriggeredByString(string evt)
     {
         exitBtnGO.SetActive(true);
         countingDownGO.SetActive(false);

@@ -76,9 +76,9 @@ public class S2ComputerCardWindow : MonoBehaviour
 		animator.SetTrigger("Start");
 	}
 
-	void AnimEventHandler_OnEventTriggeredByString(string obj)
+	void AnimEventHandler_OnEventTriggeredByString(string evt)
 	{
-		switch (obj)
+		switch (evt)
 		{
 			case "FlipAllCards":
 				cardList.ForEach(card =>
