@@ -50,11 +50,11 @@ public class DemoFinaleController : BaseStageController
         // curtainCtrl is lazy, so the curtain is looked up only when the sequence is built.
         seq.Append(curtainCtrl.Value.HideCurtain(trailerCurtainDuration).OnStart(() =>
         {
-            leftScreenSprite.Set(hideLeft);
+            leftScreenCtrl.Set(hideLeft);
         }));
         seq.Append(curtainCtrl.Value.ShowCurtain(trailerCurtainDuration).OnStart(() =>
         {
-            leftScreenSprite.Set(showLeft);
+            leftScreenCtrl.Set(showLeft);
         }));
         seq.AppendCallback(() =>
         {
@@ -86,6 +86,6 @@ public class DemoFinaleController : BaseStageController
     public SpriteRenderer trailerSprite;
     [Inject] LazyInject<StageCurtainController> curtainCtrl;
     public float trailerCurtainDuration;
-    [Inject] LeftScreenController leftScreenSprite;
+    [Inject] LeftScreenController leftScreenCtrl;
     [Inject] CursorMgr cursorMgr;
 }

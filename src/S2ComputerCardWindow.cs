@@ -38,7 +38,7 @@ public class S2ComputerCardWindow : MonoBehaviour
 	void Start()
 	{
 		animEventHandler.OnEventTriggeredByString += AnimEventHandler_OnEventTriggeredByString;
-		RefreshCardList();
+		RefreshCardSwapList();
 		startGameCollider2D.enabled = false;
 		cardList.ForEach(card =>
 		{
@@ -114,19 +114,19 @@ public class S2ComputerCardWindow : MonoBehaviour
 		{
 			// Reveals the exit button on the next card over, so the first pick always misses:
 			// picking 2 shows it on card 0.
-			int destroyIndex = (index + 1) % 3;
-			nextGameStart = destroyIndex;
-			cardList[destroyIndex].SetExitBtn(true);
+			int exitBtnCardIndex = (index + 1) % 3;
+			nextGameStart = exitBtnCardIndex;
+			cardList[exitBtnCardIndex].SetExitBtn(true);
 			DOTween.Sequence().SetId(this).Append(
 				cardList[index].FlipCard(true)
 			).Append(
-				cardList[destroyIndex].FlipCard(true)
+				cardList[exitBtnCardIndex].FlipCard(true)
 			).AppendInterval(1).
 			AppendCallback(() =>
 			{
 				onCardGameFailed?.Invoke();
 				cardList[index].FlipCard(false);
-				cardList[destroyIndex].FlipCard(false);
+				cardList[exitBtnCardIndex].FlipCard(false);
 			});
 			firstPlayCard = false;
 			return;
@@ -221,7 +221,7 @@ public class S2ComputerCardWindow : MonoBehaviour
 	/// Fills the swap list cyclically, so with cardSwapTimes 7 it is 0,1,2,0,1,2,0; the enum values
 	/// are assumed to run 0 to 2.
 	/// </summary>
-	void RefreshCardList()
+	void RefreshCardSwapList()
 	{
 		cardSwapEnumList.Clear();
 		for (var i = 0; i < cardSwapTimes; i++)
