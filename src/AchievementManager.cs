@@ -60,7 +60,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
     /// </summary>
     protected Dictionary<string, Achievement> dict = new Dictionary<string, Achievement>();
 
-    protected override string DataID => "Achievement";
+    protected override string DataID => PlayerDataID.ACHIEVEMENT;
 
     /// <summary>
     /// 平台已经初始化成功
@@ -74,7 +74,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
     {
         base.Init();
         //加载配置
-        config = gameConfigMgr.GetConfig<AchievementConfig>("Achievement");
+        config = gameConfigMgr.GetConfig<AchievementConfig>(GameConfigName.ACHIEVEMENT);
 
         //platform的初始化
         platformInitImpl();
@@ -208,7 +208,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
         //检查全部小于白金的奖杯是否都解锁
         bool unlockPlatinum = true;
 
-        string last = config.platinumTrophyId;
+        string platinumId = config.platinumTrophyId;
 
         //遍历成就
         foreach (Achievement achi in dict.Values)
@@ -216,7 +216,7 @@ public abstract class AchievementManager : ManagerWithPlayerSaveData<Achievement
             string curId = achi.ID;
 
             //跳过白金
-            if(curId.Equals(last))continue;
+            if(curId.Equals(platinumId))continue;
 
             if (!HasAchieved(curId))
             {

@@ -19,8 +19,8 @@ public class GameStateMgr : Manager
 
     private List<string> forceSystemList = new List<string>()
     {
-        "左上方对话底",
-        "分割图片",
+        HUDName.LEFT_UP_CONV,
+        HUDName.SPLIT_LINE,
     };
 
     public override void Init()
@@ -47,11 +47,9 @@ public class GameStateMgr : Manager
     /// </summary>
     public void DestroyAllSceneObject()
     {
-        foreach ((string, GameObject) item in this.sceneObjMgr.GetAll())
+        foreach ((string instanceName, GameObject go) in this.sceneObjMgr.GetAll())
         {
-            string instanceName = item.Item1;
-            GameObject go = item.Item2;
-            if (!string.IsNullOrEmpty(instanceName) && !(go == null))
+            if (!string.IsNullOrEmpty(instanceName) && go != null)
             {
                 GameState component = go.GetComponent<GameState>();
                 if (component == null || component.State == GameStateEnum.Game)
