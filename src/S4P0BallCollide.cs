@@ -5,7 +5,7 @@ using Zenject;
 public class S4P0BallCollide : MonoBehaviour
 {
     [Inject] SoundMgr soundMgr;
-    bool collisionEnabled;
+    bool collisionDisabled;
 
     readonly List<string> sfxList = new List<string>()
     {
@@ -15,16 +15,16 @@ public class S4P0BallCollide : MonoBehaviour
     };
 
     /// <summary>
-    /// Despite its name, this sets the flag that mutes the clink sounds once the ball is out.
+    /// Sets the flag that mutes the clink sounds once the ball is out.
     /// </summary>
     public void SetDisable()
     {
-        collisionEnabled = true;
+        collisionDisabled = true;
     }
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        if (collisionEnabled)
+        if (collisionDisabled)
         {
             return;
         }

@@ -28,8 +28,8 @@ public class S4P0CursorRopeWipe : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        var twt2D=twoCameraControl.GetRightCameraMouseWorldPos();
-        var pos = twt2D.Item2;
+        var rightCameraMouse=twoCameraControl.GetRightCameraMouseWorldPos();
+        var pos = rightCameraMouse.Item2;
         var cursorPos = new Vector3(pos.x, pos.y, transform.position.z);
         if (Input.GetMouseButton(0))
         {
