@@ -103,7 +103,7 @@ public class S5P1 : S5Part
                     cancelClickable2D.SetEnabled(false);
                     // Everything is locked while the two tiles move, so no further click can
                     // change selected until the swap finishes.
-                    unitRefList.ForEach(i => i.clickableCollider2D.SetEnabled(false));
+                    unitRefList.ForEach(unitRef => unitRef.clickableCollider2D.SetEnabled(false));
                     unit.selectedUnitGO.SetActive(true);
                     var selectedPos = selected.unitTrans.localPosition;
                     var thisPos = unit.unitTrans.localPosition;

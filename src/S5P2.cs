@@ -61,7 +61,7 @@ public class S5P2 : S5Part
             unit.clickableCollider2D.ClickStream.Subscribe(data =>
             {
                 // All tiles are locked during the turn so that clicks cannot stack up.
-                unitRefList.ForEach(i => i.clickableCollider2D.SetEnabled(false));
+                unitRefList.ForEach(unitRef => unitRef.clickableCollider2D.SetEnabled(false));
                 var curEuler = unit.unitTrans.localRotation.eulerAngles;
                 soundMgr.PlaySfx("scene5_puzzlegame_rotate", 0.8f);
                 // Repeat keeps the angle between 0 and 360. For example, 270+90 gives 0.

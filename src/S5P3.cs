@@ -54,7 +54,7 @@ public class S5P3 : S5Part
 		/// e.g. index 5 gives column 2, row 1, so x = 2.66, y = 0, and z = -0.1 keeps units in
 		/// front of the board.
 		/// </summary>
-		public static Vector3 GetTargetPos(int pos) => new Vector3((pos % 3 - 1) * 2.66f, (1 - pos / 3) * 2.66f, -0.1f);
+		public static Vector3 GetTargetPos(int pos) => new Vector3((pos % 3 - 1) * UNIT, (1 - pos / 3) * UNIT, -0.1f);
 		public void RefreshPos()
 		{
 			unitTrans.localPosition = GetTargetPos(pos);
@@ -189,7 +189,7 @@ public class S5P3 : S5Part
 	/// True only when pos is orthogonally next to the empty cell; the modulo and division checks
 	/// stop wrapping across rows, e.g. empty 3 has no left neighbour, so pos 2 is rejected.
 	/// </summary>
-	bool AdjustToEmpty(int pos)
+	bool IsAdjacentToEmpty(int pos)
 	{
 		return pos == emptyIndex - 1 && emptyIndex % 3 != 0
 		       || pos == emptyIndex + 1 && emptyIndex % 3 != 2
@@ -200,7 +200,7 @@ public class S5P3 : S5Part
 	void TrySlideUnit(UnitRef unit)
 	{
 		var curPos = unit.pos;
-		if (!AdjustToEmpty(curPos))
+		if (!IsAdjacentToEmpty(curPos))
 		{
 			return;
 		}
@@ -218,9 +218,9 @@ public class S5P3 : S5Part
 				// tween.
 				emptyIndex = curPos;
 				bool win = true;
-				foreach (var uit in unitRefList)
+				foreach (var unitRef in unitRefList)
 				{
-					if (uit.pos != uit.index)
+					if (unitRef.pos != unitRef.index)
 					{
 						win = false;
 					}

@@ -75,8 +75,8 @@ public class S5P4 : S5Part
 				unitRefOrderList.Add(index);
 				for(int j = 0; j < unitRefOrderList.Count; j++)
 				{
-					var ref1 = unitRefList[unitRefOrderList[j]];
-					ref1.transWorldPos.SetLocalPos(ref1.unitTrans.localPosition.Change(z: (j + 2) * -0.1f));
+					var orderedUnit = unitRefList[unitRefOrderList[j]];
+					orderedUnit.transWorldPos.SetLocalPos(orderedUnit.unitTrans.localPosition.Change(z: (j + 2) * -0.1f));
 				}
 			});
 			

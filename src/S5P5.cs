@@ -155,18 +155,18 @@ public class S5P5 : StagePart
             sp.SetAlpha(0f);
         });
 
-        // Despite the name, this is a 3 second pause before the drag is allowed.
-        float cameraOriginalAlpha = 3f;
+        // A 3 second pause before the drag is allowed.
+        float pauseBeforeDrag = 3f;
 
         if (draggingState == S5State.DraggingToPalLeave)
         {
             seq.Append(targetSpriteList[0].DOFade(1f, 1f))
             .Join(cloth.DOFade(0f, 1f))
-            .AppendInterval(cameraOriginalAlpha);
+            .AppendInterval(pauseBeforeDrag);
         }
         else if (draggingState == S5State.DraggingToDogLeave || draggingState == S5State.DraggingToLoveLeave)
         {
-            seq.AppendInterval(1f).Append(sad.DOFade(0f, 1f)).AppendInterval(1f).Append(targetSpriteList[0].DOFade(1f, 1f)).AppendInterval(cameraOriginalAlpha);
+            seq.AppendInterval(1f).Append(sad.DOFade(0f, 1f)).AppendInterval(1f).Append(targetSpriteList[0].DOFade(1f, 1f)).AppendInterval(pauseBeforeDrag);
         }
 
         seq.Append(targetSpriteList[1].DOFade(leaveStartAlpha, 0.2f))
