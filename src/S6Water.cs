@@ -23,17 +23,17 @@ public class S6Water : MonoBehaviour
     /// <summary>
     /// Highest volume index, which is posList.Count - 1; e.g. 4 entries give volumes 0 to 3.
     /// </summary>
-    private int waterVolume;
+    private int maxVolume;
 
     /// <summary>
     /// This compares against Volume, which is a different field from the maximum that AddWater
     /// checks.
     /// </summary>
-    public bool IsFull => waterVolume == Volume;
+    public bool IsFull => maxVolume == Volume;
 
     private void Awake()
     {
-        waterVolume = posList.Count - 1;
+        maxVolume = posList.Count - 1;
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public class S6Water : MonoBehaviour
     /// </summary>
     public void SetWaterVolume(int target)
     {
-        Volume = Mathf.Clamp(target, 0, waterVolume);
+        Volume = Mathf.Clamp(target, 0, maxVolume);
         waterTrans.localPosition = waterTrans.localPosition.Change(y: posList[Volume]);
 
         if (Volume == 0)
@@ -61,9 +61,9 @@ public class S6Water : MonoBehaviour
     /// </summary>
     public bool AddWater(int value = 1)
     {
-        Volume = Mathf.Clamp(Volume + value, 0, waterVolume);
+        Volume = Mathf.Clamp(Volume + value, 0, maxVolume);
         PlayAnim();
-        return Volume == waterVolume;
+        return Volume == maxVolume;
     }
 
     public void RemoveWater()

@@ -53,7 +53,7 @@ public class S7DragOutOfBox
             {
                 target = new Vector3(Mathf.Sign(bgDragTargetLength * localPos.x / absY), Mathf.Sign(localPos.y) * bgDragTargetLength, localPos.z);
             }
-            var tweenerCore = draggable2D.transform.DOLocalMove(target, bgDragDuration)
+            draggable2D.transform.DOLocalMove(target, bgDragDuration)
             .OnComplete(() => onComplete?.Invoke());
         };
     }
