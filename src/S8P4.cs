@@ -279,10 +279,10 @@ public class S8P4 : StagePart
                             lightClickable.SetEnabled(true);
                         })
                         .OnKillSetNull();
-                    foreach (var id in partList)
+                    foreach (var partRef in partList)
                     {
-                        id.draggable.SetEnabled(false);
-                        id.outsideSR.DOFade(0, 0.2f);
+                        partRef.draggable.SetEnabled(false);
+                        partRef.outsideSR.DOFade(0, 0.2f);
                     }
 
                     lightGO.SetActive(true);
@@ -344,9 +344,9 @@ public class S8P4 : StagePart
                         .OnKillSetNull();
                     paintingClickable.SetEnabled(false);
                     isReadyToSubmit = false;
-                    foreach (var id in partList)
+                    foreach (var partRef in partList)
                     {
-                        id.outsideSR.DOFade(id.alphaOutside, 1);
+                        partRef.outsideSR.DOFade(partRef.alphaOutside, 1);
                     }
                     
                     lightGO.SetActive(false);
