@@ -75,7 +75,7 @@ public class SceneInstaller : MonoInstaller
         Container.Bind(moduleLists).FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         
         
-        var managerList = new List<Type>
+        var modules = new List<Type>
         {
             typeof(GameMetaDataModule),
             typeof(SerialVarModule),
@@ -85,9 +85,9 @@ public class SceneInstaller : MonoInstaller
             typeof(PaintingDataModule),
             typeof(StageTitleModule),
         };
-        Container.Bind(managerList).AsSingle().NonLazy();
+        Container.Bind(modules).AsSingle().NonLazy();
         // IModule resolves to the same singleton instances bound on the previous line.
-        Container.Bind<IModule>().To(managerList).FromResolveAll();
+        Container.Bind<IModule>().To(modules).FromResolveAll();
         Container.Bind<ViewStatic>().AsSingle();
         // Transient: every injection of ConversationManager gets a fresh instance.
         Container.Bind<ConversationManager>().AsTransient();

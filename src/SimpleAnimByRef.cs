@@ -14,9 +14,9 @@ public class SimpleAnimByRef : SimpleAnim
 
     protected override void InitSpriteList()
     {
-        foreach (var spritePath in spriteRefList)
+        foreach (var sprite in spriteRefList)
         {
-            spriteList.Add(spritePath);
+            spriteList.Add(sprite);
         }
     }
 }
