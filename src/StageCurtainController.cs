@@ -46,9 +46,9 @@ public class StageCurtainController : BaseHUDController
 		var playSfx = paramDict.Get("playSfx", true);
 		var doOnHaveHided = paramDict.Get<Action>("continue", null);
 
-		var showTween = HideCurtain(duration, playSfx);
-		if ( showTween != null ) {
-			showTween.onComplete += () => {
+		var hideTween = HideCurtain(duration, playSfx);
+		if ( hideTween != null ) {
+			hideTween.onComplete += () => {
 				doOnHaveHided?.Invoke();
 			};
 		}
@@ -84,7 +84,7 @@ public class StageCurtainController : BaseHUDController
 	public Tween ShowCurtain(float duration, bool playSfx = true)
 	{
 		// SetId(this) lets OnDestroy kill every curtain tween this controller has started.
-		var tween = (Sequence)DOTween.Sequence().SetId(this);
+		var tween = DOTween.Sequence().SetId(this);
 
 		if (playSfx) {
 			tween.AppendCallback(() => {
@@ -104,7 +104,7 @@ public class StageCurtainController : BaseHUDController
 
 	public Tween HideCurtain(float duration, bool playSfx = true)
 	{
-		var tween = (Sequence)DOTween.Sequence().SetId(this);
+		var tween = DOTween.Sequence().SetId(this);
 
 		if (playSfx) {
 			tween.AppendCallback(() => {

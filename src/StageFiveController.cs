@@ -16,9 +16,9 @@ public class StageFiveController : MultiPartStageController
         RegAllPart();
     }
 
-    public override void ScriptEvt_OnShowCurtainFinished(StringObjectDictionary a)
+    public override void ScriptEvt_OnShowCurtainFinished(StringObjectDictionary paramDict)
     {
-        base.ScriptEvt_OnShowCurtainFinished(a);
+        base.ScriptEvt_OnShowCurtainFinished(paramDict);
         ActiveCurPart();
     }
 }

@@ -58,9 +58,9 @@ public class StageFourController : BaseStageController
         partThree.gameObject.SetActive(false);
     }
 
-    public override void ScriptEvt_OnShowCurtainFinished(StringObjectDictionary a)
+    public override void ScriptEvt_OnShowCurtainFinished(StringObjectDictionary paramDict)
     {
-        base.ScriptEvt_OnShowCurtainFinished(a);
+        base.ScriptEvt_OnShowCurtainFinished(paramDict);
         PlayPartOneBgm();
     }
 
