@@ -17,8 +17,7 @@ namespace I2.CSS
 
         static public List<T> Get()
         {
-            var r = s_ListPool.Get();
-            return r;
+            return s_ListPool.Get();
         }
 
         static public void  Release(List<T> toRelease) { s_ListPool.Release(toRelease); }
