@@ -127,7 +127,7 @@ public class SoundMgr : Manager
 	{
 		// Without config the manager stays uninitialised and the public calls log an error and
 		// return early.
-		SoundMgrConfig			config					= gameConfigMgr.GetConfig<SoundMgrConfig>("Audio");
+		SoundMgrConfig			config					= gameConfigMgr.GetConfig<SoundMgrConfig>(GameConfigNameGeneral.AUDIO);
 		if (config == null)
 		{ return; }
 
@@ -581,7 +581,7 @@ public class SoundMgr : Manager
 	{
 		// Linear to decibels: 0.5 gives about -6 dB; zero maps to the -80 dB floor.
 		if (volume == 0f)
-		{ return -80f; }
+		{ return MUTE_VOLUME; }
 
 		return Mathf.Log10(volume) * 20f;
 	}
