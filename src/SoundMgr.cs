@@ -213,7 +213,7 @@ public class SoundMgr : Manager
 	/// Same as _playBgm but starts at an AudioSettings.dspTime value; the fade tween starts now,
 	/// not at that time.
 	/// </summary>
-	public void PlayScheduled(string name, double dpsTime, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float fadeTime = 0f)
+	public void PlayScheduled(string name, double dspTime, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float fadeTime = 0f)
 	{
 		if (initChecker.NotInitedLogError(nameof(PlayBgm)))
         { return; }
@@ -245,7 +245,7 @@ public class SoundMgr : Manager
 			source.loop							= loop;
 			source.DOKill();
 			source.DOFade(volume * bgmRate, fadeTime).SetId(this);
-			source.PlayScheduled(dpsTime);
+			source.PlayScheduled(dspTime);
         }
 	}
 
