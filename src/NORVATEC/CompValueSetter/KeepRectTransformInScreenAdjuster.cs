@@ -40,12 +40,11 @@ namespace NORVATEC.CompValueSetter
             if (rectTrans == null || canvasScaler == null)
                 return _value;
 
-            var tempValue = KeepSmallRectInBigRect(
+            return KeepSmallRectInBigRect(
                 _targetPos: _value,
                 origSmallRect: (rectTrans.anchoredPosition, rectTrans.sizeDelta, rectTrans.pivot),
                 bigRect: (screenPos, screenSize),
                 padding: (padding.left, padding.right, padding.top, padding.bottom));
-            return tempValue;
         }
 
         /// <summary>
