@@ -56,32 +56,32 @@ namespace NORVATEC.CompValueSetter
             (Vector2 pos, Vector2 size) bigRect,
             (float left, float right, float top, float bottom) padding)
         {
-            var __sizeDelta = origSmallRect.size;
+            var smallSize = origSmallRect.size;
             // These are the extents from the pivot: (1-pivot)*size toward the right and top, and
             // pivot*size toward the left and bottom. For size (100,50) and pivot 0.5, both are
             // (50,25).
-            var leftDownWeight = (Vector2.one - origSmallRect.pivot) * __sizeDelta;
-            var rightUpWeight = origSmallRect.pivot * __sizeDelta;
+            var rightUpExtent = (Vector2.one - origSmallRect.pivot) * smallSize;
+            var leftDownExtent = origSmallRect.pivot * smallSize;
             float x = _targetPos.x;
             float y = _targetPos.y;
-            Vector2 rt = _targetPos + leftDownWeight;
-            Vector2 lb = _targetPos - rightUpWeight;
+            Vector2 rt = _targetPos + rightUpExtent;
+            Vector2 lb = _targetPos - leftDownExtent;
             bool canReturn = false;
             bool isHorizontalAdjusted = false;
             bool isVerticalAdjusted = false;
 
             // bigRect.pos is the center, so these are the top-right and bottom-left corners. For
             // pos 0 and size 200, they are 100 and -100.
-            Vector2 bigTarget = bigRect.pos + bigRect.size / 2;
+            Vector2 bigTopRight = bigRect.pos + bigRect.size / 2;
             Vector2 bigOrigin = bigRect.pos - bigRect.size / 2;
             //x
-            float bigMaxX = bigTarget.x - padding.right;
+            float bigMaxX = bigTopRight.x - padding.right;
             if (rt.x > bigMaxX)
             {
                 canReturn = true;
                 isHorizontalAdjusted = true;
                 // 右侧超出: 将目标位置向左移动 需要移动的距离 = 目标点右侧边缘 - 目标点最大x值
-                x = bigMaxX - leftDownWeight.x;
+                x = bigMaxX - rightUpExtent.x;
             }
             // If the rect overflows both sides, the result is the average of the two fixes, which
             // centres it. With width 300, pivot 0.5, big width 200 and no padding, the right fix
@@ -90,7 +90,7 @@ namespace NORVATEC.CompValueSetter
             {
                 canReturn = true;
                 // 左侧超出: 将目标位置向右移动 需要移动的距离 = 目标点最小x值 - 目标点左侧边缘
-                float temp = bigOrigin.x + rightUpWeight.x + padding.left;
+                float temp = bigOrigin.x + leftDownExtent.x + padding.left;
                 if (isHorizontalAdjusted)
                 {
                     //only when horizontal has been adjusted, adjust horizontal avg
@@ -104,18 +104,18 @@ namespace NORVATEC.CompValueSetter
 
             // The vertical check follows the same rules as the horizontal one: top first, and
             // bottom averaged in if both sides overflow.
-            if (rt.y > bigTarget.y - padding.top)
+            if (rt.y > bigTopRight.y - padding.top)
             {
                 canReturn = true;
                 isVerticalAdjusted = true;
                 // 上侧超出: 将目标位置向下移动 需要移动的距离 = 目标点上侧边缘 - 目标点最大y值
-                y = bigTarget.y - leftDownWeight.y - padding.top;
+                y = bigTopRight.y - rightUpExtent.y - padding.top;
             }
             if (lb.y < bigOrigin.y + padding.bottom)
             {
                 canReturn = true;
                 // 下侧超出: 将目标位置向上移动 需要移动的距离 = 目标点最小y值 - 目标点下侧边缘
-                float temp = bigOrigin.y + rightUpWeight.y + padding.bottom;
+                float temp = bigOrigin.y + leftDownExtent.y + padding.bottom;
                 if (isVerticalAdjusted)
                 {
                     y = (temp + y) / 2;
