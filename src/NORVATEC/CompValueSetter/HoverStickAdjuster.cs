@@ -19,13 +19,13 @@ namespace NORVATEC.CompValueSetter
         {
             if (curTarget == null)
                 return _value;
-            Vector3 stickCol = curTarget.transform.position;
+            Vector3 targetPos = curTarget.transform.position;
             // Only x and y count toward the distance; if the point is more than stickRadius from
             // the target, it is not snapped.
-            if (Vector2.Distance(stickCol, _value) > stickRadius)
+            if (Vector2.Distance(targetPos, _value) > stickRadius)
                 return _value;
             // Takes the target's x and y but keeps the requested z.
-            return stickCol.Change(z: _value.z);
+            return targetPos.Change(z: _value.z);
         }
 
         private void OnTriggerEnter2D(Collider2D collision)
