@@ -21,7 +21,7 @@ public class ConstantsInCodeMgr : Manager
 
         this.initChecker.Init();
 
-        List<IDStringValuePair> idDataList = gameConfigMgr.GetConfig<List<IDStringValuePair>>("ConstInCode");
+        List<IDStringValuePair> idDataList = gameConfigMgr.GetConfig<List<IDStringValuePair>>(GameConfigNameGeneral.CONST_IN_CODE);
 
         dict.Clear();
         foreach(IDStringValuePair idData in idDataList)
