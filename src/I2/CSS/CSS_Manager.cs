@@ -73,14 +73,14 @@ namespace I2.CSS
 		{
 			if (element is CSS_Value)
 			{
-				var css_value = (element as CSS_Value).values;
-				foreach (var item in css_value)
+				var values = (element as CSS_Value).values;
+				foreach (var item in values)
 				{
-					var effect = GetElement(item);
-					if (effect != null && !results.Contains(effect))
+					var usedElement = GetElement(item);
+					if (usedElement != null && !results.Contains(usedElement))
 					{
-						results.Add(effect);
-						GetElementsUsedBy(effect, results);
+						results.Add(usedElement);
+						GetElementsUsedBy(usedElement, results);
 					}
 				}
 				return;
@@ -93,11 +93,11 @@ namespace I2.CSS
 				{
 					foreach (var item in css_object.Parents)
 					{
-						var effect = GetElement(item);
-						if (effect != null && !results.Contains(effect))
+						var usedElement = GetElement(item);
+						if (usedElement != null && !results.Contains(usedElement))
 						{
-							results.Add(effect);
-							GetElementsUsedBy(effect, results);
+							results.Add(usedElement);
+							GetElementsUsedBy(usedElement, results);
 						}
 					}
 				}
@@ -110,11 +110,11 @@ namespace I2.CSS
 						{
 							foreach (var itemInVal in css_value.values)
 							{
-								var effect = GetElement(itemInVal);
-								if (effect != null && !results.Contains(effect))
+								var usedElement = GetElement(itemInVal);
+								if (usedElement != null && !results.Contains(usedElement))
 								{
-									results.Add(effect);
-									GetElementsUsedBy(effect, results);
+									results.Add(usedElement);
+									GetElementsUsedBy(usedElement, results);
 								}
 							}
 						}
