@@ -127,7 +127,7 @@ public class SoundMgr : Manager
 	{
 		// Without config the manager stays uninitialised and the public calls log an error and
 		// return early.
-		SoundMgrConfig			config					= gameConfigMgr.GetConfig<SoundMgrConfig>("Audio");
+		SoundMgrConfig			config					= gameConfigMgr.GetConfig<SoundMgrConfig>(GameConfigNameGeneral.AUDIO);
 		if (config == null)
 		{ return; }
 
@@ -213,7 +213,7 @@ public class SoundMgr : Manager
 	/// Same as _playBgm but starts at an AudioSettings.dspTime value; the fade tween starts now,
 	/// not at that time.
 	/// </summary>
-	public void PlayScheduled(string name, double dpsTime, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float fadeTime = 0f)
+	public void PlayScheduled(string name, double dspTime, float volume = DEFAULT_BGM_VOLUME, bool loop = true, float fadeTime = 0f)
 	{
 		if (initChecker.NotInitedLogError(nameof(PlayBgm)))
         { return; }
@@ -245,7 +245,7 @@ public class SoundMgr : Manager
 			source.loop							= loop;
 			source.DOKill();
 			source.DOFade(volume * bgmRate, fadeTime).SetId(this);
-			source.PlayScheduled(dpsTime);
+			source.PlayScheduled(dspTime);
         }
 	}
 
@@ -581,7 +581,7 @@ public class SoundMgr : Manager
 	{
 		// Linear to decibels: 0.5 gives about -6 dB; zero maps to the -80 dB floor.
 		if (volume == 0f)
-		{ return -80f; }
+		{ return MUTE_VOLUME; }
 
 		return Mathf.Log10(volume) * 20f;
 	}
