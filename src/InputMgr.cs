@@ -111,10 +111,10 @@ public class InputMgr : ITickable
         // nothing.
         if (tableOptDict.Count != 0)
         {
-            foreach (var optKey in tableOptDict)
+            foreach (var tableOpt in tableOptDict)
             {
-                var table = optKey.Key;
-                var opt = optKey.Value;
+                var table = tableOpt.Key;
+                var opt = tableOpt.Value;
                 if (opt > 0)
                 {
                     if (!tableStack.Contains(table))
@@ -166,11 +166,11 @@ public class InputMgr : ITickable
         }
     }
 
-    void FireInputActionEvent(InputActionEnum _inputAction, int _tableStackCount)
+    void FireInputActionEvent(InputActionEnum _inputAction, int _topTableIndex)
     {
         // Walks from the top down and stops at the first table that handles the action, or at the
         // first that neither handles it nor passes it on.
-        for (var i = _tableStackCount; i > -1; i--)
+        for (var i = _topTableIndex; i > -1; i--)
         {
             var table = tableStack[i];
             if (table.ActionAvailable(_inputAction))
@@ -189,12 +189,12 @@ public class InputMgr : ITickable
     }
 
     void FireTwoAxisInputActionEvent(InputActionEnum _inputAction, float _axisX, float _axisY, 
-            int _tableStackCount)
+            int _topTableIndex)
     {
         // Once a table blocks MoveAxis, every table below it still gets (0, 0) instead of being
         // skipped, so movement there stops and does not hold its last value.
         var ifInvoke = true;
-        for (var i = _tableStackCount; i > -1; i--)
+        for (var i = _topTableIndex; i > -1; i--)
         {
             var table = tableStack[i];
             if (ifInvoke)
