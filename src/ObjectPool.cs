@@ -65,9 +65,9 @@ public class ObjectPool : MonoBehaviour, IInit
         gameObject.name = "ObjectPool";
         containerObject = gameObject;
 
-        var objPool = gameConfigMgr.GetConfig<List<PoolSetting>>("ObjectPool");
+        var poolSettings = gameConfigMgr.GetConfig<List<PoolSetting>>("ObjectPool");
         countMap = new Hashtable();
-        foreach (var item in objPool)
+        foreach (var item in poolSettings)
         {
             if (!string.IsNullOrEmpty(item.prefabName))
             {
@@ -361,11 +361,9 @@ public class ObjectPool : MonoBehaviour, IInit
         // null, so callers return null.
         if (poolSetting.prefab == null)
         {
-            var resMgr = this.resMgr;
             if (forceLoad || resMgr.IfAssetPreloaded(poolSetting.prefabName))
             {
-                var prefab = resMgr.Load<GameObject>(poolSetting.prefabName);
-                poolSetting.prefab = prefab;
+                poolSetting.prefab = resMgr.Load<GameObject>(poolSetting.prefabName);
             }
         }
     }
