@@ -62,8 +62,7 @@ public class SceneInstanceManager : Manager
             return default;
         }
 
-        var com = go.GetComponent<T>();
-        return com;
+        return go.GetComponent<T>();
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ public class SceneObjectAutoReg : MonoBehaviour
     public string id;
     
     [Inject]
-    private SceneObjectManager soc;
+    private SceneObjectManager sceneObjMgr;
 
     /// <summary>
     /// Falls back to the object's name when no id was set in the inspector.
@@ -32,21 +32,21 @@ public class SceneObjectAutoReg : MonoBehaviour
             return;
         }
 
-        if (soc == null)
+        if (sceneObjMgr == null)
         {
             Debug.LogError("Critical Error: No SceneObjectManager");
             return;
         }
         this.id = _id;
-        if (soc.IfExist(id))
+        if (sceneObjMgr.IfExist(id))
         {
             if (!_replace)
             {
                 return;
             }
-            soc.Unregister(id);
+            sceneObjMgr.Unregister(id);
         }
-        soc.TryRegister(_id, this.gameObject);
+        sceneObjMgr.TryRegister(_id, this.gameObject);
     }
 
     /// <summary>
@@ -58,11 +58,11 @@ public class SceneObjectAutoReg : MonoBehaviour
         {
             return;
         }
-        if (soc == null || soc.Get(id) != gameObject)
+        if (sceneObjMgr == null || sceneObjMgr.Get(id) != gameObject)
         {
             return;
         }
-        soc.Unregister(id);
+        sceneObjMgr.Unregister(id);
     }
 
     

@@ -14,16 +14,14 @@ public class SceneObjectFunc
     {
         if (string.IsNullOrEmpty(parentPath))
         {
-            var go = sceneInstanceMgr.Get(target);
-            return go;
+            return sceneInstanceMgr.Get(target);
         }
         else
         {
             // An unresolved parent path yields a null parent, so the object is still created at
             // the top level.
             var parent = sceneObjectByPathMgr.Get(parentPath)?.transform;
-            var go = sceneInstanceMgr.Get(target, parent);
-            return go;
+            return sceneInstanceMgr.Get(target, parent);
         }
     }
 }

@@ -124,8 +124,7 @@ public class SceneObjectManager : Manager
             return default(T);
         }
 
-        var comp = go.GetComponent<T>();
-        return comp;
+        return go.GetComponent<T>();
     }
 
     /// <summary>
