@@ -206,11 +206,11 @@ namespace NORVATEC.SaveData
 		private List<int> indexList;
 		private List<int> GetAllList()
 		{
-			int diff = serialAndDeserialList.Count;
-			if (indexList == null || indexList.Count != diff)
+			int blockCount = serialAndDeserialList.Count;
+			if (indexList == null || indexList.Count != blockCount)
 			{
 				indexList = new List<int>();
-				for (int i = 0; i < diff; i++)
+				for (int i = 0; i < blockCount; i++)
 				{
 					indexList.Add(i);
 				}
@@ -219,12 +219,12 @@ namespace NORVATEC.SaveData
 			return indexList;
 		}
 
-		private static byte[] CopyByteArray(byte[] rightByteArray, long curPos, long length)
+		private static byte[] CopyByteArray(byte[] sourceByteArray, long curPos, long length)
 		{
 			byte[] byteArray = new byte[length];
 			for (int i = 0; i < length; i++)
 			{
-				byteArray[i] = rightByteArray[i + curPos];
+				byteArray[i] = sourceByteArray[i + curPos];
 			}
 
 			return byteArray;
