@@ -21,7 +21,7 @@ public class ChildrenSpriteRendererObject : SpriteObject
                 // Renderers are collected once on first set; children added later are not tinted.
                 // Reads before any set return white without touching renderers.
                 inited = true;
-                GetComponentsInChildren(true, spriteRendererList as List<SpriteRenderer>);
+                GetComponentsInChildren(true, spriteRendererList);
             }
             color = value;
             foreach (var item in spriteRendererList)

@@ -17,7 +17,7 @@ public class SimpleSpriteObject : SpriteObject
             {
                 inited = true;
                 // Collected once on first write of Color or Alpha, including inactive children.
-                GetComponentsInChildren(true, spriteRendererList as List<SpriteRenderer>);
+                GetComponentsInChildren(true, spriteRendererList);
             }
             color = value;
             foreach (var item in spriteRendererList)
@@ -42,7 +42,7 @@ public class SimpleSpriteObject : SpriteObject
             if (!inited)
             {
                 inited = true;
-                GetComponentsInChildren(true, spriteRendererList as List<SpriteRenderer>);
+                GetComponentsInChildren(true, spriteRendererList);
             }
             // Keeps the cached colour's alpha in sync, so a later Color read reports the faded
             // value.
