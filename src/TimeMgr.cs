@@ -85,9 +85,9 @@ public class TimeMgr : MonoBehaviour
     {
         // The callback gets the winning candidate's value and pushes it into Unity's global
         // timescale before raising the event, so listeners read the new TimeScale.
-        timeScaleValueProcessor = new OrderedValueProcessor<float>(idx => {
-            UnityEngine.Time.timeScale = idx;
-            Evt_OnTimeScaleChanged?.Invoke(idx);
+        timeScaleValueProcessor = new OrderedValueProcessor<float>(timeScale => {
+            UnityEngine.Time.timeScale = timeScale;
+            Evt_OnTimeScaleChanged?.Invoke(timeScale);
         });
         timeScaleValueProcessor.Register(defaultTimeScaleCandi);
     }
