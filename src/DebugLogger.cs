@@ -58,19 +58,19 @@ public class DebugLogger
     /// </summary>
     private string GetLog(string log, string _functionName)
     {
-        bool flagClassName = String.IsNullOrEmpty(this.ClassName);
-        bool flagFunctionName = String.IsNullOrEmpty(_functionName);
+        bool noClassName = String.IsNullOrEmpty(this.ClassName);
+        bool noFunctionName = String.IsNullOrEmpty(_functionName);
 
         // Null and empty names both count as absent, so no empty brackets appear.
-        if (flagClassName && flagFunctionName)
+        if (noClassName && noFunctionName)
         {
             return log;
         }
-        else if (flagClassName)
+        else if (noClassName)
         {
             return "[" + _functionName + "] " + log;
         }
-        else if (flagFunctionName)
+        else if (noFunctionName)
         {
             return "[" + ClassName + "] " + log;
         }
