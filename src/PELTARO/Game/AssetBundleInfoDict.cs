@@ -16,21 +16,19 @@ namespace PELTARO.Game
             {
                 string id = pair.id;
                 var aBName = pair.abName;
-                string idLowerCase = id;
                 // First entry wins; later duplicates of an id are silently ignored.
-                if (!assetToABNameDict.ContainsKey(idLowerCase))
+                if (!assetToABNameDict.ContainsKey(id))
                 {
-                    assetToABNameDict.Add(idLowerCase, aBName);
+                    assetToABNameDict.Add(id, aBName);
                 }
             }
         }
 
         public string GetAssetBundleName(string _id)
         {
-            string lowerId = _id;
-            if (assetToABNameDict.ContainsKey(lowerId))
+            if (assetToABNameDict.ContainsKey(_id))
             {
-                return assetToABNameDict[lowerId];
+                return assetToABNameDict[_id];
             }
             return null;
         }

@@ -127,8 +127,7 @@ namespace PELTARO.Game
 #if ENABLE_UNITY_PROFILER
             UnityEngine.Profiling.Profiler.BeginSample("use assetbundle");
 #endif
-            T result = default;
-            result = resCache.Load<T>(_name);
+            T result = resCache.Load<T>(_name);
             if(result != null)
             {
                 return result;
@@ -150,8 +149,7 @@ namespace PELTARO.Game
 
             if (containsAssetBundle)
             {
-                AssetBundle assetBundle = null;
-                assetBundle = LoadAssetBundle(assetBundleName);
+                AssetBundle assetBundle = LoadAssetBundle(assetBundleName);
 
                 result = AssetBundleTypeLoaderFactory.GetLoaderByType(typeof(T)).LoadAsset<T>(_name, assetBundle);
                 
@@ -208,9 +206,8 @@ namespace PELTARO.Game
             if (!string.IsNullOrEmpty(_assetBundleName))
             {
                 AssetBundle assetBundle = LoadAssetBundle(_assetBundleName, false);
-                return AssetBundleTypeLoaderFactory.GetLoaderByType(_type).LoadAssetAsync<T>(_name, assetBundle, (_result) =>
+                return AssetBundleTypeLoaderFactory.GetLoaderByType(_type).LoadAssetAsync<T>(_name, assetBundle, (result) =>
                 {
-                    T result = _result;
                     if (result != null)
                     {
                         resCache.AfterLoaded(_name, result);

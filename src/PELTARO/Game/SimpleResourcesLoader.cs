@@ -113,7 +113,7 @@ namespace PELTARO.Game
         /// <summary>
         /// Completion is reported through the callbacks; the returned handle only reports IsDone.
         /// </summary>
-        public AsyncOpt LoadAsync<T>(string _id, Action<string, T> _onActionLoaded, Action<string> _onAssetLoadFailed) where T : Object
+        public AsyncOpt LoadAsync<T>(string _id, Action<string, T> _onAssetLoaded, Action<string> _onAssetLoadFailed) where T : Object
         {
             ManualAsyncOpt customBundleRequest = new ManualAsyncOpt();
             Object result = null;
@@ -145,7 +145,7 @@ namespace PELTARO.Game
             {
                 concurrent.Add(r);
                 Action onAssetLoadFailed = FailToLoadResourcesAndReturnNull_FuncGen(_id, customBundleRequest, _onAssetLoadFailed);
-                r.completed += OnAsyncOperationComplete_FuncGen(_id, customBundleRequest, result, _onActionLoaded,
+                r.completed += OnAsyncOperationComplete_FuncGen(_id, customBundleRequest, result, _onAssetLoaded,
                     concurrent, () => { if (r.asset == null) onAssetLoadFailed(); });
             }
             else
