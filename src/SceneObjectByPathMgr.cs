@@ -26,10 +26,10 @@ public class SceneObjectByPathMgr : Manager
         }
         
         // split the path by '/' or '\\'
-        string[] arr = path.Split('/', '\\');
+        string[] pathParts = path.Split('/', '\\');
         // Split always yields at least one element, so this never returns here; an empty path
         // gives one empty root name.
-        if (arr.Length < 1)
+        if (pathParts.Length < 1)
         {
             return null;
         }
@@ -39,14 +39,14 @@ public class SceneObjectByPathMgr : Manager
 
         GameObject currSceneObj = null;
         // get the root object
-        var rootName = arr[0];
+        var rootName = pathParts[0];
         
         // Everything after the root becomes child steps, e.g. "A/B/C" gives root "A" and steps
         // ["B","C"].
-        var pathEntries = new string[arr.Length - 1];
-        for (var i = 1; i < arr.Length; i++)
+        var pathEntries = new string[pathParts.Length - 1];
+        for (var i = 1; i < pathParts.Length; i++)
         {
-            pathEntries[i - 1] = arr[i];
+            pathEntries[i - 1] = pathParts[i];
         }
 
         if (sceneObjMgr.IfExist(rootName))
