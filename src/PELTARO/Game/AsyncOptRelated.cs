@@ -42,7 +42,7 @@ namespace PELTARO.Game
         {
             get
             {
-                foreach (var (name, asyncOprt) in asyncOperationDict)
+                foreach (var (_, asyncOprt) in asyncOperationDict)
                 {
                     // Null entries are logged and then skipped, so they never block completion.
                     if (asyncOprt == null)
@@ -52,7 +52,7 @@ namespace PELTARO.Game
                         return false;
                     }
                 }
-                foreach (var (name, operation) in operationDict)
+                foreach (var (_, operation) in operationDict)
                 {
                     if (operation == null)
                         Debug.LogError("[AsyncOperationConcurrent] operation is null");
