@@ -136,16 +136,16 @@ public class StageOneGameController : BaseStageController
     public void OnClockClicked(StageOneAnimalEnum source)
     {
         stageOneCompleteDict[source] = true;
-        bool shouldAnimEnd = false;
+        bool hasUnfinished = false;
         foreach (var kv in stageOneCompleteDict)
         {
             if (kv.Value == false)
             {
-                shouldAnimEnd = true;
+                hasUnfinished = true;
                 break;
             }
         }
-        if (shouldAnimEnd == false)
+        if (hasUnfinished == false)
         {
             OnClocksFinished();
         }
@@ -173,16 +173,16 @@ public class StageOneGameController : BaseStageController
     public void OnTreeJumpFinished(StageOneAnimalEnum source)
     {
         stageOneTreeJumpCompleteDict[source] = true;
-        bool shouldAnimEnd = false;
+        bool hasUnfinished = false;
         foreach (var kv in stageOneTreeJumpCompleteDict)
         {
             if (kv.Value == false)
             {
-                shouldAnimEnd = true;
+                hasUnfinished = true;
                 break;
             }
         }
-        if (shouldAnimEnd == false)
+        if (hasUnfinished == false)
         {
             StartCoroutine(OnAllTreeJumpFinished());
         }
