@@ -8,9 +8,6 @@ public class StageOneDog : StageOnePuzzle
 
     [Inject] private StageOneGameController stageOneGameController = default;
 
-    /// <summary>
-    /// Not used by the code shown here.
-    /// </summary>
     private protected string Name { get { return "Dog"; } }
 
     public void OnClockClicked()
