@@ -202,7 +202,7 @@ public class StageSevenPartFour : StagePart
                                 int colorClickableIndex = clickableIndex;
                                 seq.AppendCallback(() =>
                                 {
-                                    var comp = colorClickableList[colorClickableIndex] as Component;
+                                    var comp = colorClickableList[colorClickableIndex];
                                     DisappearEffectComponent.GenerateDisappearEffect(comp.transform.position, objPool);
                                     comp.gameObject.SetActive(false);
                                 });

@@ -133,7 +133,7 @@ public class StageSevenPartOne : StagePart
             clickable2D.ClickStream.First().Subscribe(clickable2D => 
             {
                 clickable2D.enabled = false;
-                var tweenerCore = clickable2D.transform.DOLocalMoveY(clickUpY, 1f)
+                clickable2D.transform.DOLocalMoveY(clickUpY, 1f)
                 .OnComplete(() =>
                 {
                     if (unclickedList.Contains(clickable2D))
@@ -181,7 +181,7 @@ public class StageSevenPartOne : StagePart
         // Drag is locked so the tween can run, and the prop counts as moved only when the tween
         // finishes. Stopping with 0 cuts the drag loop at once.
         draggable2D.DragEnabled = false;
-        var tweenerCore = draggable2D.transform.DOLocalMoveX(target, 1f)
+        draggable2D.transform.DOLocalMoveX(target, 1f)
             .OnComplete(() => draggedStream.OnNext(draggable2D));
         soundMgr.StopSfx(SFX_BG_MOVE_LOOP, 0f);
         soundMgr.PlaySfxRandom("moveWood", moveWoodSfxList, 0.8f, true);
