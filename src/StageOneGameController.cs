@@ -206,7 +206,7 @@ public class StageOneGameController : BaseStageController
 
     }
 
-    private void ScrollerAnimEventHandle(string a)
+    private void ScrollerAnimEventHandle(string msg)
     {
         // Stops the scroller animator so the sheet stays put, then lets it be tapped.
         scrollerAnim.enabled = false;

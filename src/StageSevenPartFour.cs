@@ -71,9 +71,9 @@ public class StageSevenPartFour : StagePart
     /// Animation events from the end animation: the shelf steps play footstep sounds and "Complete"
     /// ends the part.
     /// </summary>
-    private void EndAnimEvtHandler_OnEventTriggeredByString(string obj)
+    private void EndAnimEvtHandler_OnEventTriggeredByString(string msg)
     {
-        switch(obj)
+        switch(msg)
         {
             case "ShelfStep1":
                 soundMgr.PlaySfx("scene7_fs_bare01", 0.8f);

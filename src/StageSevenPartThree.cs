@@ -160,9 +160,9 @@ public class StageSevenPartThree : StagePart
         });
     }
     
-    private void AnimEventHandler_OnEventTriggeredByString(string obj)
+    private void AnimEventHandler_OnEventTriggeredByString(string msg)
     {
-        switch (obj)
+        switch (msg)
         {
             case "Restart":
                 clickableList.ForEach(clickable =>

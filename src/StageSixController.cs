@@ -200,9 +200,9 @@ public class StageSixController : BaseStageController
         }
     }
 
-    private void FishAnimEventHandler_OnEventTriggeredByString(string obj)
+    private void FishAnimEventHandler_OnEventTriggeredByString(string msg)
     {
-        switch (obj)
+        switch (msg)
         {
             case "Next":
                 inputAvailable = true;
@@ -233,9 +233,9 @@ public class StageSixController : BaseStageController
         }
     }
 
-    private void FishTankAnimEventHandler_OnEventTriggeredByString(string obj)
+    private void FishTankAnimEventHandler_OnEventTriggeredByString(string msg)
     {
-        switch (obj)
+        switch (msg)
         {
             case "WaitForClick":
                 // The fish only becomes clickable once the tank animation reaches its waiting
