@@ -315,9 +315,9 @@ public class StageThreeGameController : BaseStageController
         {
             return;
         }
-        var str = leftScreenStringQueue.Dequeue();
-        leftScreenStringQueue.Enqueue(str);
-        leftScreenCtrler.Set("LeftScreenFade", str);
+        var spriteName = leftScreenStringQueue.Dequeue();
+        leftScreenStringQueue.Enqueue(spriteName);
+        leftScreenCtrler.Set("LeftScreenFade", spriteName);
     }
 
     [Serializable]

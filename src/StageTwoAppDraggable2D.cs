@@ -23,8 +23,8 @@ public class StageTwoAppDraggable2D : Draggable2D
 	{
 		// Reads the pointer through the right camera, so the drag follows that camera's view.
 		if (!dragEnabled) return;
-		(bool, Vector3) tmp = twoCameraControl.GetRightCameraMouseWorldPos();
-		newPosition = GetNewPosition((tmp.Item2 - delta).Change(z: 10).y);
+		(bool, Vector3) mouseWorldPos = twoCameraControl.GetRightCameraMouseWorldPos();
+		newPosition = GetNewPosition((mouseWorldPos.Item2 - delta).Change(z: 10).y);
 		updatePosition = true;
 		// Once the icon passes targetPosY, dragging and this component are switched off and the
 		// move-out callback runs.
