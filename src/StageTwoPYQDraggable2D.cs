@@ -17,23 +17,23 @@ public class StageTwoPYQDraggable2D : Draggable2D {
 
 	// Update is called once per frame
 	void Update() {
-		// World y, despite the local name; bounds and speeds are all in world units.
-		var curLocalPosY = transform.position.y;
+		// Bounds and speeds are all in world units.
+		var curWorldPosY = transform.position.y;
 		if (dragged) {
 			if (isDraggingStageTwo) {
 				// While held, speed is sampled from movement so the release keeps the last drag
 				// velocity.
-				speedY = (curLocalPosY - lastWorldPosY) / timeMgr.deltaTime;
-				lastWorldPosY = curLocalPosY;
+				speedY = (curWorldPosY - lastWorldPosY) / timeMgr.deltaTime;
+				lastWorldPosY = curWorldPosY;
 			}
 			else {
-				if (curLocalPosY < worldMinY) {
+				if (curWorldPosY < worldMinY) {
 					// Past the limit the return speed grows with overshoot: halfway between
 					// worldMinY and worldDragMinY gives half of deadZoneMaxSpeed.
-					speedY = Mathf.InverseLerp(worldMinY, worldDragMinY, curLocalPosY) * deadZoneMaxSpeed;
+					speedY = Mathf.InverseLerp(worldMinY, worldDragMinY, curWorldPosY) * deadZoneMaxSpeed;
 				}
-				else if (curLocalPosY > worldMaxY) {
-					speedY = -Mathf.InverseLerp(worldMaxY, worldDragMaxY, curLocalPosY) * deadZoneMaxSpeed;
+				else if (curWorldPosY > worldMaxY) {
+					speedY = -Mathf.InverseLerp(worldMaxY, worldDragMaxY, curWorldPosY) * deadZoneMaxSpeed;
 				}
 				else {
 					// Friction is applied against the current direction; if it would flip the
@@ -51,7 +51,7 @@ public class StageTwoPYQDraggable2D : Draggable2D {
 
 				// Coasting positions are also clamped to the drag limits, so overshoot never
 				// exceeds them.
-				newPosition = GetNewPosition(curLocalPosY + speedY * timeMgr.deltaTime);
+				newPosition = GetNewPosition(curWorldPosY + speedY * timeMgr.deltaTime);
 				updatePosition = true;
 			}
 		}
