@@ -40,8 +40,8 @@ public class SteamAchievementManager : AchievementManager
 
     protected override bool hasAchievedImpl(string id)
     {
-        // The result of the call is ignored; v is read as the unlock state either way.
-        PELTAROSteamSDK.Instance.UserStat_GetAchievement(id, out bool v);
-        return v;
+        // The result of the call is ignored; achieved is read as the unlock state either way.
+        PELTAROSteamSDK.Instance.UserStat_GetAchievement(id, out bool achieved);
+        return achieved;
     }
 }
