@@ -80,7 +80,7 @@ public class TipsController : BaseHUDController, IHidable
 	[Inject] CursorMgr cursorMgr;
 	[Inject] SceneInstanceManager sceneInstanceMgr;
 	[Inject] TipsModule tipsModule;
-	[Inject] ProgressModule mainAnimController;
+	[Inject] ProgressModule progressModule;
 	[Inject] SceneObjectManager sceneObjMgr;
 	[Inject] TimeMgr timeMgr;
 	[Inject(Id = "MainCamera")] LazyInject<Camera> mainCamera;
@@ -164,13 +164,13 @@ public class TipsController : BaseHUDController, IHidable
 		if ( isWatchingTips ) {
 			// Maps the mouse through the main camera into each parent's local space. The z value
 			// is kept so the sorting depth does not change.
-			var inputScreenPos = mainCamera.Value.ScreenToWorldPoint(Input.mousePosition);
+			var inputWorldPos = mainCamera.Value.ScreenToWorldPoint(Input.mousePosition);
 
-			var localPos = bubbleTrans.parent.InverseTransformPoint(inputScreenPos);
+			var localPos = bubbleTrans.parent.InverseTransformPoint(inputWorldPos);
 
 			bubbleTrans.localPosition = new Vector3(localPos.x, localPos.y, bubbleTrans.localPosition.z);
 
-			localPos = unmaskTrans.parent.InverseTransformPoint(inputScreenPos);
+			localPos = unmaskTrans.parent.InverseTransformPoint(inputWorldPos);
 			unmaskTrans.localPosition = new Vector3(localPos.x, localPos.y, unmaskTrans.localPosition.z) + unmaskOffset;
 		}
 
@@ -255,14 +255,14 @@ public class TipsController : BaseHUDController, IHidable
 		// A null, empty or "Empty" state loads the stage's base prefab. Any other state is added
 		// as a suffix, for example "Tips_<stage>_<state>".
 		var prefabName = string.IsNullOrEmpty(targetContent) || (targetContent == "Empty")
-			? $"Tips_{mainAnimController.LatestStageEnum}"
-			: $"Tips_{mainAnimController.LatestStageEnum}_{targetContent}";
+			? $"Tips_{progressModule.LatestStageEnum}"
+			: $"Tips_{progressModule.LatestStageEnum}_{targetContent}";
 
 		contentGO = sceneInstanceMgr.Get(prefabName, contentParent);
 
 		if ( contentGO == null ) {
 			Debug.LogError(
-				$"Invalid Tips Value. curStage: {mainAnimController.LatestStageEnum} targetContent: {targetContent}");
+				$"Invalid Tips Value. curStage: {progressModule.LatestStageEnum} targetContent: {targetContent}");
 		}
 
 		orangeBubbleEP.RemoveToken(bubbleStateOffToken, LAYER_BUBBLE_COLOR_STATE_OFF);
