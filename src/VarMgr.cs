@@ -20,7 +20,7 @@ public class VarMgr : Manager, IGameDatabase
     /// These names are registered globally at Init; script-block calls pass arguments through
     /// param0..param9 and hand results back through returnValue.
     /// </summary>
-    private List<string> reversedVarList = new List<string>()
+    private List<string> reservedVarList = new List<string>()
     {
         "returnValue",
         "param0",
@@ -58,7 +58,7 @@ public class VarMgr : Manager, IGameDatabase
     /// <summary>
     /// Lazy match, so "{$a} and {$b}" yields two placeholders rather than one long span.
     /// </summary>
-    Regex r = new Regex("{\\$.*?}");
+    Regex placeholderRegex = new Regex("{\\$.*?}");
     protected StringSubstituter stringSubstituer;
     
     public const int MAX_PARAM_COUNT = 10;
@@ -73,7 +73,7 @@ public class VarMgr : Manager, IGameDatabase
 
     public override void Init()
     {
-        this.reversedVarList.ForEach(id =>
+        this.reservedVarList.ForEach(id =>
         {
             this.varDictMgr.Register(new ParsableObjectVariable(id));
         });
@@ -156,24 +156,24 @@ public class VarMgr : Manager, IGameDatabase
         StringBuilder stringBuilder = this.stringSubstituer._StringBuilder;
         stringBuilder.Length = 0;
         stringBuilder.Append(input);
-        bool flag = false;
-        var collection = this.r.Matches(input);
+        bool substituted = false;
+        var collection = this.placeholderRegex.Matches(input);
         for (int i = 0; i < collection.Count; i++)
         {
             Match match = collection[i];
             // Strips the leading "{$" and the trailing "}", for example "{$hp}" gives "hp".
             var matchStr = match.Value.Substring(2, match.Value.Length - (2 + 1));
-            string text = this.GetValueByString(matchStr, _privateFlowchart).Parse<string>();
+            string valueText = this.GetValueByString(matchStr, _privateFlowchart).Parse<string>();
             // A placeholder whose value is empty stays in the text as written.
-            if (text != System.String.Empty)
+            if (valueText != System.String.Empty)
             {
-                stringBuilder.Replace(match.Value, text);
-                flag = true;
+                stringBuilder.Replace(match.Value, valueText);
+                substituted = true;
             }
         }
 
-        flag |= this.stringSubstituer.SubstituteStrings(stringBuilder);
-        if (flag)
+        substituted |= this.stringSubstituer.SubstituteStrings(stringBuilder);
+        if (substituted)
         {
             return stringBuilder.ToString();
         }
