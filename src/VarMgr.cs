@@ -191,31 +191,31 @@ public class VarMgr : Manager, IGameDatabase
         {
             return null;
         }
-        var item = new List<(string, string)>();
+        var result = new List<(string, string)>();
         if (_value == "@{}")
         {
-            return item;
+            return result;
         }
         // Only the last "}" is removed. Splitting on every comma means nested tables or lists
         // inside values are broken apart.
         _value = _value.Replace("@{", "");
         var lastEndTagIndex = _value.LastIndexOf("}");
         _value = _value.Remove(lastEndTagIndex, 1);
-        var array2 = _value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        var entries = _value.Split(',');
+        for (int i = 0; i < entries.Length; i++)
         {
             // The limit of 2 keeps any later '=' inside the value. An entry without '=' throws
             // IndexOutOfRange.
-            string[] array3 = array2[i].Split(new char[]
+            string[] keyAndValue = entries[i].Split(new char[]
             {
                 '='
             }, 2);
-            string item2 = array3[0].Trim();
-            string text = array3[1];
-            item.Add((item2, text));
+            string key = keyAndValue[0].Trim();
+            string entryValue = keyAndValue[1];
+            result.Add((key, entryValue));
         }
 
-        return item;
+        return result;
     }
 
     /// <summary>
@@ -231,36 +231,36 @@ public class VarMgr : Manager, IGameDatabase
         if (value.Contains("@{"))
         {
             var tableList = ParseStringToTable(value);
-            var t = new StringObjectDictionary();
+            var table = new StringObjectDictionary();
             if (tableList == null || tableList.Count == 0)
             {
-                return t;
+                return table;
             }
             for (int i = 0; i < tableList.Count; i++)
             {
                 (string mainKey, string mainValue) = tableList[i];
-                t[mainKey] = this.GetValueByString(this.CleanString(mainValue), privateFlowchart).Object;
+                table[mainKey] = this.GetValueByString(this.CleanString(mainValue), privateFlowchart).Object;
             }
-            return t;
+            return table;
         }
         else if (value.Contains("@["))
         {
-            var array = new List<object>();
+            var list = new List<object>();
             value = value.Replace("@[", "");
             // Every "]" is removed, not only the closing one, so "a[0]" inside a list becomes
             // "a[0".
             value = value.Replace("]", "");
             if (string.IsNullOrWhiteSpace(value))
             {
-                return array;
+                return list;
             }
-            string[] array2 = value.Split(',');
-            for (int i = 0; i < array2.Length; i++)
+            string[] elements = value.Split(',');
+            for (int i = 0; i < elements.Length; i++)
             {
-                string by = array2[i];
-                array.Add(this.GetValueByString(CleanString(by), privateFlowchart).Object);
+                string element = elements[i];
+                list.Add(this.GetValueByString(CleanString(element), privateFlowchart).Object);
             }
-            return array;
+            return list;
         }
         else
         {
@@ -277,8 +277,7 @@ public class VarMgr : Manager, IGameDatabase
         if (!value.Contains("@{"))
         {
 
-            var emptyResult = new List<(string, string)>();
-            return emptyResult;
+            return new List<(string, string)>();
         }
         var result = new List<(string, string)>();
         if (value == "@{}")
@@ -289,15 +288,15 @@ public class VarMgr : Manager, IGameDatabase
         value = value.Replace("@{", "");
         var lastEndTagIndex = value.LastIndexOf("}");
         value = value.Remove(lastEndTagIndex, 1);
-        var array2 = value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        var entries = value.Split(',');
+        for (int i = 0; i < entries.Length; i++)
         {
             // Unlike ParseStringToTable, this splits on every '=', so anything after a second '='
             // in a value is lost.
-            string[] array3 = array2[i].Split('=');
-            string item2 = array3[0].Trim();
-            string text = array3[1];
-            result.Add((item2, CleanString(text)));
+            string[] keyAndValue = entries[i].Split('=');
+            string key = keyAndValue[0].Trim();
+            string entryValue = keyAndValue[1];
+            result.Add((key, CleanString(entryValue)));
         }
 
         return result;
@@ -319,11 +318,11 @@ public class VarMgr : Manager, IGameDatabase
         {
             return result;
         }
-        string[] array2 = value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        string[] elements = value.Split(',');
+        for (int i = 0; i < elements.Length; i++)
         {
-            string v = array2[i];
-            result.Add(CleanString(v));
+            string element = elements[i];
+            result.Add(CleanString(element));
         }
         return result;
     }
