@@ -588,27 +588,27 @@ public class VarMgr : Manager, IGameDatabase
                             // List
                             object checkResult = null;
                             bool hasResult = false;
-                            if (nextValue is List<string> list1) // none Index
+                            if (nextValue is List<string> stringList) // none Index
                             {
-                                checkResult = list1.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
+                                checkResult = stringList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
                                 hasResult = true;
                             }
-                            else if (nextValue is List<float> list2) // none Index
+                            else if (nextValue is List<float> floatList) // none Index
                             {
-                                checkResult = list2.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<float>());
+                                checkResult = floatList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<float>());
                                 hasResult = true;
                             }
-                            else if (nextValue is List<object> list3) // none Index
+                            else if (nextValue is List<object> objectList) // none Index
                             {
                                 // The argument is tried both as a literal or table and as an
                                 // evaluated expression, because list elements may hold either
                                 // form.
-                                checkResult = list3.Contains(ParseString(allParmaList[0], _privateFlowchart)) || list3.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Object);
+                                checkResult = objectList.Contains(ParseString(allParmaList[0], _privateFlowchart)) || objectList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Object);
                                 hasResult = true;
                             }
-                            else if (nextValue is string str1)
+                            else if (nextValue is string str)
                             {
-                                checkResult = str1.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
+                                checkResult = str.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
                                 hasResult = true;
                             }
                             
@@ -730,29 +730,29 @@ public class VarMgr : Manager, IGameDatabase
             {
                 var prevFlowchart = prevResult.param.Get<Flowchart>("flowchart");
                 
-                var type2 = GetTypeUndefinedVariable(
+                var flowchartVariable = GetTypeUndefinedVariable(
                     _key: inputString,
                     _privateFlowchart: prevFlowchart
                     );
-                if (type2 != null)
+                if (flowchartVariable != null)
                 {
                     returnResult.type = InputStringType.Variable;
                     returnResult.param.Clear();
-                    returnResult.param.Set("variable", type2);
+                    returnResult.param.Set("variable", flowchartVariable);
                     return returnResult;
                 }
             }
         }
 
-        var type3 = GetTypeUndefinedVariable(
+        var variable = GetTypeUndefinedVariable(
             _key: inputString,
             _privateFlowchart: _privateFlowchart
             );
-        if (type3 != null)
+        if (variable != null)
         {
             returnResult.type = InputStringType.Variable;
             returnResult.param.Clear();
-            returnResult.param.Set("variable", type3);
+            returnResult.param.Set("variable", variable);
             return returnResult;
         }
 
@@ -796,9 +796,9 @@ public class VarMgr : Manager, IGameDatabase
     private void NewDoOperation(IVariable variable, object value, SetOperator setOperator, VarTypeEnum setType, IVarGetter flowchart)
     {
         {// Local Var
-            if (value is string str1)
+            if (value is string strValue)
             {
-                value = this.GetValueByString(str1, flowchart).Object;
+                value = this.GetValueByString(strValue, flowchart).Object;
             }
         }
         {
@@ -862,9 +862,9 @@ public class VarMgr : Manager, IGameDatabase
                         variable.Object = value;
                         break;
                     case SetOperator.Negate:
-                        if (variable.Object is bool Negate1)
+                        if (variable.Object is bool boolValue)
                         {
-                            variable.Object = !Negate1;
+                            variable.Object = !boolValue;
                         }
                         break;
                     default:
@@ -972,22 +972,22 @@ public class VarMgr : Manager, IGameDatabase
                             break;
                         case SetOperator.RemoveAt:
                         {
-                            if (!(value is int removeIndex2))
+                            if (!(value is int removeIndex))
                                 break;
-                            if (removeIndex2 < 0 || removeIndex2 >= tempList.Count)
+                            if (removeIndex < 0 || removeIndex >= tempList.Count)
                                 break;
-                            tempList.RemoveAt(removeIndex2);
+                            tempList.RemoveAt(removeIndex);
                         }
                             break;
                         case SetOperator.Remove:
                         {
                             // Remove compares ToString() of each element with a string value, and
                             // deletes every match; a non-string value does nothing.
-                            if (!(value is string removeValue2))
+                            if (!(value is string removeValue))
                                 break;
                             for (int i = tempList.Count - 1; i > -1; i--)
                             {
-                                if (tempList[i].ToString() == removeValue2)
+                                if (tempList[i].ToString() == removeValue)
                                 {
                                     tempList.RemoveAt(i);
                                 }
@@ -1031,7 +1031,7 @@ public class VarMgr : Manager, IGameDatabase
                 switch (setOperator)
                 {
                     case SetOperator.Assign:
-                        if (value is StringObjectDictionary StringObjectDictionaryValue1)
+                        if (value is StringObjectDictionary tableValue)
                         {
                             variable.Object = value;
                         }
@@ -1041,18 +1041,18 @@ public class VarMgr : Manager, IGameDatabase
                         }
                         break;
                     case SetOperator.Merge:
-                        var StringObjectDictionaryValue2 = value as StringObjectDictionary;
+                        var mergeTable = value as StringObjectDictionary;
                         // A table that is still null or undefined is merged into a new one.
                         if (tempTable == null)
                             variable.Object = tempTable = new StringObjectDictionary();
                         // A Merge whose value is not a table throws here. String entries are
                         // evaluated before they are stored; keys that already exist are
                         // overwritten.
-                        foreach (var item in StringObjectDictionaryValue2)
+                        foreach (var item in mergeTable)
                         {
-                            if (item.Value.Object is string str2)
+                            if (item.Value.Object is string strValue)
                             {
-                                tempTable[item.Key] = this.GetValueByString(str2, flowchart).Object;
+                                tempTable[item.Key] = this.GetValueByString(strValue, flowchart).Object;
                             }
                             else
                             {
