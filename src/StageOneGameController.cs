@@ -153,14 +153,14 @@ public class StageOneGameController : BaseStageController
 
     private void OnClocksFinished()
     {
-        tipsModule.TipsStateVar.Value = "FlipSandGlasses";
+        tipsModule.TipsStateVar.Value = TipsName.STAGEONE_FLIPSANDGLASSES;
         stageOneHourGlass.OnClocksFinished();
     }
 
     public void OnHourGlassesFallDownFinished(string _param)
     {
         treeAnimator.SetTrigger("grow");
-        tipsModule.TipsStateVar.Value = "Off";
+        tipsModule.TipsStateVar.Value = TipsName.OFF;
     }
 
     public void OnTreeGrowFinished()
@@ -211,7 +211,7 @@ public class StageOneGameController : BaseStageController
         // Stops the scroller animator so the sheet stays put, then lets it be tapped.
         scrollerAnim.enabled = false;
         scrollerCollider.enabled = true;
-        tipsModule.TipsStateVar.Value = "SheetMusic";
+        tipsModule.TipsStateVar.Value = TipsName.STAGEONE_SHEETMUSIC;
     }
 
     public void UIEvt_OnClickScroller()

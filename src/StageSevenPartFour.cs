@@ -186,7 +186,7 @@ public class StageSevenPartFour : StagePart
 
                         if(allComplete)
                         {
-                            tipsModule.TipsStateVar.Value = "Off";
+                            tipsModule.TipsStateVar.Value = TipsName.OFF;
                             colorClickableList.ForEach(clickable2D =>
                             {
                                 clickable2D.SetEnabled(false);
@@ -229,6 +229,6 @@ public class StageSevenPartFour : StagePart
         });
 
         // This sets the hint state for this part; it is set to "Off" once every ball is pressed.
-        tipsModule.TipsStateVar.Value = "P4Color";
+        tipsModule.TipsStateVar.Value = TipsName.STAGESEVEN_P4COLOR;
     }
 }

@@ -157,11 +157,11 @@ public class StageSevenPartOne : StagePart
             bgDragTargetLength, bgDragDuration, rightX, -rightX, rightX, -rightX,
             () =>
             {
-                tipsModule.TipsStateVar.Value = "Off";
+                tipsModule.TipsStateVar.Value = TipsName.OFF;
                 onPartComplete?.Invoke();
             });
 
-        tipsModule.TipsStateVar.Value = "P1ClearRoom";
+        tipsModule.TipsStateVar.Value = TipsName.STAGESEVEN_P1CLEARROOM;
     }
 
     /// <summary>

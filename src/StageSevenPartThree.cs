@@ -153,7 +153,7 @@ public class StageSevenPartThree : StagePart
             };
         }
         
-        tipsModule.TipsStateVar.Value = "P3Woods";
+        tipsModule.TipsStateVar.Value = TipsName.STAGESEVEN_P3WOODS;
         bgDraggable2D.BeginDragStream.Subscribe(_ =>
         {
             soundMgr.PlaySfx("scene7_background_liftup");
@@ -190,7 +190,7 @@ public class StageSevenPartThree : StagePart
                         rightX, -rightX,
                         () =>
                         {
-                            tipsModule.TipsStateVar.Value = "Off";
+                            tipsModule.TipsStateVar.Value = TipsName.OFF;
                             onPartComplete?.Invoke();
                         });
                 }

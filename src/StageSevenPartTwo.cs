@@ -192,7 +192,7 @@ public class StageSevenPartTwo : StagePart
                                     
                                                 openSeq.OnComplete(() =>
                                                 {
-                                                    tipsModule.TipsStateVar.Value = "Off";
+                                                    tipsModule.TipsStateVar.Value = TipsName.OFF;
                                                     onPartComplete?.Invoke();
                                                 });
                                                 // The drag loop is stopped at once before the final
@@ -232,6 +232,6 @@ public class StageSevenPartTwo : StagePart
             });
         // Tips switch to the building hint right when the part starts; the curtain phase finishes
         // by turning them off.
-        tipsModule.TipsStateVar.Value = "P2Building";
+        tipsModule.TipsStateVar.Value = TipsName.STAGESEVEN_P2BUILDING;
     }
 }

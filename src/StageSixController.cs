@@ -210,7 +210,7 @@ public class StageSixController : BaseStageController
                 var volume = 0.1f * target;
                 soundMgr.PlayBgm("scene6_fish_swim_loop", volume, true, 0f, 0f, this);
                 //開啟提示
-                tipsModule.TipsStateVar.Value = "FishDirection";
+                tipsModule.TipsStateVar.Value = TipsName.STAGESIX_FISHDIRECTION;
                 break;
             case "AddWaterToFishTank":
                 // Animation-driven step that moves one unit from the second-to-last pool into the
@@ -226,7 +226,7 @@ public class StageSixController : BaseStageController
                 soundMgr.PlayBgm("scene6_fish_swim_loop", 0.7f, true, 0f, 0f, inToken: this);
                 waterClickables.ForEach(clickable => clickable.enabled = false);
                 //關閉提示
-                tipsModule.TipsStateVar.Value = "Off";
+                tipsModule.TipsStateVar.Value = TipsName.OFF;
                 break;
             default:
                 break;

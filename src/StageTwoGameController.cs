@@ -211,7 +211,7 @@ public class StageTwoGameController :
 
         // With one task left and the feed unfinished, the tip points the player to scroll up.
         if (numOfTask == 1 && !stageTwoCompleteDict[StageTwoCompleteMsg.Mirror_PYQ]) {
-            tipsModule.TipsStateVar.Value = "ScrollUp";
+            tipsModule.TipsStateVar.Value = TipsName.STAGETWO_SCROLLUP;
         }
     }
 

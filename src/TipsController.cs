@@ -177,7 +177,7 @@ public class TipsController : BaseHUDController, IHidable
 		// The cooldown fills only while the tips state is not "Off". It advances by
 		// deltaTime/duration and is clamped to 1. For example, a 10 s duration at 0.5 s per frame
 		// adds 0.05.
-		if ( tipsModule.TipsStateVar.Value != "Off" ) {
+		if ( tipsModule.TipsStateVar.Value != TipsName.OFF ) {
 			var cooldown = tipsModule.TipsCooldownVar;
 
 			if ( cooldown.Value < 1f ) {
@@ -245,7 +245,7 @@ public class TipsController : BaseHUDController, IHidable
 
 		// "Off" loads no content and only adds the state-off token. The earlier content has
 		// already been destroyed above.
-		if ( targetContent == "Off" ) {
+		if ( targetContent == TipsName.OFF ) {
 			orangeBubbleEP.AddToken(bubbleStateOffToken, LAYER_BUBBLE_COLOR_STATE_OFF);
 			blueBubbleEP.AddToken(bubbleStateOffToken, LAYER_BUBBLE_COLOR_STATE_OFF);
 
