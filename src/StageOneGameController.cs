@@ -225,7 +225,7 @@ public class StageOneGameController : BaseStageController
         yield return new WaitForSeconds(1f);
         // Input is reset only after the menu has shown, so taps before then still count against
         // the old state.
-        menuMgr.ShowMenu("S1MusicScrollerMenu", () =>
+        menuMgr.ShowMenu(MenuName.S1MusicScrollerMenu, () =>
         {            
             puzzleList.ForEach(puzzle =>
             {
@@ -236,7 +236,7 @@ public class StageOneGameController : BaseStageController
         });
         // Taken right after ShowMenu; OnAnimalClicked needs it, so animal taps must not be
         // possible before this line.
-        musicScrollerMenu = menuMgr.GetMenuController("S1MusicScrollerMenu") as S1MusicScrollerMenu;
+        musicScrollerMenu = menuMgr.GetMenuController(MenuName.S1MusicScrollerMenu) as S1MusicScrollerMenu;
     }
 
     public void OnAnimalClicked(StageOneAnimalEnum animalType)
@@ -278,12 +278,12 @@ public class StageOneGameController : BaseStageController
         if (curIndex - 1 == answerListMaxIndex)
         {
             // COMPLETE THE STAGE
-            hudMgr.Deactivate("Tips");
+            hudMgr.Deactivate(HUDName.TIPS);
             puzzleList.ForEach(puzzle =>
             {
                 puzzle.DisableAnimalClick();
             });
-            menuMgr.DismissMenu("S1MusicScrollerMenu", () =>
+            menuMgr.DismissMenu(MenuName.S1MusicScrollerMenu, () =>
             {
                 endStageGO.SetActive(true);
             });

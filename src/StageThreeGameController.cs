@@ -298,7 +298,7 @@ public class StageThreeGameController : BaseStageController
         
     void PhyEvt_OnEyeItemClicked()
     {
-        hudMgr.Deactivate("Tips");
+        hudMgr.Deactivate(HUDName.TIPS);
         scriptMgr.TriggerEvent("StageThreeGamePlayAllCleared", () =>
         {
             soundMgr.StopBgm("第3幕_翻滚关卡0715", 1f);

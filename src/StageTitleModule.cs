@@ -15,7 +15,7 @@ public class StageTitleModule : Module
 
 		stageTextDict.Clear();
 		// Add throws on a duplicate stage, so the config must list each stage at most once.
-		var itemList = gameConfigMgr.GetConfig<StageTitleConfig>("StageTitle").itemList;
+		var itemList = gameConfigMgr.GetConfig<StageTitleConfig>(GameConfigName.STAGE_TITLE).itemList;
 		foreach (var item in itemList) {
 			stageTextDict.Add( item.stage, item );
 		}

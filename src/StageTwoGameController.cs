@@ -202,7 +202,7 @@ public class StageTwoGameController :
         }
         
         if (numOfTask == 0) {
-            hudMgr.Deactivate("Tips");
+            hudMgr.Deactivate(HUDName.TIPS);
             //当任务全部结束了，清除场景中残留的羊
             stageOneSheepGenerator.DestroyAllSheep();
             yield return new WaitForSeconds(finalTaskWaitSec);

@@ -15,7 +15,7 @@ public class VariableLocalizationMgr : Manager
     public override void Init()
     {
         //加载可变字符串翻译配置
-        VariableLocalizationConfig config = gameConfigMgr.GetConfig<VariableLocalizationConfig>("VariableLocalization");
+        VariableLocalizationConfig config = gameConfigMgr.GetConfig<VariableLocalizationConfig>(GameConfigNameGeneral.VARIABLE_LOCALIZATION);
         // Generated entries are added after custom ones, so on a repeated content the generated
         // entry wins.
         foreach (VariableLocalizationInfo info in config.customInfoList)

@@ -25,7 +25,7 @@ public class Version : MonoBehaviour
         string versionStr = gameConfigMgr.GetSettingValue<string>("Version");
         if (showCompileTime)
         {
-            string compileTime = gameConfigMgr.GetConfig<VersionConfig>("Version").compileTime;
+            string compileTime = gameConfigMgr.GetConfig<VersionConfig>(GameConfigNameGeneral.VERSION).compileTime;
             text.text = $"{versionStr}_{compileTime}";
         }
         else
