@@ -131,9 +131,9 @@ public class StageSevenPartTwo : StagePart
                             clickabable2D.gameObject.SetActive(false);
                             S7P2OpenedCurtainList[S7P2ClosedCurtainList.IndexOf(clickabable2D)].gameObject.SetActive(true);
 
-                            // Despite its name, this returns true once every closed curtain has
+                            // This returns true once every closed curtain has
                             // been hidden, meaning all of them were clicked.
-                            bool CheckIfAllClosedCurtainClosed()
+                            bool CheckIfAllClosedCurtainOpened()
                             {
                                 foreach (ClickableCollider2D curtain in S7P2ClosedCurtainList)
                                 {
@@ -149,7 +149,7 @@ public class StageSevenPartTwo : StagePart
                             // Opened curtains become draggable only after the last closed curtain
                             // is clicked, and this runs once because each closed curtain fires
                             // only once.
-                            if (CheckIfAllClosedCurtainClosed())
+                            if (CheckIfAllClosedCurtainOpened())
                             {
                                 void BindOpenedCurtain()
                                 {
