@@ -27,19 +27,18 @@ public class StageOneClockScaleTweener: MonoBehaviour
 
     public void DoClockScaleBounce()
     {
-        // The local sequences shadow the scaleX field; the field is read through this.scaleX.
-        Sequence scaleX = DOTween.Sequence();
-        Sequence scaleY = DOTween.Sequence();
+        Sequence sequenceX = DOTween.Sequence();
+        Sequence sequenceY = DOTween.Sequence();
 
         // Each half takes duration/2; with 0.3 s the scale reaches 0.5 at 0.15 s and returns to 1
         // at 0.3 s.
-        scaleX.Append(transform.DOScaleX(this.scaleX, duration / 2));
-        scaleX.Append(transform.DOScaleX(1, duration / 2));
+        sequenceX.Append(transform.DOScaleX(this.scaleX, duration / 2));
+        sequenceX.Append(transform.DOScaleX(1, duration / 2));
 
-        scaleY.Append(transform.DOScaleY(this.scaleY, duration / 2));
-        scaleY.Append(transform.DOScaleY(1, duration / 2));
+        sequenceY.Append(transform.DOScaleY(this.scaleY, duration / 2));
+        sequenceY.Append(transform.DOScaleY(1, duration / 2));
         // Only the Y sequence completes the swap; both sequences last the same time.
-        scaleY.OnComplete(()=>{
+        sequenceY.OnComplete(()=>{
             if(replacedSprite != null)
             {
                 // The replacement sprite is optional; animationGO is not.
