@@ -122,11 +122,11 @@ public class StageSevenPartFour : StagePart
                     {
                         // Outside the answer area a click toggles the animator speed between 0 and
                         // 1; the stop sound plays only when pausing.
-                        bool playSfxFlag = selectedAnimator.speed == 0;
-                        if (!playSfxFlag)
+                        bool isPaused = selectedAnimator.speed == 0;
+                        if (!isPaused)
                             soundMgr.PlaySfx(sfxInfoList[selectedIndex].pause, 0.8f);
 
-                        selectedAnimator.speed = playSfxFlag ? 1 : 0;
+                        selectedAnimator.speed = isPaused ? 1 : 0;
                     }
                     else
                     {
