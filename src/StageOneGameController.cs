@@ -136,16 +136,16 @@ public class StageOneGameController : BaseStageController
     public void OnClockClicked(StageOneAnimalEnum source)
     {
         stageOneCompleteDict[source] = true;
-        bool shouldAnimEnd = false;
+        bool hasUnfinished = false;
         foreach (var kv in stageOneCompleteDict)
         {
             if (kv.Value == false)
             {
-                shouldAnimEnd = true;
+                hasUnfinished = true;
                 break;
             }
         }
-        if (shouldAnimEnd == false)
+        if (hasUnfinished == false)
         {
             OnClocksFinished();
         }
@@ -153,14 +153,14 @@ public class StageOneGameController : BaseStageController
 
     private void OnClocksFinished()
     {
-        tipsModule.TipsStateVar.Value = "FlipSandGlasses";
+        tipsModule.TipsStateVar.Value = TipsName.STAGEONE_FLIPSANDGLASSES;
         stageOneHourGlass.OnClocksFinished();
     }
 
     public void OnHourGlassesFallDownFinished(string _param)
     {
         treeAnimator.SetTrigger("grow");
-        tipsModule.TipsStateVar.Value = "Off";
+        tipsModule.TipsStateVar.Value = TipsName.OFF;
     }
 
     public void OnTreeGrowFinished()
@@ -173,16 +173,16 @@ public class StageOneGameController : BaseStageController
     public void OnTreeJumpFinished(StageOneAnimalEnum source)
     {
         stageOneTreeJumpCompleteDict[source] = true;
-        bool shouldAnimEnd = false;
+        bool hasUnfinished = false;
         foreach (var kv in stageOneTreeJumpCompleteDict)
         {
             if (kv.Value == false)
             {
-                shouldAnimEnd = true;
+                hasUnfinished = true;
                 break;
             }
         }
-        if (shouldAnimEnd == false)
+        if (hasUnfinished == false)
         {
             StartCoroutine(OnAllTreeJumpFinished());
         }
@@ -206,12 +206,12 @@ public class StageOneGameController : BaseStageController
 
     }
 
-    private void ScrollerAnimEventHandle(string a)
+    private void ScrollerAnimEventHandle(string msg)
     {
         // Stops the scroller animator so the sheet stays put, then lets it be tapped.
         scrollerAnim.enabled = false;
         scrollerCollider.enabled = true;
-        tipsModule.TipsStateVar.Value = "SheetMusic";
+        tipsModule.TipsStateVar.Value = TipsName.STAGEONE_SHEETMUSIC;
     }
 
     public void UIEvt_OnClickScroller()
@@ -225,7 +225,7 @@ public class StageOneGameController : BaseStageController
         yield return new WaitForSeconds(1f);
         // Input is reset only after the menu has shown, so taps before then still count against
         // the old state.
-        menuMgr.ShowMenu("S1MusicScrollerMenu", () =>
+        menuMgr.ShowMenu(MenuName.S1MusicScrollerMenu, () =>
         {            
             puzzleList.ForEach(puzzle =>
             {
@@ -236,7 +236,7 @@ public class StageOneGameController : BaseStageController
         });
         // Taken right after ShowMenu; OnAnimalClicked needs it, so animal taps must not be
         // possible before this line.
-        musicScrollerMenu = menuMgr.GetMenuController("S1MusicScrollerMenu") as S1MusicScrollerMenu;
+        musicScrollerMenu = menuMgr.GetMenuController(MenuName.S1MusicScrollerMenu) as S1MusicScrollerMenu;
     }
 
     public void OnAnimalClicked(StageOneAnimalEnum animalType)
@@ -278,12 +278,12 @@ public class StageOneGameController : BaseStageController
         if (curIndex - 1 == answerListMaxIndex)
         {
             // COMPLETE THE STAGE
-            hudMgr.Deactivate("Tips");
+            hudMgr.Deactivate(HUDName.TIPS);
             puzzleList.ForEach(puzzle =>
             {
                 puzzle.DisableAnimalClick();
             });
-            menuMgr.DismissMenu("S1MusicScrollerMenu", () =>
+            menuMgr.DismissMenu(MenuName.S1MusicScrollerMenu, () =>
             {
                 endStageGO.SetActive(true);
             });

@@ -71,9 +71,9 @@ public class StageSevenPartFour : StagePart
     /// Animation events from the end animation: the shelf steps play footstep sounds and "Complete"
     /// ends the part.
     /// </summary>
-    private void EndAnimEvtHandler_OnEventTriggeredByString(string obj)
+    private void EndAnimEvtHandler_OnEventTriggeredByString(string msg)
     {
-        switch(obj)
+        switch(msg)
         {
             case "ShelfStep1":
                 soundMgr.PlaySfx("scene7_fs_bare01", 0.8f);
@@ -122,11 +122,11 @@ public class StageSevenPartFour : StagePart
                     {
                         // Outside the answer area a click toggles the animator speed between 0 and
                         // 1; the stop sound plays only when pausing.
-                        bool playSfxFlag = selectedAnimator.speed == 0;
-                        if (!playSfxFlag)
+                        bool isPaused = selectedAnimator.speed == 0;
+                        if (!isPaused)
                             soundMgr.PlaySfx(sfxInfoList[selectedIndex].pause, 0.8f);
 
-                        selectedAnimator.speed = playSfxFlag ? 1 : 0;
+                        selectedAnimator.speed = isPaused ? 1 : 0;
                     }
                     else
                     {
@@ -186,7 +186,7 @@ public class StageSevenPartFour : StagePart
 
                         if(allComplete)
                         {
-                            tipsModule.TipsStateVar.Value = "Off";
+                            tipsModule.TipsStateVar.Value = TipsName.OFF;
                             colorClickableList.ForEach(clickable2D =>
                             {
                                 clickable2D.SetEnabled(false);
@@ -202,7 +202,7 @@ public class StageSevenPartFour : StagePart
                                 int colorClickableIndex = clickableIndex;
                                 seq.AppendCallback(() =>
                                 {
-                                    var comp = colorClickableList[colorClickableIndex] as Component;
+                                    var comp = colorClickableList[colorClickableIndex];
                                     DisappearEffectComponent.GenerateDisappearEffect(comp.transform.position, objPool);
                                     comp.gameObject.SetActive(false);
                                 });
@@ -229,6 +229,6 @@ public class StageSevenPartFour : StagePart
         });
 
         // This sets the hint state for this part; it is set to "Off" once every ball is pressed.
-        tipsModule.TipsStateVar.Value = "P4Color";
+        tipsModule.TipsStateVar.Value = TipsName.STAGESEVEN_P4COLOR;
     }
 }

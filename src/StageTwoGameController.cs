@@ -202,7 +202,7 @@ public class StageTwoGameController :
         }
         
         if (numOfTask == 0) {
-            hudMgr.Deactivate("Tips");
+            hudMgr.Deactivate(HUDName.TIPS);
             //当任务全部结束了，清除场景中残留的羊
             stageOneSheepGenerator.DestroyAllSheep();
             yield return new WaitForSeconds(finalTaskWaitSec);
@@ -211,7 +211,7 @@ public class StageTwoGameController :
 
         // With one task left and the feed unfinished, the tip points the player to scroll up.
         if (numOfTask == 1 && !stageTwoCompleteDict[StageTwoCompleteMsg.Mirror_PYQ]) {
-            tipsModule.TipsStateVar.Value = "ScrollUp";
+            tipsModule.TipsStateVar.Value = TipsName.STAGETWO_SCROLLUP;
         }
     }
 

@@ -20,7 +20,7 @@ public class VarMgr : Manager, IGameDatabase
     /// These names are registered globally at Init; script-block calls pass arguments through
     /// param0..param9 and hand results back through returnValue.
     /// </summary>
-    private List<string> reversedVarList = new List<string>()
+    private List<string> reservedVarList = new List<string>()
     {
         "returnValue",
         "param0",
@@ -58,7 +58,7 @@ public class VarMgr : Manager, IGameDatabase
     /// <summary>
     /// Lazy match, so "{$a} and {$b}" yields two placeholders rather than one long span.
     /// </summary>
-    Regex r = new Regex("{\\$.*?}");
+    Regex placeholderRegex = new Regex("{\\$.*?}");
     protected StringSubstituter stringSubstituer;
     
     public const int MAX_PARAM_COUNT = 10;
@@ -73,7 +73,7 @@ public class VarMgr : Manager, IGameDatabase
 
     public override void Init()
     {
-        this.reversedVarList.ForEach(id =>
+        this.reservedVarList.ForEach(id =>
         {
             this.varDictMgr.Register(new ParsableObjectVariable(id));
         });
@@ -156,24 +156,24 @@ public class VarMgr : Manager, IGameDatabase
         StringBuilder stringBuilder = this.stringSubstituer._StringBuilder;
         stringBuilder.Length = 0;
         stringBuilder.Append(input);
-        bool flag = false;
-        var collection = this.r.Matches(input);
+        bool substituted = false;
+        var collection = this.placeholderRegex.Matches(input);
         for (int i = 0; i < collection.Count; i++)
         {
             Match match = collection[i];
             // Strips the leading "{$" and the trailing "}", for example "{$hp}" gives "hp".
             var matchStr = match.Value.Substring(2, match.Value.Length - (2 + 1));
-            string text = this.GetValueByString(matchStr, _privateFlowchart).Parse<string>();
+            string valueText = this.GetValueByString(matchStr, _privateFlowchart).Parse<string>();
             // A placeholder whose value is empty stays in the text as written.
-            if (text != System.String.Empty)
+            if (valueText != System.String.Empty)
             {
-                stringBuilder.Replace(match.Value, text);
-                flag = true;
+                stringBuilder.Replace(match.Value, valueText);
+                substituted = true;
             }
         }
 
-        flag |= this.stringSubstituer.SubstituteStrings(stringBuilder);
-        if (flag)
+        substituted |= this.stringSubstituer.SubstituteStrings(stringBuilder);
+        if (substituted)
         {
             return stringBuilder.ToString();
         }
@@ -191,31 +191,31 @@ public class VarMgr : Manager, IGameDatabase
         {
             return null;
         }
-        var item = new List<(string, string)>();
+        var result = new List<(string, string)>();
         if (_value == "@{}")
         {
-            return item;
+            return result;
         }
         // Only the last "}" is removed. Splitting on every comma means nested tables or lists
         // inside values are broken apart.
         _value = _value.Replace("@{", "");
         var lastEndTagIndex = _value.LastIndexOf("}");
         _value = _value.Remove(lastEndTagIndex, 1);
-        var array2 = _value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        var entries = _value.Split(',');
+        for (int i = 0; i < entries.Length; i++)
         {
             // The limit of 2 keeps any later '=' inside the value. An entry without '=' throws
             // IndexOutOfRange.
-            string[] array3 = array2[i].Split(new char[]
+            string[] keyAndValue = entries[i].Split(new char[]
             {
                 '='
             }, 2);
-            string item2 = array3[0].Trim();
-            string text = array3[1];
-            item.Add((item2, text));
+            string key = keyAndValue[0].Trim();
+            string entryValue = keyAndValue[1];
+            result.Add((key, entryValue));
         }
 
-        return item;
+        return result;
     }
 
     /// <summary>
@@ -231,36 +231,36 @@ public class VarMgr : Manager, IGameDatabase
         if (value.Contains("@{"))
         {
             var tableList = ParseStringToTable(value);
-            var t = new StringObjectDictionary();
+            var table = new StringObjectDictionary();
             if (tableList == null || tableList.Count == 0)
             {
-                return t;
+                return table;
             }
             for (int i = 0; i < tableList.Count; i++)
             {
                 (string mainKey, string mainValue) = tableList[i];
-                t[mainKey] = this.GetValueByString(this.CleanString(mainValue), privateFlowchart).Object;
+                table[mainKey] = this.GetValueByString(this.CleanString(mainValue), privateFlowchart).Object;
             }
-            return t;
+            return table;
         }
         else if (value.Contains("@["))
         {
-            var array = new List<object>();
+            var list = new List<object>();
             value = value.Replace("@[", "");
             // Every "]" is removed, not only the closing one, so "a[0]" inside a list becomes
             // "a[0".
             value = value.Replace("]", "");
             if (string.IsNullOrWhiteSpace(value))
             {
-                return array;
+                return list;
             }
-            string[] array2 = value.Split(',');
-            for (int i = 0; i < array2.Length; i++)
+            string[] elements = value.Split(',');
+            for (int i = 0; i < elements.Length; i++)
             {
-                string by = array2[i];
-                array.Add(this.GetValueByString(CleanString(by), privateFlowchart).Object);
+                string element = elements[i];
+                list.Add(this.GetValueByString(CleanString(element), privateFlowchart).Object);
             }
-            return array;
+            return list;
         }
         else
         {
@@ -277,8 +277,7 @@ public class VarMgr : Manager, IGameDatabase
         if (!value.Contains("@{"))
         {
 
-            var emptyResult = new List<(string, string)>();
-            return emptyResult;
+            return new List<(string, string)>();
         }
         var result = new List<(string, string)>();
         if (value == "@{}")
@@ -289,15 +288,15 @@ public class VarMgr : Manager, IGameDatabase
         value = value.Replace("@{", "");
         var lastEndTagIndex = value.LastIndexOf("}");
         value = value.Remove(lastEndTagIndex, 1);
-        var array2 = value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        var entries = value.Split(',');
+        for (int i = 0; i < entries.Length; i++)
         {
             // Unlike ParseStringToTable, this splits on every '=', so anything after a second '='
             // in a value is lost.
-            string[] array3 = array2[i].Split('=');
-            string item2 = array3[0].Trim();
-            string text = array3[1];
-            result.Add((item2, CleanString(text)));
+            string[] keyAndValue = entries[i].Split('=');
+            string key = keyAndValue[0].Trim();
+            string entryValue = keyAndValue[1];
+            result.Add((key, CleanString(entryValue)));
         }
 
         return result;
@@ -319,11 +318,11 @@ public class VarMgr : Manager, IGameDatabase
         {
             return result;
         }
-        string[] array2 = value.Split(',');
-        for (int i = 0; i < array2.Length; i++)
+        string[] elements = value.Split(',');
+        for (int i = 0; i < elements.Length; i++)
         {
-            string v = array2[i];
-            result.Add(CleanString(v));
+            string element = elements[i];
+            result.Add(CleanString(element));
         }
         return result;
     }
@@ -589,27 +588,27 @@ public class VarMgr : Manager, IGameDatabase
                             // List
                             object checkResult = null;
                             bool hasResult = false;
-                            if (nextValue is List<string> list1) // none Index
+                            if (nextValue is List<string> stringList) // none Index
                             {
-                                checkResult = list1.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
+                                checkResult = stringList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
                                 hasResult = true;
                             }
-                            else if (nextValue is List<float> list2) // none Index
+                            else if (nextValue is List<float> floatList) // none Index
                             {
-                                checkResult = list2.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<float>());
+                                checkResult = floatList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<float>());
                                 hasResult = true;
                             }
-                            else if (nextValue is List<object> list3) // none Index
+                            else if (nextValue is List<object> objectList) // none Index
                             {
                                 // The argument is tried both as a literal or table and as an
                                 // evaluated expression, because list elements may hold either
                                 // form.
-                                checkResult = list3.Contains(ParseString(allParmaList[0], _privateFlowchart)) || list3.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Object);
+                                checkResult = objectList.Contains(ParseString(allParmaList[0], _privateFlowchart)) || objectList.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Object);
                                 hasResult = true;
                             }
-                            else if (nextValue is string str1)
+                            else if (nextValue is string str)
                             {
-                                checkResult = str1.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
+                                checkResult = str.Contains(GetValueByString(allParmaList[0], _privateFlowchart).Parse<string>());
                                 hasResult = true;
                             }
                             
@@ -731,29 +730,29 @@ public class VarMgr : Manager, IGameDatabase
             {
                 var prevFlowchart = prevResult.param.Get<Flowchart>("flowchart");
                 
-                var type2 = GetTypeUndefinedVariable(
+                var flowchartVariable = GetTypeUndefinedVariable(
                     _key: inputString,
                     _privateFlowchart: prevFlowchart
                     );
-                if (type2 != null)
+                if (flowchartVariable != null)
                 {
                     returnResult.type = InputStringType.Variable;
                     returnResult.param.Clear();
-                    returnResult.param.Set("variable", type2);
+                    returnResult.param.Set("variable", flowchartVariable);
                     return returnResult;
                 }
             }
         }
 
-        var type3 = GetTypeUndefinedVariable(
+        var variable = GetTypeUndefinedVariable(
             _key: inputString,
             _privateFlowchart: _privateFlowchart
             );
-        if (type3 != null)
+        if (variable != null)
         {
             returnResult.type = InputStringType.Variable;
             returnResult.param.Clear();
-            returnResult.param.Set("variable", type3);
+            returnResult.param.Set("variable", variable);
             return returnResult;
         }
 
@@ -797,9 +796,9 @@ public class VarMgr : Manager, IGameDatabase
     private void NewDoOperation(IVariable variable, object value, SetOperator setOperator, VarTypeEnum setType, IVarGetter flowchart)
     {
         {// Local Var
-            if (value is string str1)
+            if (value is string strValue)
             {
-                value = this.GetValueByString(str1, flowchart).Object;
+                value = this.GetValueByString(strValue, flowchart).Object;
             }
         }
         {
@@ -863,9 +862,9 @@ public class VarMgr : Manager, IGameDatabase
                         variable.Object = value;
                         break;
                     case SetOperator.Negate:
-                        if (variable.Object is bool Negate1)
+                        if (variable.Object is bool boolValue)
                         {
-                            variable.Object = !Negate1;
+                            variable.Object = !boolValue;
                         }
                         break;
                     default:
@@ -973,22 +972,22 @@ public class VarMgr : Manager, IGameDatabase
                             break;
                         case SetOperator.RemoveAt:
                         {
-                            if (!(value is int removeIndex2))
+                            if (!(value is int removeIndex))
                                 break;
-                            if (removeIndex2 < 0 || removeIndex2 >= tempList.Count)
+                            if (removeIndex < 0 || removeIndex >= tempList.Count)
                                 break;
-                            tempList.RemoveAt(removeIndex2);
+                            tempList.RemoveAt(removeIndex);
                         }
                             break;
                         case SetOperator.Remove:
                         {
                             // Remove compares ToString() of each element with a string value, and
                             // deletes every match; a non-string value does nothing.
-                            if (!(value is string removeValue2))
+                            if (!(value is string removeValue))
                                 break;
                             for (int i = tempList.Count - 1; i > -1; i--)
                             {
-                                if (tempList[i].ToString() == removeValue2)
+                                if (tempList[i].ToString() == removeValue)
                                 {
                                     tempList.RemoveAt(i);
                                 }
@@ -1032,7 +1031,7 @@ public class VarMgr : Manager, IGameDatabase
                 switch (setOperator)
                 {
                     case SetOperator.Assign:
-                        if (value is StringObjectDictionary StringObjectDictionaryValue1)
+                        if (value is StringObjectDictionary tableValue)
                         {
                             variable.Object = value;
                         }
@@ -1042,18 +1041,18 @@ public class VarMgr : Manager, IGameDatabase
                         }
                         break;
                     case SetOperator.Merge:
-                        var StringObjectDictionaryValue2 = value as StringObjectDictionary;
+                        var mergeTable = value as StringObjectDictionary;
                         // A table that is still null or undefined is merged into a new one.
                         if (tempTable == null)
                             variable.Object = tempTable = new StringObjectDictionary();
                         // A Merge whose value is not a table throws here. String entries are
                         // evaluated before they are stored; keys that already exist are
                         // overwritten.
-                        foreach (var item in StringObjectDictionaryValue2)
+                        foreach (var item in mergeTable)
                         {
-                            if (item.Value.Object is string str2)
+                            if (item.Value.Object is string strValue)
                             {
-                                tempTable[item.Key] = this.GetValueByString(str2, flowchart).Object;
+                                tempTable[item.Key] = this.GetValueByString(strValue, flowchart).Object;
                             }
                             else
                             {
