@@ -37,10 +37,10 @@ public class SaveDataMgr
         // stay unique per handler.
         dataIdDict = new Dictionary<string, (IFileHandler, int)>
         {
-            { "Meta", (multiBlockHandler, 0) },
-            { "PlayerData", (multiBlockHandler, 1) },
-            { "PlayerPref", (multiBlockHandler, 2) },
-            { "GameData", (multiBlockHandler, 3) },
+            { SaveDataID.META, (multiBlockHandler, 0) },
+            { SaveDataID.PLAYER_DATA, (multiBlockHandler, 1) },
+            { SaveDataID.PLAYER_PREF, (multiBlockHandler, 2) },
+            { SaveDataID.GAME_DATA, (multiBlockHandler, 3) },
         };
 
         // 初始化反向dict
