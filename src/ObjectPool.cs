@@ -65,7 +65,7 @@ public class ObjectPool : MonoBehaviour, IInit
         gameObject.name = "ObjectPool";
         containerObject = gameObject;
 
-        var poolSettings = gameConfigMgr.GetConfig<List<PoolSetting>>("ObjectPool");
+        var poolSettings = gameConfigMgr.GetConfig<List<PoolSetting>>(GameConfigNameGeneral.OBJECT_POOL);
         countMap = new Hashtable();
         foreach (var item in poolSettings)
         {
