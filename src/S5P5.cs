@@ -134,7 +134,7 @@ public class S5P5 : StagePart
             sad.SetAlpha(0f);
 
             PhotoDrag(palSpriteList, S5State.DraggingToPalLeave, photoLeftX);
-            tipsModule.TipsStateVar.Value = "P5Photo";
+            tipsModule.TipsStateVar.Value = TipsName.STAGEFIVE_P5PHOTO;
         });
     }
 
@@ -260,7 +260,7 @@ public class S5P5 : StagePart
 
         waterInTheEnd.gameObject.SetActive(true);
 
-        tipsModule.TipsStateVar.Value = "Off";
+        tipsModule.TipsStateVar.Value = TipsName.OFF;
 
         seq.AppendInterval(1f)
         .AppendCallback(() =>

@@ -137,7 +137,7 @@ public abstract class S5Part : StagePart
     }
 
     protected virtual void OnPuzzleHide() {
-        tipsModule.TipsStateVar.Value = "Off";
+        tipsModule.TipsStateVar.Value = TipsName.OFF;
     }
 
     protected void AnimEvtHandler_OnEventTriggeredByString(string obj)

@@ -132,7 +132,7 @@ public class S8P1 : StagePart
     void AllDraggableComplete()
     {
         soundMgr.PlaySfx("scene8_fireworks_sizzle_lp", 0.6f, true, 0, 0.6f);
-        hudMgr.Deactivate("Tips");
+        hudMgr.Deactivate(HUDName.TIPS);
 
         var seq = DOTween.Sequence().Append(twoCameraControl.To(TwoCameraControl.TargetEnum.ToCenter, 2));
 
@@ -154,8 +154,8 @@ public class S8P1 : StagePart
             .Append(leftUpConvPanel.Value.MoveUp(2))
             .OnComplete(() =>
             {
-                hudMgr.Deactivate("左上方对话底");
-                hudMgr.Deactivate("分割图片");
+                hudMgr.Deactivate(HUDName.LEFT_UP_CONV);
+                hudMgr.Deactivate(HUDName.SPLIT_LINE);
                 onPartComplete?.Invoke();
             });
 

@@ -52,8 +52,8 @@ public class StageEightController : BaseStageController
     {
         // Leaving the stage stops this controller's BGMs and brings back the HUD and left screen.
         soundMgr.StopBgmsByToken(this);
-        hudMgr.Activate("分割图片");
-        hudMgr.Activate("左上方对话底");
+        hudMgr.Activate(HUDName.SPLIT_LINE);
+        hudMgr.Activate(HUDName.LEFT_UP_CONV);
         leftScreenController.MoveToDefault();
     }
 

@@ -66,12 +66,12 @@ public class StageFourController : BaseStageController
 
     private void OnEnable()
     {
-        hudMgr.Activate("RightBlackCurtain", null);
+        hudMgr.Activate(HUDName.RIGHT_BLACK_CURTAIN, null);
     }
 
     private void OnDisable()
     {
-        hudMgr.Deactivate("RightBlackCurtain");
+        hudMgr.Deactivate(HUDName.RIGHT_BLACK_CURTAIN);
         soundMgr.StopBgmsByToken(this);
     }
 

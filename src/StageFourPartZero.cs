@@ -140,7 +140,7 @@ public class StageFourPartZero : StagePart
         // The animation takes over the ball while the rope holds it.
         ballRigid.bodyType = RigidbodyType2D.Kinematic;
         cursorSetter.enabled = true;
-        tipsModule.TipsStateVar.Value = "CutRope";
+        tipsModule.TipsStateVar.Value = TipsName.STAGEFOUR_CUTROPE;
         soundMgr.PlaySfx(SFX_BALL_SLIDES_OUT);
     }
 
@@ -175,7 +175,7 @@ public class StageFourPartZero : StagePart
         animator.enabled = false;
         ropeGO.SetActive(false);
         ballRigid.bodyType = RigidbodyType2D.Dynamic;
-        tipsModule.TipsStateVar.Value = "Off";
+        tipsModule.TipsStateVar.Value = TipsName.OFF;
         soundMgr.PlaySfx(SFX_CUT_ROPE);
     }
 
